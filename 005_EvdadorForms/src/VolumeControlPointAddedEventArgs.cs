@@ -1,0 +1,7 @@
+/*
+ * Declares the handler type for the volume control point added event.
+ */
+using Evdador.DirectShow;
+namespace Evdador.Forms{
+	public delegate void VolumeControlPointAddedEventHandler(object sender, VolumeControlPointAddedEventArgs e);
+}

@@ -1,0 +1,12 @@
+#region Using Directives
+using System;
+#endregion
+namespace Evdador.Forms
+{
+    /// <summary>
+    /// VolumeControlPointDeletedEventArgs
+    /// </summary>
+    public class VolumeControlPointDeletedEventArgs : EventArgs
+    {
+    } // End of VolumeControlPointDeletedEventArgs
+}

@@ -1,0 +1,51 @@
+/*
+ * Stores a time and volume pair as floats that its properties can read but not set. The
+ * parameterless constructor zeroes both, and Clone builds a new instance from the current pair.
+ */
+using System;
+using System.Diagnostics.CodeAnalysis;
+using Evdador.Diagnostics;
+using Evdador.Drawing;
+
+namespace Evdador.DirectShow
+{
+	/// <summary>
+	/// Information on track volume
+	/// </summary>
+    [Serializable]
+	public partial class VolumeData : ICloneable
+	{
+		private float m_time;
+		private float m_volume;
+		
+		public VolumeData()
+		{
+			m_time = 0;
+			m_volume = 0;
+		}
+		
+		public float Time
+        {
+            get { return m_time; }
+        }
+
+		public float Volume
+        {
+            get { return m_volume; }
+        }
+
+        public virtual VolumeData Clone()
+        {
+            float originalVolume = m_volume;
+            float originalTime = m_time;
+
+            VolumeData clonedVolume = new VolumeData(originalTime, originalVolume);
+            return clonedVolume;
+        }
+
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+	}
+}

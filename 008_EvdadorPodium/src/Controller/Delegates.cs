@@ -1,0 +1,27 @@
+/*
+ * Delegate shapes for saving and loading interface layout: SaveGuiInfoHandler returns the
+ * SaveLoadGuiInfo type that LoadGuiInfoHandler takes.
+ */
+using Evdador.DirectShow;
+using Evdador.Forms.Properties;
+using Evdador.Forms;
+using Evdador.Maths;
+using Evdador.Podium.Forms.ApplicationForm;
+using Evdador.Podium.Controller.Serializable.ProjectBackup;
+using Evdador.Podium.Forms.Settings;
+using System.Windows.Forms;
+using Evdador.Podium.Controls;
+using Evdador.IO;
+using Evdador.Podium.Controller.Tools;
+using Evdador.Podium.Forms.ProgressBar;
+
+namespace Evdador.Podium.Controller
+{
+    internal delegate SaveLoadGuiInfo SaveGuiInfoHandler();
+    internal delegate void LoadGuiInfoHandler(SaveLoadGuiInfo guiInfo);
+    /// <summary>
+    /// Has the same signature as ShowErrorMessageBoxDelegate, so either delegate can wrap the same
+    /// method.
+    /// </summary>
+    internal delegate void LoadSaveErrorHandler(object sender, SaveLoadError e);
+}

@@ -1,0 +1,21 @@
+using Evdador.Podium.Forms.ApplicationForm;
+using Evdador.Podium.Renderer;
+
+namespace Evdador.Podium.Controller
+{
+    /// <summary>
+    /// The disable event requires a reason (see DisableUserInterfaceEventArgs); the enable event
+    /// carries no data.
+    /// </summary>
+    delegate void DisableUserInterfaceEventHandler(object sender, DisableUserInterfaceEventArgs e);
+    delegate void EnableUserInterfaceEventHandler(object sender, EnableUserInterfaceEventArgs e);
+
+    delegate bool IsPlaying();
+    delegate bool IsPaused();
+    delegate void LoadGuiInfoHandler(SaveLoadGuiInfo guiInfo);
+    /// <summary>
+    /// The argument is the set of track indices the caller intends to play.
+    /// </summary>
+    delegate bool CanPlay(int[] tracks);
+    delegate void InitialisePlaybackProgressEventHandler(object sender, InitialisePlaybackProgressEventArgs e);
+}

@@ -1,0 +1,8 @@
+/*
+ * Handler signature for setting up playback progress, carrying
+ * InitialisePlaybackProgressEventArgs.
+ */
+namespace Evdador.Podium.Controller
+{
+    delegate void InitialisePlaybackProgressEventHandler(object sender, InitialisePlaybackProgressEventArgs e);
+}

@@ -1,0 +1,21 @@
+/*
+ * Image button whose enabled and disabled states load the record images from embedded resource
+ * bytes.
+ */
+using Evdador.Forms;
+
+namespace Evdador.Podium.Controls.ToolStrip
+{
+    internal class ToolStripRecordButton : ToolStripImageButton
+    {
+        public override void SetEnabledImage()
+        {
+            SetNormalImageFromByteArray(Evdador.Podium.Properties.Resources.RecordEnabled);
+        }
+
+        public override void SetDisabledImage()
+        {
+            SetNormalImageFromByteArray(Evdador.Podium.Properties.Resources.RecordDisabled);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace Evdador.Podium.Controls
+{
+using Evdador.Podium.Properties;
+
+/// <summary>
+/// Summary description for ToolStripImportButton.
+/// </summary>
+internal class ToolStripImportButton : ToolStripImageButton
+{
+	//--------------------------------------------------------------------------------
+	#region Constructors
+	public ToolStripImportButton()
+	{
+	}
+	#endregion
+
+	//--------------------------------------------------------------------------------
+	#region Methods
+	public override void SetEnabledImage()
+	{
+		// Called whenever DisabledText is cleared to null or empty, and the icon is replaced each
+		// time.
+		this.SetNormalImageFromByteArray(Resources.ImportEnabled);
+	}
+
+	/// <summary>
+	/// Called whenever DisabledText is set to non-empty text, replacing the icon.
+	/// </summary>
+	public override void SetDisabledImage()
+	{
+		this.SetNormalImageFromByteArray(Resources.ImportDisabled);
+	}
+	#endregion
+}
+}
