@@ -38,6 +38,14 @@ namespace Evdador.Diagnostics {
         }
 
         /// <summary>
+        /// The level Switch lets through, so a caller can skip building a message that would be
+        /// filtered out.
+        /// </summary>
+        static public TraceLevel GetLevel() {
+            return m_tracer.Switch.Level;
+        }
+
+        /// <summary>
         /// See CorrelationManager on the .NET Framework Develoer Center
         /// <see cref="http://msdn.microsoft.com/library/default.asp?url=/library/en-us/cpref/html/frlrfSystemDiagnosticsTraceClassCorrelationManagerTopic.asp"/>
         /// </summary>
