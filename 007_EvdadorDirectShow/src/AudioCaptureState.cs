@@ -19,6 +19,11 @@ namespace Evdador.DirectShow
 		/// <summary>
 		/// The state is paused.
 		/// </summary>
-		Paused
+		Paused,
+
+		/// <summary>
+		/// Same as Ready: nothing is being captured.
+		/// </summary>
+		Off = Ready
 	}
 }

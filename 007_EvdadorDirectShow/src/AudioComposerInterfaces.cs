@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using Evdador.Drawing.Utilities;
 using Evdador.DirectShow;
 		
 namespace Evdador.DirectShow
@@ -71,7 +70,27 @@ namespace Evdador.DirectShow
 		/// <summary>
 		/// M4a file.
 		/// </summary>
-		M4a
+		M4a,
+
+		/// <summary>
+		/// Audio CD track.
+		/// </summary>
+		CD_TRACK,
+
+		/// <summary>
+		/// Names the track sources and project files use for the types above; they read back as the
+		/// same values.
+		/// </summary>
+		WAV_FILE = Wav,
+		MP3_FILE = Mp3,
+		AAC_FILE = M4a,
+		OGG_FILE = OggFlac,
+		MP3 = Mp3,
+		Microsoft = Wav,
+		WavAudioWithWaveform = Wav,
+		MpgAudioWithWaveform = Mp3,
+		Rtj = Mp3,
+		Wmv = Mp3
 	}
 
 	/// <summary>

@@ -31,7 +31,17 @@ namespace Evdador.DirectShow
 		/// <summary>
 		/// Specifies displaying the start cue point only.
 		/// </summary>
-		StartOnly = 0x0004 // only display cue points at start
+		StartOnly = 0x0004, // only display cue points at start
+
+		/// <summary>
+		/// Same as Start.
+		/// </summary>
+		Begin = Start,
+
+		/// <summary>
+		/// Moves the whole selection: same as Both.
+		/// </summary>
+		Middle = Both
 	}
 
 	/// <summary>

@@ -12,7 +12,7 @@ using _GUID = global::System.Int64;
 
 namespace Evdador.DirectShow
 {
-    public class Library
+    public partial class Library
     {
         public static float OneSecondSingle       = 10000000.0f;
         public       const int    OneSecond      =    10000000;

@@ -11,7 +11,7 @@ using _GUID = global::System.Int64;
 
 namespace Evdador.DirectShow
 {
-    public class ManagedSampleCollection
+    public partial class ManagedSampleCollection
     {
         public unsafe ManagedSampleCollection(Unmanaged.SampleCollection* pSampleCollection)
         {

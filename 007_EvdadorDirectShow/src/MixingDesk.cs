@@ -20,7 +20,7 @@ using Timer = System.Timers.Timer;
 namespace Evdador.DirectShow
 {
     // ---------------------------------------------------------------------------
-    public class MixingDesk : System.Windows.Forms.UserControl
+    public partial class MixingDesk : System.Windows.Forms.UserControl
     {
         /// <summary>
         /// Private window message in the application range (0x8000 and up); WndProc treats its

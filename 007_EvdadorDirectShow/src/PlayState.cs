@@ -36,6 +36,16 @@ namespace Evdador.DirectShow
 		/// Recording is paused.
 		/// </summary>
 		RecordingPaused,
+
+		/// <summary>
+		/// The script is being rehearsed.
+		/// </summary>
+		Rehearsing,
+
+		/// <summary>
+		/// Same as Paused.
+		/// </summary>
+		Pause = Paused
 	}
 
 	#endregion

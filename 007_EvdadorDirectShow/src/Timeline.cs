@@ -827,9 +827,9 @@ namespace Evdador.DirectShow
         public void CreateWatch(long userSetID, bool bInitialState)
         {
             if (m_pWatchList == null)
-                m_pWatchList = new List<TimelineWatch>();
+                m_pWatchList = new List<Watch>();
 
-            m_pWatchList.Add(new TimelineWatch(userSetID, bInitialState));
+            m_pWatchList.Add(new Watch(userSetID, bInitialState));
         }
 
       
@@ -1769,7 +1769,7 @@ namespace Evdador.DirectShow
     /// <summary>
     /// Null until CreateWatch first runs; the constructor and Init reset it to null.
     /// </summary>
-    private List<TimelineWatch> m_pWatchList;
+    private List<Watch> m_pWatchList;
 
     #endregion
     }

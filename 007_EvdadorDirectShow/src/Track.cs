@@ -13,7 +13,7 @@ using Unmanaged = Evdador.DirectShow.Unmanaged;
 namespace Evdador.DirectShow
 {
     [Serializable]
-    public class Track 
+    public partial class Track 
     {
         private TrackSource m_pSource;
         private long m_TimelineStartTime;

@@ -27,11 +27,13 @@ namespace Evdador.DirectShow
 		public float Time
         {
             get { return m_time; }
+            set { m_time = value; }
         }
 
 		public float Volume
         {
             get { return m_volume; }
+            set { m_volume = value; }
         }
 
         public virtual VolumeData Clone()

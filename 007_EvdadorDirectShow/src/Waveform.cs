@@ -24,7 +24,7 @@ namespace Evdador.DirectShow
 	/// Each control keeps its own selection, zoom and path state. The converted-file manager and
 	/// the lock object are static, so every instance shares them.
 	/// </summary>
-	public class Waveform : System.Windows.Forms.UserControl
+	public partial class Waveform : System.Windows.Forms.UserControl
 	{
         /// <summary>
         /// This is a plain delegate field rather than an event, so assigning to it replaces any
@@ -272,10 +272,18 @@ namespace Evdador.DirectShow
 
 
         /// <summary>
-        /// Win32 SendMessage, used only by Progress to push values to the progress bar window.
+        /// SendMessage, used only by Progress to push values to the progress bar window: hands the
+        /// message to the WndProc of the control that owns the handle (there is no user32 here).
         /// </summary>
-        [DllImport("User32.dll")]
-        private static extern int SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
+        private static int SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam)
+        {
+            Control control = Control.FromHandle(hWnd);
+            if (control == null)
+                return 0;
+            object[] args = new object[] { Message.Create(hWnd, (int)Msg, (IntPtr)wParam, (IntPtr)lParam) };
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, args);
+            return (int)((Message)args[0]).Result;
+        }
 
 
         #endregion
