@@ -8,7 +8,19 @@ namespace Evdador.Xml.Podcasting
     {
         NoSamplesToLoad,
         SamplesNotLoaded,
-        SamplesLoaded
+        SamplesLoaded,
+
+        // Older names of the same three states, still used by the callers.
+        Empty = NoSamplesToLoad,
+        NoMediaLoaded = NoSamplesToLoad,
+        Pictures = NoSamplesToLoad,
+        Loaded = SamplesNotLoaded,
+        FilePathSet = SamplesNotLoaded,
+        Ready = SamplesNotLoaded,
+        Complete = SamplesNotLoaded,
+        Audio = SamplesLoaded,
+        Recorded = SamplesLoaded,
+        TO_STANDALONE = SamplesLoaded
     }
     #endregion
 }

@@ -95,7 +95,7 @@ namespace Evdador.Xml.Podcasting
         private List<VolumeData> m_tempVolumeData;
         /// <summary>
         /// Master volume from the sound element's volume attribute; keeps 100 when the attribute is
-        /// absent and is applied to the timeline on import.
+        /// absent and is applied to the timeline at load and again on import.
         /// </summary>
         private int m_tempVolume = 100; //Master volume only.
 
@@ -620,7 +620,11 @@ namespace Evdador.Xml.Podcasting
                 do
                 {
                     if (xmlTextReader.Name == VolumeAttribute)
+                    {
                         m_tempVolume = xmlTextReader.ReadContentAsInt();
+                        // Set at once too, so a sound saved again before its import keeps it.
+                        this.TimelineData.MasterVolume = m_tempVolume;
+                    }
                 }
                 while (xmlTextReader.MoveToNextAttribute());
             }

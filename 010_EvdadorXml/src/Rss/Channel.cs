@@ -463,7 +463,7 @@ namespace Evdador.Xml.Rss
                     {
                         PubDate = DateTime.Parse( node.InnerText );
                     }
-                    catch( FormatException )
+                    catch( System.FormatException )
                     {
                     }
                     break;
@@ -474,7 +474,7 @@ namespace Evdador.Xml.Rss
                     {
                         LastBuildDate = DateTime.Parse( node.InnerText );
                     }
-                    catch( FormatException )
+                    catch( System.FormatException )
                     {
                     }
                     break;
@@ -515,7 +515,7 @@ namespace Evdador.Xml.Rss
                     {
                         Ttl = Int32.Parse( node.InnerText );
                     }
-                    catch( FormatException )
+                    catch( System.FormatException )
                     {
                     }
                     break;

@@ -124,7 +124,7 @@ namespace Evdador.Xml.Rss
 		private XmlAttribute CreateIsPermaLinkAttribute(XmlDocument xmlDoc)
 		{
 			XmlAttribute xmlAttribute = xmlDoc.CreateAttribute("isPermaLink");
-			xmlAttribute.InnerText = IsPermaLink.ToString();
+			xmlAttribute.InnerText = IsPermaLink.ToString().ToLower();
 			return xmlAttribute;
 		}
 		#endregion
