@@ -256,6 +256,24 @@ namespace Evdador.Forms
 			}
 		}
 
+		private string m_accessibilityShortcut = "";
+
+		[Description( "The keyboard shortcut text kept for accessibility tools." )]
+		[Category( "Accessibility" )]
+		[Browsable( true )]
+		[DefaultValue( "" )]
+		public string AccessibilityShortcut
+		{
+			get
+			{
+				return m_accessibilityShortcut;
+			}
+			set
+			{
+				m_accessibilityShortcut = value ?? "";
+			}
+		}
+
 		#endregion
 
 		#region State

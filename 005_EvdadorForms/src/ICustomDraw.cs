@@ -4,7 +4,7 @@
  * and returns an int.
  */
 using System;
-using Evdador.Win32;
+using static Evdador.Win32;
 
 namespace Evdador.Forms{
 	public interface ICustomDraw

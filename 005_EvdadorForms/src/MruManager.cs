@@ -124,8 +124,8 @@ namespace Evdador.Forms
         }
 
         /// <summary>
-        /// Returns null when there are no items. Only values with integer names are read. The order
-        /// follows GetValueNames, with recentItem first when it is given.
+        /// Returns null when there are no items. Only values with integer names are read. The items
+        /// come in the order of their numbers, with recentItem first when it is given.
         /// </summary>
         public string[] GetMruList(int limit, string recentItem)
         {
@@ -135,8 +135,7 @@ namespace Evdador.Forms
 
             if (reg_key != null)
             {
-                int value_count = reg_key.ValueCount;
-                List<string> temp_list = new List<string>(value_count);
+                SortedList<int, string> sorted_list = new SortedList<int, string>();
 
                 foreach (string value in reg_key.GetValueNames())
                 {
@@ -152,7 +151,7 @@ namespace Evdador.Forms
                         {
                             // Skip the 'recent' item; it is placed first in the list.
                             if (recentItem == null || item != recentItem)
-                                temp_list.Add(item);
+                                sorted_list[key] = item;
                         }
                     }
                     catch (FormatException)
@@ -160,6 +159,7 @@ namespace Evdador.Forms
                         // MRU keys should only be integer values.
                     }
                 }
+                List<string> temp_list = new List<string>(sorted_list.Values);
 
                 // Count plus one for the recent item. For example, 5 stored items with limit 4 and
                 // a recent item give an array of 4: the recent item and 3 stored ones.

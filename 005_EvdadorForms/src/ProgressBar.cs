@@ -1103,7 +1103,12 @@ namespace Evdador.Forms
             Marquee,
             BounceSmall,
             BounceLarge,
-            KnightRider
+            KnightRider,
+            /// <summary>
+            /// The name the recording buttons use for KnightRider, whose trail bunches up at
+            /// each end.
+            /// </summary>
+            Scrunch = KnightRider
         }
     }
 }

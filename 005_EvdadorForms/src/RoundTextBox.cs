@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using Evdador.Diagnostics;
-using Evdador.Forms.Design;
 namespace Evdador.Forms
 {
 	/// <summary>

@@ -16,7 +16,7 @@ namespace Evdador.Forms
     /// <summary>
     /// A text box with undo and redo support
     /// </summary>
-	public class UndoRedoTextBox : TextBox, IUndoRedo
+	public class UndoRedoTextBox : System.Windows.Forms.TextBox, IUndoRedo
     {
         #region Fields
         /// <summary>

@@ -37,6 +37,12 @@ namespace Evdador.Forms
       Vertical = 2,
       /// <summary>The point can move both horizontally and vertically.</summary>
       Both = 3,
+      /// <summary>The name the track controls use for Vertical.</summary>
+      VERTICAL = Vertical,
+      /// <summary>The name designer code uses for an end point, which moves only vertically.</summary>
+      DownRightDirection = Vertical,
+      /// <summary>The name designer code uses for an inner point, which moves both ways.</summary>
+      UpRightDirection = Both,
     }
     /// <summary>Represents the data for a control point on the volume control.</summary>
     public class VolumeControlPointData
@@ -1115,7 +1121,7 @@ namespace Evdador.Forms
     /// <param name="location">The point to add the new control point at.</param>
     private void AddNewControlPoint(Point location)
     {
-      // The hit test widens each segment with a 14-pixel pen, so a click within about 7 pixels of
+      // The hit test traces each segment with a 14-pixel pen, so a click within about 7 pixels of
       // a segment counts. The new point is inserted at index + 1, between that segment's two
       // endpoints.
       int index;
@@ -1343,9 +1349,9 @@ namespace Evdador.Forms
     /// <returns>Returns true if the specified point overlaps a control line or false otherwise.</returns>
     private bool PointOverControlLines(Point location, out int index)
     {
-      // Each segment is widened with a 14-pixel pen into a band about 7 pixels on either side, and
-      // the first band containing the location gives the index. Example: a click 5 pixels below
-      // segment 2 returns true with index 2.
+      // Each segment is tested as if drawn with a 14-pixel pen, a band about 7 pixels on either
+      // side, and the first band containing the location gives the index. Example: a click 5
+      // pixels below segment 2 returns true with index 2.
       GraphicsPath[] paths = GetControlPointLines();
       int i = 0;
       bool result = false;
@@ -1356,10 +1362,9 @@ namespace Evdador.Forms
         {
           try
           {
-            // GDI+ reports some failures as OutOfMemoryException. A segment that fails to widen
+            // GDI+ reports some failures as OutOfMemoryException. A segment that fails the test
             // counts as not hit, and the scan moves on.
-            path.Widen(pen);
-            if (path.IsVisible(location))
+            if (path.IsOutlineVisible(location, pen))
             {
               result = true;
               break;

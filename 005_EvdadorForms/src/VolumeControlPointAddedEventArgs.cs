@@ -4,4 +4,11 @@
 using Evdador.DirectShow;
 namespace Evdador.Forms{
 	public delegate void VolumeControlPointAddedEventHandler(object sender, VolumeControlPointAddedEventArgs e);
+
+	/// <summary>
+	/// VolumeControlPointAddedEventArgs
+	/// </summary>
+	public class VolumeControlPointAddedEventArgs : System.EventArgs
+	{
+	} // End of VolumeControlPointAddedEventArgs
 }
