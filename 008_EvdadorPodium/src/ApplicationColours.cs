@@ -7,7 +7,6 @@ using Evdador.Forms;
 using System.Collections.Generic;
 using Evdador.Podium.Controller;
 using System.Windows.Forms;
-using Evdador.Xml.Serialization;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using Evdador.Diagnostics;
@@ -605,7 +604,7 @@ namespace Evdador.Podium
         {
             // Settings file in the per-user application data folder. Load and Save use the same
             // path, so they stay in step.
-            string filename = Path.Combine(Application.UserAppDataPath, "ApplicationColours.config");
+            string filename = Path.Combine(System.Windows.Forms.Application.UserAppDataPath, "ApplicationColours.config");
             try
             {
                 // Deserialising builds a temporary instance through the private constructor, which
@@ -627,7 +626,7 @@ namespace Evdador.Podium
 
         public void SaveToUserSettings()
         {
-            string filename = Path.Combine(Application.UserAppDataPath, "ApplicationColours.config");
+            string filename = Path.Combine(System.Windows.Forms.Application.UserAppDataPath, "ApplicationColours.config");
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(ApplicationColours));

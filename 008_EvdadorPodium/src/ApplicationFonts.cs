@@ -13,8 +13,6 @@ using Evdador.Maths;
 using Evdador.Drawing;
 using Evdador.Diagnostics;
 using Evdador.Media;
-using Evdador.Event;
-using Whiteboard.WhiteboardPublish;
 using System.Xml.Serialization;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
@@ -320,7 +318,7 @@ namespace Evdador.Podium
             // Resetting to the default first means a missing, unreadable or invalid settings file
             // leaves the default in place. Every failure below is swallowed.
             Font = DefaultFont;
-            string dataDirectory = Application.UserAppDataPath;
+            string dataDirectory = System.Windows.Forms.Application.UserAppDataPath;
             string fontConfigPath = Path.Combine(dataDirectory, "ApplicationFonts.config");
             StreamReader fontConfiguration = null;
             try
@@ -360,7 +358,7 @@ namespace Evdador.Podium
             {
                 return;
             }
-            string dataDirectory = Application.UserAppDataPath;
+            string dataDirectory = System.Windows.Forms.Application.UserAppDataPath;
             string fontConfigPath = Path.Combine(dataDirectory, "ApplicationFonts.config");
             StreamWriter fontConfiguration = null;
             try

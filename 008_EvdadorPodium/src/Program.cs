@@ -15,7 +15,6 @@ using Evdador.Diagnostics;
 using Evdador.Podium.Forms.DemoForm;
 using Evdador.Podium.Options;
 using Evdador.DirectShow;
-using Evdador.DirectShow.Renderers;
 using System.Threading;
 using Trace = Evdador.Diagnostics.Trace;
 

@@ -1,6 +1,3 @@
-using Evdador.Expression;
-using Evdador.Podium.Model;
-using Evdador.Podium.Model.Effects;
 
 namespace Evdador.Podium
 {

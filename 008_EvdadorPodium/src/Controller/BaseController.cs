@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Evdador.Podium;
 using Evdador.Podium.Data;
 using System.Windows.Forms;
-using Evdador.Podium.Media;
 using Evdador.Forms;
 using Evdador.Diagnostics;
 

@@ -10,12 +10,9 @@
  */
 using System;
 using System.Collections.Generic;
-using Evdador.Collections;
 using Evdador.DirectShow;
 using Evdador.Diagnostics;
 using Evdador.Podium.Controls;
-using Evdador.Podium.Controls.SteppedDuration;
-using Evdador.Podium.Controls.Text;
 using Evdador.Podium.Data;
 using Evdador.Podium.Properties;
 using Evdador.Xml.Podcasting;
@@ -24,6 +21,8 @@ using Evdador.Xml;
 
 namespace Evdador.Podium.Controller
 {
+	using Media = Evdador.Xml.Podcasting.Media;
+
 	internal class ChapterController : BaseController, IEnumerable<Chapter>
 	{
 		#region Member Variables

@@ -3,16 +3,11 @@
  * SaveLoadGuiInfo type that LoadGuiInfoHandler takes.
  */
 using Evdador.DirectShow;
-using Evdador.Forms.Properties;
 using Evdador.Forms;
 using Evdador.Maths;
 using Evdador.Podium.Forms.ApplicationForm;
-using Evdador.Podium.Controller.Serializable.ProjectBackup;
-using Evdador.Podium.Forms.Settings;
 using System.Windows.Forms;
 using Evdador.Podium.Controls;
-using Evdador.IO;
-using Evdador.Podium.Controller.Tools;
 using Evdador.Podium.Forms.ProgressBar;
 
 namespace Evdador.Podium.Controller

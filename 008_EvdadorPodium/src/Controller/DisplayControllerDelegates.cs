@@ -1,5 +1,4 @@
 using Evdador.Podium.Forms.ApplicationForm;
-using Evdador.Podium.Renderer;
 
 namespace Evdador.Podium.Controller
 {
@@ -12,7 +11,6 @@ namespace Evdador.Podium.Controller
 
     delegate bool IsPlaying();
     delegate bool IsPaused();
-    delegate void LoadGuiInfoHandler(SaveLoadGuiInfo guiInfo);
     /// <summary>
     /// The argument is the set of track indices the caller intends to play.
     /// </summary>

@@ -20,7 +20,6 @@ namespace Evdador.Podium.Controller
     using System.Xml;
     using Evdador.Drawing;
     using Podium.Controls;
-    using Configuration.Interface;
     using Forms;
     using Evdador.Xml.Podcasting;
     using System.IO;

@@ -12,7 +12,6 @@ using System.Text;
 using Evdador.Podium.Data;
 using System.Xml;
 using Evdador.Xml;
-using Evdador.Podium.Media;
 using Evdador.Diagnostics;
 using Evdador.DirectShow;
 using Evdador.Podium.Controls;

@@ -16,22 +16,16 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
 using Evdador.Xml;
-using Evdador.Xml.Format;
 using Evdador.Xml.Podcasting;
 using Evdador.DirectShow;
-using Evdador.MediaFile;
 using Evdador.Drawing;
-using Evdador.GUI;
 using Evdador.Diagnostics;
-using Evdador.Windows.Forms;
 using Evdador.Network;
 using Evdador.Maths;
 
 using Evdador.Podium.Data;
 using Evdador.Podium.Controls;
 using Evdador.Podium.Forms;
-using Evdador.Podium.Publish;
-using Evdador.Podium.Configuration;
 using Evdador.Podium.Options;
 using Evdador.Podium.Forms.LockedPublishForm;
 using Evdador.Podium.Forms.ProgressBar;
@@ -41,6 +35,8 @@ using ProgressBar = Evdador.Podium.Forms.ProgressBar.ProgressBar;
 
 namespace Evdador.Podium.Controller
 {
+    using Media = Evdador.Xml.Podcasting.Media;
+
     /// <summary>
     /// Holds no chapter of its own: every member that touches Current reads the cursors again, so
     /// moving the chapter or episode cursor changes which media later calls act on.

@@ -106,7 +106,7 @@ namespace Evdador.Podium.Controls
 			this.titleTextBox = new Evdador.Podium.Controls.RoundTextBox();
 			this.authorTextBox = new Evdador.Podium.Controls.RoundTextBox();
 			this.pictureBox = new Evdador.Podium.Controls.PictureBox();
-			this.minimiseButton = new Evdador.Podium.Controls.GradientTextButton();
+			this.minimiseButton = new Evdador.Forms.GradientTextButton();
 			this.byButton = new Evdador.Forms.TextButton();
 			this.titleToolStrip.SuspendLayout();
 			this.SuspendLayout();

@@ -6,11 +6,8 @@ using System.Text;
 using System.Windows.Forms;
 using Evdador.Forms;
 using Evdador.Media;
-using Evdador.Podium.Configuration;
 using Evdador.Podium.Controller;
-using Evdador.Podium.Media;
 using Evdador.Podium.Properties;
-using Evdador.Podium.Publish;
 using Evdador.Xml;
 using System.Collections.Generic;
 

@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using Evdador.Diagnostics;
 using Evdador.Podium.Controller;
 using Evdador.Podium.Options;
+using GradientTextButton = Evdador.Forms.GradientTextButton;
 
 #endregion
 

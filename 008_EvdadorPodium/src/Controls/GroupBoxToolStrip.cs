@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Evdador.Forms;
 
-using Evdador.Podium.Controls.ToolStrip;
 
 namespace Evdador.Podium.Controls
 {
@@ -171,7 +170,7 @@ namespace Evdador.Podium.Controls
         /// <summary>
         /// Sets the tool tip of the title button, clearing it when the title is disabled.
         /// </summary>
-        public void SetToolTip(ToolTip toolTip, string text)
+        public void SetToolTip(EnabledToolTip toolTip, string text)
         {
             if (toolTip == null)
             {
@@ -191,7 +190,7 @@ namespace Evdador.Podium.Controls
             }
         }
 
-        public void ShowDisabledTextToolTip(ToolTip toolTip)
+        public void ShowDisabledTextToolTip(DisabledToolTip toolTip)
         {
             toolTip.Show(titleButton);
         }

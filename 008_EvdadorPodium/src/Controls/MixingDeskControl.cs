@@ -23,8 +23,6 @@ using Evdador.Configuration;
 using Evdador.Diagnostics;
 using Evdador.Podium.Controller;
 using Evdador.Podium.Options;
-using Evdador.Podium.Publish;
-using Evdador.Podium.Result;
 
 namespace Evdador.Podium.Controls
 {

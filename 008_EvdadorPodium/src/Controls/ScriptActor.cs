@@ -1,4 +1,5 @@
 using System.Drawing;
+using Evdador.Drawing;
 
 namespace Evdador.Podium.Controls
 {
@@ -36,6 +37,18 @@ namespace Evdador.Podium.Controls
 			set
 			{
 				m_colour = value;
+			}
+		}
+
+		/// <summary>
+		/// The colour's slot in the active palette, or -1 when the palette does not hold it.
+		/// </summary>
+		public int ColourIndex
+		{
+			get
+			{
+				ColourPalette palette = ColourPalette.ActivePalette;
+				return (palette == null) ? -1 : palette.IndexOf(m_colour);
 			}
 		}
 

@@ -13,6 +13,8 @@ using Evdador.Diagnostics;
 using Evdador.Podium.Controller;
 
 using TraceLevel = System.Diagnostics.TraceLevel;
+using TextBox = System.Windows.Forms.TextBox;
+using UserControl = System.Windows.Forms.UserControl;
 
 namespace Evdador.Podium.Controls
 {
@@ -3538,7 +3540,7 @@ namespace Evdador.Podium.Controls
 
 				if (stopEventArgs != null && m_scriptProgress != null)
 				{
-					stopEventArgs.ArrayListProgress = m_scriptProgress.ToArrayList();
+					stopEventArgs.ProgressHighlightList = m_scriptProgress.ToHighlightList();
 					m_scriptProgress = null;
 				}
 			}

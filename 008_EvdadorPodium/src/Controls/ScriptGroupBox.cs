@@ -381,9 +381,11 @@ namespace Evdador.Podium.Controls
             PrintDocument pd = new PrintDocument();
             m_validDefaultPrinter = pd.PrinterSettings.IsValid;
 
-            // The palette must hold at least six colours. Entry 0 belongs to person 1 and entry 5
-            // to person 6, and a shorter array throws IndexOutOfRangeException here.
-            Color[] colours = ApplicationController.Instance.ScriptController.ScriptActorColors;
+            // Entry 0 belongs to person 1 and entry 5 to person 6, each taken from the
+            // controller's script palette.
+            ScriptController scriptController = ApplicationController.Instance.ScriptController;
+            Color[] colours = { scriptController.ScriptActorColor1, scriptController.ScriptActorColor2, scriptController.ScriptActorColor3,
+                                scriptController.ScriptActorColor4, scriptController.ScriptActorColor5, scriptController.ScriptActorColor6 };
 
             // The default names come from the resources "scriptPerson1" to "scriptPerson6". These
             // same strings also mean "no name typed": nameTextBox_TextChanged substitutes them for
@@ -537,7 +539,7 @@ namespace Evdador.Podium.Controls
                         if (SelectedToolStripTextBox != null && SelectedToolStripTextBox.SelectionLength > 0)
                             return true;
                     }
-                    else if ((SelectedControl as Forms.UserControl) != null && ((Forms.UserControl)SelectedControl).Name == "scriptPanel")
+                    else if ((SelectedControl as Evdador.Forms.UserControl) != null && ((Evdador.Forms.UserControl)SelectedControl).Name == "scriptPanel")
                     {
                         if (this.scriptBox.CurrentTextBox != null && this.scriptBox.CurrentTextBox.SelectionLength > 0)
                             return true;
@@ -563,7 +565,7 @@ namespace Evdador.Podium.Controls
                             return true;
 
                     }
-                    else if ((SelectedControl as Forms.UserControl) != null && ((Forms.UserControl)SelectedControl).Name == "scriptPanel")
+                    else if ((SelectedControl as Evdador.Forms.UserControl) != null && ((Evdador.Forms.UserControl)SelectedControl).Name == "scriptPanel")
                     {
                         return true;
                     }
@@ -612,7 +614,7 @@ namespace Evdador.Podium.Controls
                     textBox.Focus();
                 }
             }
-            else if ((SelectedControl as Forms.UserControl) != null && ((Forms.UserControl)SelectedControl).Name == "scriptPanel")
+            else if ((SelectedControl as Evdador.Forms.UserControl) != null && ((Evdador.Forms.UserControl)SelectedControl).Name == "scriptPanel")
             {
                 ScriptLineTextBox scriptTextBox = this.scriptBox.CurrentTextBox;
 
@@ -644,7 +646,7 @@ namespace Evdador.Podium.Controls
                     textBox.Focus();
                 }
             }
-            else if (SelectedControl as Forms.UserControl != null && ((Forms.UserControl)SelectedControl).Name == "scriptPanel")
+            else if (SelectedControl as Evdador.Forms.UserControl != null && ((Evdador.Forms.UserControl)SelectedControl).Name == "scriptPanel")
             {
                 ScriptLineTextBox scriptTextBox = this.scriptBox.CurrentTextBox;
 
@@ -884,7 +886,7 @@ namespace Evdador.Podium.Controls
         {
             try
             {
-                ApplicationController.Instance.SoundController.ShowHighlights(show);
+                ApplicationController.Instance.SoundController.ShowHighlights = show;
             }
             catch (Exception) { }
         }
@@ -1317,7 +1319,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person1Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person1Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person1Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person1Button.DisabledText = "";
 
@@ -1335,7 +1337,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person2Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person2Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person2Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person2Button.DisabledText = "";
 
@@ -1351,7 +1353,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person3Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person3Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person3Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person3Button.DisabledText = "";
 
@@ -1367,7 +1369,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person4Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person4Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person4Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person4Button.DisabledText = "";
 
@@ -1383,7 +1385,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person5Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person5Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person5Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person5Button.DisabledText = "";
 
@@ -1399,7 +1401,7 @@ namespace Evdador.Podium.Controls
             else if (ApplicationController.Instance.ScriptController.IsRecording)
                 this.person6Button.DisabledText = Sr.GetString("scriptAssignActorRecordingDisabled");
             else if (ApplicationController.Instance.ScriptController.IsRehearsing)
-                this.person6Button.DisabledText = Sr.GetString("scriptAssignActorRehearsalDisabled");
+                this.person6Button.DisabledText = Sr.GetString("scriptAssignActorRehearsingDisabled");
             else
                 this.person6Button.DisabledText = "";
 

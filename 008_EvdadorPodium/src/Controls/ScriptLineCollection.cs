@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using Evdador.Forms;
-using Evdador.Forms.Text;
 
 namespace Evdador.Podium.Controls
 {

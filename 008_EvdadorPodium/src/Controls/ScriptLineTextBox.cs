@@ -4,9 +4,9 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Evdador.Podium.Model;
 using Evdador.Podium.Controller;
 using Evdador.Forms;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace Evdador.Podium.Controls
 {

@@ -20,7 +20,6 @@ using Evdador.Podium.Controller;
 using Evdador.Podium.Options;
 using Evdador.Podium.Forms.ProgressBar;
 using ProgressBar = Evdador.Podium.Forms.ProgressBar.ProgressBar;
-using Sr = Evdador.Podium.Resources;
 
 namespace Evdador.Podium.Controls
 {
@@ -1014,11 +1013,11 @@ namespace Evdador.Podium.Controls
                 this.Stop();
 				ApplicationController.Instance.ChapterController.SyncData();
 				ApplicationController.Instance.ChapterController.SyncUserInterface();
-				string message = Podium.Resources.GetString("UnknownError");
+				string message = Sr.GetString("UnknownError");
 				if(wavException.InnerException != null && wavException.InnerException is System.IO.FileNotFoundException)
-					message = Podium.Resources.GetString("WaveformWavdestNotFound");
+					message = Sr.GetString("WaveformWavdestNotFound");
 				else
-					message = Podium.Resources.GetString("WaveformWavdestError");
+					message = Sr.GetString("WaveformWavdestError");
 				string caption = ApplicationController.Instance.ProductApplicationName;
 				MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
@@ -1029,7 +1028,7 @@ namespace Evdador.Podium.Controls
 				ApplicationController.Instance.ChapterController.SyncData();
 				ApplicationController.Instance.ChapterController.SyncUserInterface();
 				string caption = ApplicationController.Instance.ProductApplicationName;
-				MessageBox.Show(this, Podium.Resources.GetString("UnknownError"), caption, MessageBoxButtons.OK, MessageBoxIcon.Error);			
+				MessageBox.Show(this, Sr.GetString("UnknownError"), caption, MessageBoxButtons.OK, MessageBoxIcon.Error);			
 			}
 		}
 
@@ -1329,7 +1328,7 @@ namespace Evdador.Podium.Controls
                     ignore.Add("SoundGroupBox.playButton");
                     ignore.Add("SoundGroupBox.stopButton");
                     ApplicationController.Instance.DisableUI(
-                        Podium.Resources.GetString("SoundGroupBox_playButton_DisableUI"), ignore);
+                        Sr.GetString("SoundGroupBox_playButton_DisableUI"), ignore);
 
                     ApplicationController.Instance.RefreshUI();
 
@@ -1342,8 +1341,8 @@ namespace Evdador.Podium.Controls
                 catch (System.IO.FileNotFoundException ex)
                 {
                     Evdador.Diagnostics.Trace.WriteLine(ex);
-                    string message = String.Format(Podium.Resources.GetString("PlayFileNotFound"), ex.FileName);
-                    string caption = Podium.Resources.GetString("PlayError");
+                    string message = String.Format(Sr.GetString("PlayFileNotFound"), ex.FileName);
+                    string caption = Sr.GetString("PlayError");
                     MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
@@ -1480,7 +1479,7 @@ namespace Evdador.Podium.Controls
 
                         List<string> ignore = new List<string>();
                         ignore.Add("SoundGroupBox.stopButton");
-                        ApplicationController.Instance.DisableUI(Podium.Resources.GetString("SoundGroupBox_recordButton_DisableUI"), ignore);
+                        ApplicationController.Instance.DisableUI(Sr.GetString("SoundGroupBox_recordButton_DisableUI"), ignore);
                     }
                 }
                 else if(codecValid == false)
@@ -1612,7 +1611,7 @@ namespace Evdador.Podium.Controls
                 openFileDialog.CheckFileExists = true;
                 openFileDialog.CheckPathExists = true;
                 openFileDialog.DefaultExt = "mp3";
-                openFileDialog.Filter = Podium.Resources.GetString("soundImportFiles");
+                openFileDialog.Filter = Sr.GetString("soundImportFiles");
                 openFileDialog.RestoreDirectory = true;
 
                 if (SoundContainer != null)
@@ -1758,9 +1757,9 @@ namespace Evdador.Podium.Controls
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.AddExtension = true;
-                saveFileDialog.Filter = Podium.Resources.GetString("soundExportFilesMP3");
+                saveFileDialog.Filter = Sr.GetString("soundExportFilesMP3");
                 saveFileDialog.DefaultExt = ".mp3";
-                saveFileDialog.Filter += "|" + Podium.Resources.GetString("soundExportFilesWAV");
+                saveFileDialog.Filter += "|" + Sr.GetString("soundExportFilesWAV");
                 saveFileDialog.OverwritePrompt = true;
                 saveFileDialog.RestoreDirectory = true;
 
@@ -1778,8 +1777,8 @@ namespace Evdador.Podium.Controls
                             if (saveFile.Exists && (saveFile.Attributes & System.IO.FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                             {
                                 Evdador.Diagnostics.Trace.WriteLine("User chose a readonly file.", System.Diagnostics.TraceLevel.Info);
-                                string message = Podium.Resources.GetString("SaveFileDialog_ReadOnly_Text");
-                                string caption = Podium.Resources.GetString("SaveFileDialog_ReadOnly_Title");
+                                string message = Sr.GetString("SaveFileDialog_ReadOnly_Text");
+                                string caption = Sr.GetString("SaveFileDialog_ReadOnly_Title");
                                 MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 proceed = false;
                             }
@@ -1813,8 +1812,8 @@ namespace Evdador.Podium.Controls
                         else
                         {
                             Evdador.Diagnostics.Trace.WriteLine("User chose a file that is currently in use.", System.Diagnostics.TraceLevel.Info);
-                            string caption = Podium.Resources.GetString("FileInUseTitle");
-                            string message = Podium.Resources.GetString("FileInUse");
+                            string caption = Sr.GetString("FileInUseTitle");
+                            string message = Sr.GetString("FileInUse");
                             DialogResult result = MessageBox.Show(
                                 this, message, caption, MessageBoxButtons.OKCancel,
                                 MessageBoxIcon.Warning);
@@ -1869,7 +1868,7 @@ namespace Evdador.Podium.Controls
             Thread worker = new Thread(new ParameterizedThreadStart(AddTrackThread));
             worker.IsBackground = true;
 			worker.Start(fileName);
-			string message = Podium.Resources.GetString("ImportingSoundFile");
+			string message = Sr.GetString("ImportingSoundFile");
 			ShowProgressBar(message);
 		}
 		
@@ -2940,7 +2939,7 @@ namespace Evdador.Podium.Controls
             this.zoomOutButton = new Evdador.Podium.Controls.ToolStripZoomOutButton();
             this.volumeTrackBar = new System.Windows.Forms.TrackBar();
             this.countDown = new Evdador.Forms.CountDown();
-            this.minimiseButton = new Evdador.Podium.Controls.GradientTextButton();
+            this.minimiseButton = new Evdador.Forms.GradientTextButton();
             this.soundPanel = new Evdador.Forms.UserControl();
             this.m_soundContainer = new Evdador.Podium.Controls.MixingDeskControl();
             this.titleToolStrip.SuspendLayout();
@@ -3444,7 +3443,7 @@ namespace Evdador.Podium.Controls
         /// m_countingDown and start capture.
         /// </summary>
         private Evdador.Forms.CountDown countDown;
-        private Evdador.Podium.Controls.GradientTextButton minimiseButton;
+        private Evdador.Forms.GradientTextButton minimiseButton;
         /// <summary>
         /// Holds the desk and the countdown, so the countdown can take the desk's place in the same
         /// area while the desk is hidden.

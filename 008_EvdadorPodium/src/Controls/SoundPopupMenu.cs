@@ -41,7 +41,7 @@ namespace Evdador.Podium.Controls
             PopupMenuItem menuItem;
 
             // Get the "sounds" directory.
-            string path = Path.Combine(Application.StartupPath, "sounds");
+            string path = Path.Combine(System.Windows.Forms.Application.StartupPath, "sounds");
 
             // Get the directory.
             DirectoryInfo soundDirectoryInfo = new DirectoryInfo(path);

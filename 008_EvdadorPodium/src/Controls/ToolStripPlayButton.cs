@@ -4,7 +4,6 @@
 using System.Windows.Forms;
 using Evdador.Forms;
 using Evdador.Podium.Controller;
-using Evdador.DirectShow.Graph.Interface;
 
 namespace Evdador.Podium.Controls;
 

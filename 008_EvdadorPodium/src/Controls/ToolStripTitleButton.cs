@@ -4,7 +4,6 @@
  * event is routed by its flags to update methods that copy colours from the shared palette. Before
  * every paint, a three-stop colour blend is rebuilt from the current back colours.
  */
-using Evdador.Forms.Design;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -19,6 +19,7 @@ namespace Evdador.Podium.Controls
   using Evdador.Forms;
   using Evdador.Podium.Controller;
   using Math = System.Math;
+  using UserControl = System.Windows.Forms.UserControl;
 
   public class TrackSegment : UserControl
   {

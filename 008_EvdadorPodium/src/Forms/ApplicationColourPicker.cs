@@ -18,7 +18,6 @@ using System.Text;
 using System.Windows.Forms;
 using Evdador.Drawing;
 using Evdador.Maths;
-using Evdador.Windows.Forms;
 
 namespace Evdador.Podium.Forms
 {

@@ -687,7 +687,7 @@ namespace Evdador.Podium.Forms
                 // Offset so that the border stays consistent at the right. The height offset is so that it doesn't overlap straight corners
                 Rectangle gripRectangle = new Rectangle( ClientRectangle.Width - SizingGripSize.Width - 1, ClientRectangle.Height - SizingGripSize.Height, SizingGripSize.Width, SizingGripSize.Height );
 
-                ControlPaint.DrawSizeGrip( e.Graphics, ApplicationColours.Instance.GetLightColor( this.BackColor ), gripRectangle );	
+                System.Windows.Forms.ControlPaint.DrawSizeGrip( e.Graphics, ApplicationColours.Instance.GetLightColor( this.BackColor ), gripRectangle );	
 			}
 		}
         

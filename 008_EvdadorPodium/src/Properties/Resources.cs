@@ -770,5 +770,45 @@ namespace Evdador.Podium.Properties {
                 return ((byte[])(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        internal static byte[] ZoomInDisabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInDisabled", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        internal static byte[] ZoomInEnabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomInEnabled", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        internal static byte[] ZoomOutDisabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutDisabled", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        internal static byte[] ZoomOutEnabled {
+            get {
+                object obj = ResourceManager.GetObject("ZoomOutEnabled", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
     }
 }

@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Evdador.Forms;
 
-namespace Evdador.Podium.Controls.ToolStrip
+namespace Evdador.Podium.Controls
 {
     /// <summary>
     /// Represents a <see cref="GradientRoundUserControl"/> with a gradient background running from a light

@@ -4,7 +4,7 @@
  */
 using Evdador.Forms;
 
-namespace Evdador.Podium.Controls.ToolStrip
+namespace Evdador.Podium.Controls
 {
     internal class ToolStripTextSmallerButton : ToolStripImageButton
     {

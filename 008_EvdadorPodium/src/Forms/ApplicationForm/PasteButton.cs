@@ -1,14 +1,9 @@
 using Evdador.Drawing;
 using Evdador.Podium.Controller;
-using Evdador.Podium.Model;
 using Evdador.Forms;
-using Evdador.Podium.UIControl;
 using Evdador.Podium;
 using Evdador.Podium.Forms;
 using Evdador.Podium.Forms.ApplicationForm;
-using Evdador.Podium.Controller.UndoRedo;
-using Evdador.Podium.Controller.UndoRedo.PlayList;
-using Evdador.Podium.Forms.AnimationForm;
 
 namespace Evdador.Podium.Forms.ApplicationForm
 {

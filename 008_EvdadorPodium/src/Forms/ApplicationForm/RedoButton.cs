@@ -1,6 +1,5 @@
 namespace Evdador.Podium.Forms.ApplicationForm
 {
-  using Evdador.Exceptions.Controls;
 
   /// <summary>
   /// Summary description for ToolStripRedoButton.

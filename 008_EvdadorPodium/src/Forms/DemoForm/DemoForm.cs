@@ -488,7 +488,7 @@ namespace Evdador.Podium.Forms.DemoForm
         private string GetMarkerDirectoryPath()
         {
             string directory = Application.CommonAppDataPath;
-            directory = Path.Combine(directory, @"..\..\..");
+            directory = Path.Combine(directory, "..", "..", "..");
             return Path.GetFullPath(directory);
         }
 
@@ -507,7 +507,7 @@ namespace Evdador.Podium.Forms.DemoForm
             string directory = Application.CommonAppDataPath;
             // One level above the versioned folder, so the assembly sits in the product folder and
             // is shared by every version.
-            directory = Path.Combine(directory, @"..\Podium.Podcasting.dll");
+            directory = Path.Combine(directory, "..", "Podium.Podcasting.dll");
             return Path.GetFullPath(directory);
         }
         

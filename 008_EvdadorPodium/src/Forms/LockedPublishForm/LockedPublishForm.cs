@@ -17,7 +17,6 @@ using Evdador.Drawing;
 using Evdador.Forms;
 using Evdador.Podium.Config.Interface;
 using Evdador.Podium.Controller;
-using Evdador.Podium.Event;
 
 namespace Evdador.Podium.Forms.LockedPublishForm
 {

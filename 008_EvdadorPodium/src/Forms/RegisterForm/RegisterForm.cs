@@ -15,7 +15,8 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Evdador.Forms;
 using Evdador.Podium.Controls;
-using Evdador.Podium.Podium;
+using GroupBox = System.Windows.Forms.GroupBox;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace Evdador.Podium.Forms.RegisterForm
 {
@@ -389,8 +390,8 @@ namespace Evdador.Podium.Forms.RegisterForm
             this.m_stateTextBox = new System.Windows.Forms.TextBox();
             this.m_cityTextBox = new System.Windows.Forms.TextBox();
             this.m_addressTextBox = new System.Windows.Forms.TextBox();
-            this.m_cancelButton = new Evdador.Podium.Controls.GradientTextButton();
-            this.m_registerButton = new Evdador.Podium.Controls.GradientTextButton();
+            this.m_cancelButton = new Evdador.Forms.GradientTextButton();
+            this.m_registerButton = new Evdador.Forms.GradientTextButton();
             this.m_OtherGroup = new System.Windows.Forms.GroupBox();
             this.m_resellerTextBox = new System.Windows.Forms.TextBox();
             this.m_resellerLabel = new System.Windows.Forms.Label();
@@ -751,7 +752,7 @@ namespace Evdador.Podium.Forms.RegisterForm
                 // Worked out once and cached; later reads return m_configDir unchanged.
                 if (String.IsNullOrEmpty(m_configDir)) {
                     // obtain the user settings folder
-                    string configFileFullPath = Application.CommonAppDataPath;
+                    string configFileFullPath = System.Windows.Forms.Application.CommonAppDataPath;
 
                     // extract fully qualified directory name
                     configFileFullPath = System.IO.Path.GetDirectoryName(configFileFullPath);
@@ -787,7 +788,7 @@ namespace Evdador.Podium.Forms.RegisterForm
                     if (configFileFullPath == null) {
                         // Only reached when GetDirectoryName returned null, for example at a drive
                         // root.
-                        configFileFullPath = Application.StartupPath;
+                        configFileFullPath = System.Windows.Forms.Application.StartupPath;
                     }
 
                     m_configDir = configFileFullPath;
