@@ -85,11 +85,6 @@ namespace Evdador.Podium.Forms.ApplicationForm
 
         #region Constructors
 
-        public ApplicationForm()
-            : this(null)
-        {
-        }
-
         public ApplicationForm(string commandLine)
         {
             m_commandLine = commandLine;
@@ -134,7 +129,7 @@ namespace Evdador.Podium.Forms.ApplicationForm
 
         #endregion
 
-        #region Windows Form Designer generated code
+        #region Components
 
         private void InitializeComponent()
         {
@@ -494,7 +489,7 @@ namespace Evdador.Podium.Forms.ApplicationForm
         private void UpdateToolButtons()
         {
             IGroupBox selected = workSpace.SelectedGroupBox;
-            UndoRedoManagerState undoRedo = new UndoRedoManagerState(ApplicationController.Instance.UndoRedoManager);
+            Evdador.Forms.UndoRedoManager undoRedoManager = ApplicationController.Instance.UndoRedoManager;
 
             SetDisabledText(newButton, null);
             SetDisabledText(openButton, null);
@@ -502,8 +497,8 @@ namespace Evdador.Podium.Forms.ApplicationForm
             SetDisabledText(cutButton, (selected != null && selected.CanCut) ? null : Sr.GetString("cutButtonDisabled"));
             SetDisabledText(copyButton, (selected != null && selected.CanCopy) ? null : Sr.GetString("copyButtonDisabled"));
             SetDisabledText(pasteButton, (selected != null && selected.CanPaste) ? null : Sr.GetString("pasteButtonDisabled"));
-            SetDisabledText(undoButton, undoRedo.CanUndo ? null : Sr.GetString("undoButtonDisabled"));
-            SetDisabledText(redoButton, undoRedo.CanRedo ? null : Sr.GetString("redoButtonDisabled"));
+            SetDisabledText(undoButton, (undoRedoManager.UndoStackSize > 0) ? null : Sr.GetString("undoButtonDisabled"));
+            SetDisabledText(redoButton, (undoRedoManager.RedoStackSize > 0) ? null : Sr.GetString("redoButtonDisabled"));
             SetDisabledText(promoteButton, ApplicationController.Instance.PodcastController.IsPublished() ? null : Sr.GetString("promoteButtonDisabled"));
 
             bool colourOptionsEnabled = String.IsNullOrEmpty(m_disableReason) || m_disableIgnore.Contains("ApplicationForm.colourOptionsButton");
@@ -579,21 +574,6 @@ namespace Evdador.Podium.Forms.ApplicationForm
                 workSpace.SoundGroupBox.Validate()
             };
             return ApplicationController.Instance.PodcastController.ValidatePublish(results);
-        }
-
-        /// <summary>
-        /// What the undo manager can do now.
-        /// </summary>
-        private struct UndoRedoManagerState
-        {
-            public readonly bool CanUndo;
-            public readonly bool CanRedo;
-
-            public UndoRedoManagerState(Evdador.Forms.UndoRedoManager manager)
-            {
-                CanUndo = manager.UndoStackSize > 0;
-                CanRedo = manager.RedoStackSize > 0;
-            }
         }
 
         #endregion
