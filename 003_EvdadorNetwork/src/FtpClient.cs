@@ -371,19 +371,21 @@ namespace Evdador.Network {
 		
 		#region Control methods
 		public virtual void Disconnect() {
-			// QUIT is queued behind any commands already pending; nothing is queued when not
-			// connected.
-			if (Connected) {
+			// QUIT is queued behind any commands already pending, also while the connection is
+			// still being made; nothing is queued when neither connected nor connecting.
+			if (Connected || Connecting) {
 				QueueCommand("QUIT");
 			}
 		} // Disconnect()
 		
 		/// <summary>
 		/// A listing is known to be complete when its data connection closes, so this is where
-		/// IncomingStream is turned into either a sizing step or a finished listing, before the
-		/// base handler runs.
+		/// IncomingStream is turned into either a sizing step or a finished listing, after the
+		/// base handler has closed the data socket: a listener that lists again at once must not
+		/// find the old socket still open when the next PASV reply arrives.
 		/// </summary>
 		public override void DisconnectData(bool planned, string message, FtpClientStateChangeEventArgs e) {
+			base.DisconnectData(planned, message, e);
 			if (m_state == ClientState.Listing) {
 				// Generate list(s).
 				if (m_sizing) {
@@ -392,7 +394,6 @@ namespace Evdador.Network {
 					OnListComplete(e);
 				}
 			}
-			base.DisconnectData(planned, message, e);
 		} // DisconnectData()
 
 		#endregion Control methods

@@ -50,6 +50,7 @@ namespace Evdador.Network
 
         private bool m_waitingForResponse;
         private bool m_forceWait;
+        private bool m_connecting;
 
         // Associated countdown timers with simple text descriptors
         private List<TimeoutCounter> m_timeoutCounters;
@@ -168,6 +169,14 @@ namespace Evdador.Network
         public bool Connected
         {
             get { return (m_controlSocket != null) && (m_controlSocket.Connected); }
+        }
+
+        /// <summary>
+        /// True from Connect until the connection attempt has succeeded or failed.
+        /// </summary>
+        public bool Connecting
+        {
+            get { return m_connecting; }
         }
 
         public MemoryStream IncomingStream
@@ -298,8 +307,12 @@ namespace Evdador.Network
             {
                 try
                 {
-                    m_logStream.Write(data);
-                    m_logStream.Flush();
+                    // Replies, data transfers and timeouts are logged from different threads.
+                    lock (m_logStream)
+                    {
+                        m_logStream.Write(data);
+                        m_logStream.Flush();
+                    }
                 }
                 catch (ObjectDisposedException) { }
             }
@@ -417,10 +430,12 @@ namespace Evdador.Network
                 this.LogDataLine("Attempting to connect to '" + this.m_remoteServer + ":"
                     + this.m_remotePort.ToString() + "'...");
 
+                this.m_connecting = true;
                 this.m_controlSocket.BeginConnect(endPoint, this.m_connectCB, this.m_controlSocket);
             }
             catch (SocketException ex)
             {
+                this.m_connecting = false;
                 this.LogDataLine("SocketException in Connect(IPEndPoint, Boolean)[2]:" + ex.Message);
                 this.OnConnectFailure(new FtpClientConnectEventArgs(false, ex.Message));
             }
@@ -432,6 +447,7 @@ namespace Evdador.Network
             string message = null;
 
             Socket s = (Socket)ar.AsyncState;
+            this.m_connecting = false;
             try
             {
                 s.EndConnect(ar);
@@ -712,19 +728,24 @@ namespace Evdador.Network
         {
             if (this.m_commandQueue != null)
             {
-                if ((this.m_controlSocket == null) || (!this.m_controlSocket.Connected) || (this.m_waitingForResponse))
+                // Decided under the queue's lock, as OnStateChange decides whether to send the next
+                // command: a command queued while the last reply is handled must not be left behind.
+                lock (this.m_commandQueue)
                 {
-                    this.m_commandQueue.Enqueue(command);
-                }
-                else
-                {
-                    if (this.m_commandQueue.Count > 0)
+                    if ((this.m_controlSocket == null) || (!this.m_controlSocket.Connected) || (this.m_waitingForResponse))
                     {
                         this.m_commandQueue.Enqueue(command);
                     }
                     else
                     {
-                        this.SendCommand(command);
+                        if (this.m_commandQueue.Count > 0)
+                        {
+                            this.m_commandQueue.Enqueue(command);
+                        }
+                        else
+                        {
+                            this.SendCommand(command);
+                        }
                     }
                 }
             }
@@ -892,21 +913,25 @@ namespace Evdador.Network
                 {
                     int n = dataTransfer.Socket.EndSend(ar);
 
+                    // Reported before the data socket closes, so the last progress comes before
+                    // the server's reply that ends the transfer.
+                    if (this.DataSent != null)
+                        this.DataSent(this, new FtpClientDataSentEventArgs(dataTransfer.Offset + n, dataTransfer.BufferSize));
+
                     if (dataTransfer.Offset + n < dataTransfer.BufferSize)
                     {
                         this.SendData(dataTransfer.Buffer, dataTransfer.Offset + n);
                     }
                     else
                     {
-                        this.DisconnectData(true, "Tranfer complete", null);
-
                         // Need a timeout in the event there's no response from the server over the
-                        // control socket, which signifies the end of the transfer operation.
+                        // control socket, which signifies the end of the transfer operation. It
+                        // starts before the data socket closes, since closing it is what makes the
+                        // server reply.
                         this.StartSendResponseTimeout();
-                    }
 
-                    if (this.DataSent != null)
-                        this.DataSent(this, new FtpClientDataSentEventArgs(dataTransfer.Offset + n, dataTransfer.BufferSize));
+                        this.DisconnectData(true, "Tranfer complete", null);
+                    }
                 }
             }
             catch (SocketException ex)
@@ -959,7 +984,9 @@ namespace Evdador.Network
                         if (bytesRead > 0)
                         {
                             fsm.FillByteBucket(fsm.Buffer, bytesRead);
-                            fsm.ParseByteBucket();
+                            // One read can hold several replies (e.g. 125 and 226 of a short
+                            // listing); each call parses one, so parse until none is complete.
+                            while (fsm.ParseByteBucket()) { }
 
                             this.Receive();
                         }
@@ -1062,7 +1089,8 @@ namespace Evdador.Network
         {
             if (this.m_commandQueue != null)
             {
-                this.m_commandQueue.Clear();
+                lock (this.m_commandQueue)
+                    this.m_commandQueue.Clear();
             }
         }
 
@@ -1124,11 +1152,14 @@ namespace Evdador.Network
                     if (this.StateChange != null)
                         this.StateChange(this, e);
 
-                    this.m_waitingForResponse = this.m_forceWait;
-                    if (m_forceWait) m_forceWait = false;
+                    lock (this.m_commandQueue)
+                    {
+                        this.m_waitingForResponse = this.m_forceWait;
+                        if (m_forceWait) m_forceWait = false;
 
-                    if (!this.m_waitingForResponse)
-                        this.SendNextQueuedCommand();
+                        if (!this.m_waitingForResponse)
+                            this.SendNextQueuedCommand();
+                    }
                 }
             }
             catch (Exception ex)

@@ -9,7 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
-using FtpListParser;
+using static Evdador.Network.FtpListParser;
 
 namespace Evdador.Network
 {

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using Evdador.Diagnostics;
 using Evdador.Configuration;
 using Evdador.Network;
-using Evdador.Network.FtpListParser;
+using static Evdador.Network.FtpListParser;
 using Evdador.Xml;
 using Evdador.Xml.Rss;
 using Trace = Evdador.Diagnostics.Trace;
@@ -377,7 +377,7 @@ namespace Evdador.Podium.Config.Interface
 			}
 			else if (string.IsNullOrEmpty(m_localConfigurationFolderPath) && File.Exists(ConfigurationFilename))
 			{
-				m_localConfigurationFolderPath = Application.StartupPath;
+				m_localConfigurationFolderPath = System.Windows.Forms.Application.StartupPath;
 			}
 			return m_localConfigurationFolderPath;
 		}
@@ -439,7 +439,7 @@ namespace Evdador.Podium.Config.Interface
 
 		private string GetCommonConfigDir()
 		{
-			String commonDir = Application.CommonAppDataPath;
+			String commonDir = System.Windows.Forms.Application.CommonAppDataPath;
 			commonDir = Path.GetDirectoryName(commonDir);
 			if (commonDir != null)
 			{
@@ -460,7 +460,7 @@ namespace Evdador.Podium.Config.Interface
 			}
 			if (commonDir == null)
 			{
-				commonDir = Application.StartupPath;
+				commonDir = System.Windows.Forms.Application.StartupPath;
 			}
 			return commonDir;
 		}
@@ -969,6 +969,7 @@ namespace Evdador.Podium.Config.Interface
 				}
 				else
 				{
+					string previousFolder = RemoteConfigurationDir;
 					RemoteConfigurationDir = folderPath;
 					bool proceed = true;
 					if (File.Exists(GetConfigFileName(folderPath)))
@@ -980,6 +981,7 @@ namespace Evdador.Podium.Config.Interface
 							proceed = false;
 							m_appConfig.RemoteConfigDirectory = folderPath;
 							SaveApplicationConfiguration();
+							return true;
 						}
 						else if (result == DialogResult.Yes)
 						{
@@ -988,6 +990,7 @@ namespace Evdador.Podium.Config.Interface
 						else if (result == DialogResult.Cancel)
 						{
 							proceed = false;
+							RemoteConfigurationDir = previousFolder;
 						}
 					}
 					else
@@ -1151,7 +1154,7 @@ namespace Evdador.Podium.Config.Interface
 					IPAddress addressToConnect = IPAddress.Parse(FtpAddress);
 					m_ftpConnection.Client.Connect(addressToConnect, Port);
 				}
-				catch (FormatException)
+				catch (System.FormatException)
 				{
 					m_ftpConnection.Client.Connect(FtpAddress, Port);
 				}
@@ -1529,7 +1532,7 @@ namespace Evdador.Podium.Config.Interface
 					IPAddress addressToConnect = IPAddress.Parse(ftpAddress);
 					m_testClient.Connect(addressToConnect, port);
 				}
-				catch (FormatException)
+				catch (System.FormatException)
 				{
 					m_testClient.Connect(ftpAddress, port);
 				}
@@ -1860,7 +1863,7 @@ namespace Evdador.Podium.Config.Interface
 				{
 					throw new NullReferenceException("ftpClient");
 				}
-				if ((e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Success)
+				if ((e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Created)
 						&& (e.OpCode == 257))
 				{
 					m_parent.ReportResult(true, null, CallBackFunctionType.TestMakeDirectory, ftpClient);

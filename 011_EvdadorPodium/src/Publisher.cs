@@ -216,7 +216,7 @@ namespace Evdador.Podium
 				{
 					if (e.Succeeded)
 					{
-						if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Current)
+						if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.WorkingDirectory)
 						{
 							if (m_subState == SubState.Checking)
 							{
@@ -242,7 +242,7 @@ namespace Evdador.Podium
 								}
 							}
 						}
-						else if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Changed)
+						else if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Created)
 						{
 							PublishData.FileUploadDirectoryMap fudm = m_data.UploadList[m_currentUpload];
 							if (DirectoryNamesMatch(e.DirectoryName, fudm.DestinationDirectory))
@@ -268,7 +268,7 @@ namespace Evdador.Podium
 					}
 					else
 					{
-						if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.Current)
+						if (e.Status == FtpClientDirectoryEventArgs.DirectoryStatus.WorkingDirectory)
 						{
 							if (m_subState == SubState.Checking)
 							{
@@ -409,7 +409,7 @@ namespace Evdador.Podium
 			{
 				switch ((FtpServerResponses)e.OpCode)
 				{
-					case FtpServerResponses.LOGGED_IN:
+					case FtpServerResponses.LoggedIn:
 						// While retrying, the logged-in reply belongs to a reconnect, and
 						// restarting the upload there would reset progress.
 						if (!m_ftpClient.Retrying)
@@ -420,7 +420,7 @@ namespace Evdador.Podium
 								m_ftpClient.List(m_podcastCheckPath);
 						}
 						break;
-					case FtpServerResponses.LOGIN_FAILED:
+					case FtpServerResponses.LoginFailed:
 						if (m_state == State.Publishing)
 							OnPublishComplete(false, "Login failed: " + e.Response);
 						else if (m_state == State.Validating)
