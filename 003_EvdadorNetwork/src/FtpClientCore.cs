@@ -501,7 +501,7 @@ namespace Evdador.Network
                     {
                         try
                         {
-                            string remote = m_controlSocket.RemoteEndPoint.ToString();
+                            string remote = Convert.ToString(m_controlSocket.RemoteEndPoint);
                             m_controlSocket.Shutdown(SocketShutdown.Both);
                             m_controlSocket.Close();
                             m_controlSocket = null;
@@ -545,7 +545,7 @@ namespace Evdador.Network
                     {
                         try
                         {
-                            string remote = m_dataSocket.RemoteEndPoint.ToString();
+                            string remote = Convert.ToString(m_dataSocket.RemoteEndPoint);
                             m_dataSocket.Shutdown(SocketShutdown.Both);
                             m_dataSocket.Close();
                             m_dataSocket = null;

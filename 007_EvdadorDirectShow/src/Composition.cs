@@ -496,11 +496,10 @@ namespace Evdador.DirectShow
                 {
                     if (pTrackData != null)
                     {
-                        // The track volume is the composition's master volume times the caller's
-                        // percentage, rounded. Example: MasterVolume 80 and masterVolume 50 give
-                        // 0.8 × 50 = 40. DoExport passes 100, so an export uses MasterVolume
-                        // unchanged.
-                        int volume = (int)Math.Round(((double)pCompositionData.MasterVolume / 100.0) * masterVolume);
+                        // The composition's master volume is already in each track's envelope
+                        // (AudioTrack.ApplyVolume), as playback hears it; only the caller's
+                        // percentage is added here. DoExport passes 100.
+                        int volume = masterVolume;
                         List<AudioTrackData> pAudioTrackDataSubList = pTrackData.CreatePlayList(pStop, volume, bApplyVolumeEnvelope);
 
                         if (pAudioTrackDataSubList != null)
@@ -704,8 +703,7 @@ namespace Evdador.DirectShow
         {
             // Nothing plays unless the data reports HasTracks. Every track starts at offset 0 with
             // its volume envelope applied. masterVolume goes straight to each track's
-            // CreatePlayList; CreatePlayList in this class first scales it by the composition's
-            // MasterVolume.
+            // CreatePlayList, as it does in CreatePlayList in this class.
             if (pData != null && pData.TrackDataList != null && pData.HasTracks == true)
             {
                 List<AudioTrackData> pAudioTrackDataList = new List<AudioTrackData>();

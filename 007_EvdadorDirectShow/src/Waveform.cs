@@ -427,6 +427,66 @@ namespace Evdador.DirectShow
             OutsideDragStarted(e);
         }
         /// <summary>
+        /// Draws the waveform from the highlight paths (in their own colours while highlights
+        /// show), then the selection or the cue point, then the playback position.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Timeline pTimeline = GetCurrentTimeline();
+            if (pTimeline == null || !pTimeline.HasTracks || TotalDuration <= 0)
+                return;
+
+            if (m_bRebuildWaveformPath || pTimeline.RebuildWaveformPath)
+            {
+                pTimeline.RebuildWaveformPath = true;
+                RebuildWaveformPath();
+            }
+
+            bool highlights = pTimeline.PaintHighlights;
+            PaintPaths(e.Graphics, RMSHighlightPaths, highlights ? Color.Empty : m_RMSWaveformColour);
+            PaintPaths(e.Graphics, HighlightPaths, highlights ? Color.Empty : m_WaveformColour);
+
+            if (m_PaintDatumLine)
+            {
+                using (Pen datumPen = new Pen(m_DatumLineColour, 1.0f))
+                    e.Graphics.DrawLine(datumPen, 0, Height / 2, Width, Height / 2);
+            }
+
+            long start = 0, end = 0;
+            GetSelection(ref start, ref end);
+            float startPixel = (float)((double)Width * start / TotalDuration);
+            if (end > start)
+            {
+                using (SolidBrush brush = new SolidBrush(m_SelectionColour))
+                    e.Graphics.FillRectangle(brush, startPixel, 0, (float)((double)Width * end / TotalDuration) - startPixel, Height);
+            }
+            else
+            {
+                using (Pen cuePen = new Pen(m_CuePointColour, 2.0f))
+                    e.Graphics.DrawLine(cuePen, startPixel, 0, startPixel, Height);
+            }
+
+            PlaybackProgress pTimeInfo = m_pPlaybackTimeInfo;
+            if (m_bPaintPlaybackIndicator && pTimeInfo != null)
+            {
+                float playPixel = (float)((double)Width * pTimeInfo.CurrentTime / TotalDuration);
+                using (Pen playPen = new Pen(m_PlaybackIndicatorColour, 2.0f))
+                    e.Graphics.DrawLine(playPen, playPixel, 0, playPixel, Height);
+            }
+        }
+
+        private static void PaintPaths(Graphics graphics, List<HighlightPath> paths, Color colour)
+        {
+            if (paths == null)
+                return;
+            foreach (HighlightPath path in paths)
+            {
+                using (Pen pen = new Pen(colour.IsEmpty ? path.Color : colour, 1.0f))
+                    graphics.DrawPath(pen, path.Path);
+            }
+        }
+        /// <summary>
         /// Rescales the existing paths from their stored size to the new size without rebuilding
         /// them. Passing false twice also clears the timeline's GetNewSamples and
         /// RebuildWaveformPath flags.
