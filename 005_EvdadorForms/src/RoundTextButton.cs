@@ -68,6 +68,9 @@ namespace Evdador.Forms
         {
             if( graphics == null )
                 throw new ArgumentNullException();
+            // A button taken off its panel can still be asked to paint; it has no parent to show.
+            if( this.Parent == null )
+                return;
 
             // This method, in conjunction with the OnPaintBackground method, will paint the
             // parent control onto the graphics surface. This will give the appearance, in the

@@ -253,7 +253,8 @@ static class Program
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
         Trace.WriteLine(e.Exception, TraceLevel.Error);
 
-        Forms.ApplicationForm.ApplicationForm applicationForm = m_mainForm as Forms.ApplicationForm.ApplicationForm;
+        // The main window is shown from the trial window, so it is found among the open forms.
+        Forms.ApplicationForm.ApplicationForm applicationForm = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<Forms.ApplicationForm.ApplicationForm>(System.Windows.Forms.Application.OpenForms));
         if (applicationForm != null)
         {
             // Application forms are closed through ForceClose, and any other form through a plain

@@ -552,14 +552,15 @@ namespace Evdador.Podium.Controls
 					if(PaintLine == true)
 					{
 						int charIndex = this.GetFirstCharIndexFromLine(lineToPaint);
-						Point position = this.GetPositionFromCharIndex(charIndex);
+						// A missing line has no position (Mono throws where .NET gives Point.Empty).
+						Point position = (charIndex < 0) ? Point.Empty : this.GetPositionFromCharIndex(charIndex);
 
 						// A missing line (-1) or one at the very end puts the marker one font
 						// height below the last visible line.
 						if((charIndex < 0) || (charIndex == this.Text.Length))
 						{
 							charIndex = this.GetFirstCharIndexFromLine(GetLastLine());
-							position = this.GetPositionFromCharIndex(charIndex);
+							position = (charIndex < 0) ? Point.Empty : this.GetPositionFromCharIndex(charIndex);
 							position.Y += this.FontHeightInprecise;
 						}
 
