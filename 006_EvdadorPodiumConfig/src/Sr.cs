@@ -64,12 +64,6 @@ namespace Evdador.Podium.Config
             get { return null; }
         }
 
-        public static object GetObject(string name)
-        {
-            Sr sys = Instance;
-            return (sys == null) ? (null) : sys.m_resources.GetObject(name, Culture);
-        }
-
         public static string GetString(string name)
         {
             Sr sys = Instance;

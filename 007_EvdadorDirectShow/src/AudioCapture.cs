@@ -44,8 +44,6 @@ namespace Evdador.DirectShow
         /// </summary>
         public void StreamToFile(string pFilePath, string pDeviceName, FileType format)
         {
-            if (pFilePath == null)
-                throw new ArgumentNullException("pFilePath");
             if (State != AudioCaptureState.Ready)
                 throw new AudioCaptureException("A recording is already running");
             if (format != FileType.Wav && format != FileType.Mp3 && format != FileType.OggFlac)
@@ -56,7 +54,7 @@ namespace Evdador.DirectShow
             m_device = new CaptureDevice();
             m_destPath = pFilePath;
             m_format = format;
-            m_wavPath = format == FileType.Wav ? pFilePath : Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            m_wavPath = format == FileType.Wav ? pFilePath : ConvertedFileManager.GetUniqueTempSoundFilename(FileType.Wav);
             m_writer = new WaveFileWriter(m_wavPath, new WaveFormat(m_device.SampleRate, m_device.BitsPerSample, m_device.Channels));
             m_device.DataAvailable += new Action<byte[], int>(OnData);
             lock (m_lock) { m_state = AudioCaptureState.Streaming; }

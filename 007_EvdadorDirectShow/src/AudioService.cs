@@ -79,7 +79,7 @@ namespace Evdador.DirectShow
                 }
                 else
                 {
-                    string tempWav = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+                    string tempWav = ConvertedFileManager.GetUniqueTempSoundFilename(FileType.Wav);
                     try
                     {
                         mixer.WriteWav(tempWav);

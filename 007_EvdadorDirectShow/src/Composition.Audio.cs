@@ -1,7 +1,6 @@
 /*
  * The parts of Composition its undo records and MP3 export call.
  */
-using System;
 using System.Collections.Generic;
 
 namespace Evdador.DirectShow

@@ -7,7 +7,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 using NAudio.Wave;
 
@@ -85,10 +84,6 @@ namespace Evdador.DirectShow
         public int SampleRate { get { return ResamplingReader.MixRate; } }
         int AudioDevices.ISampleSource.Channels { get { return Channels; } }
 
-        /// <summary>
-        /// Frames delivered since the start.
-        /// </summary>
-        public long Position { get { return m_position; } }
         public long StartFrame { get { return m_startFrame; } }
         public long StopFrame { get { return m_stopFrame; } }
 

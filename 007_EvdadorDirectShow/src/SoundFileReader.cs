@@ -6,7 +6,6 @@
  * works in, from any frame of the file.
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -142,7 +141,7 @@ namespace Evdador.DirectShow
 
             public FlacReader(string path)
             {
-                m_tempWav = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+                m_tempWav = ConvertedFileManager.GetUniqueTempSoundFilename(FileType.Wav);
                 bool ogg = false;
                 using (FileStream fs = File.OpenRead(path)) { ogg = fs.ReadByte() == 'O'; }
                 ExternalEncoder.Run(ExternalEncoder.Flac, (ogg ? "--ogg " : "") + "-d -s -f -o " + ExternalEncoder.Quote(m_tempWav) + " " + ExternalEncoder.Quote(path));

@@ -51,9 +51,6 @@ namespace Evdador.DirectShow
             m_pTimelineData = pTimelineData;
         }
 
-        public int TrackIndex { get { return m_trackIndex; } }
-        public TimelineData TimelineData { get { return m_pTimelineData; } }
-
         /// <summary>
         /// Replaces the first timeline of the track with a copy of the stored one.
         /// </summary>
@@ -79,8 +76,6 @@ namespace Evdador.DirectShow
         {
             m_trackIndex = trackIndex;
         }
-
-        public int TrackIndex { get { return m_trackIndex; } }
 
         /// <summary>
         /// Removes the added track.
@@ -111,9 +106,6 @@ namespace Evdador.DirectShow
             m_pTrackData = pTrackData;
         }
 
-        public int TrackIndex { get { return m_trackIndex; } }
-        public TrackData TrackData { get { return m_pTrackData; } }
-
         /// <summary>
         /// Puts a copy of the deleted track back at its place.
         /// </summary>
@@ -138,9 +130,6 @@ namespace Evdador.DirectShow
             m_trackIndex = trackIndex;
             m_volume = volume;
         }
-
-        public int TrackIndex { get { return m_trackIndex; } }
-        public int Volume { get { return m_volume; } }
 
         /// <summary>
         /// Sets the track volume back, also as the last volume, so the restored level is not

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Evdador.DirectShow;
@@ -8,8 +9,13 @@ using static Podium.Tests.Audio.AudioTestSounds;
 
 namespace Podium.Tests.Audio
 {
-    public class AudioEngineTests
+    public class AudioEngineTests : IDisposable
     {
+        public void Dispose()
+        {
+            DeleteTempFiles();
+        }
+
         /// <summary>A composition with one track per file, each file added at time 0.</summary>
         static Composition Compose(params string[] files)
         {
@@ -179,6 +185,8 @@ namespace Podium.Tests.Audio
                 float[] mix = ExportWav(desk.Edited, out rate);
                 Assert.InRange(Peak(mix, rate, 0.05, 0.55), 0.39, 0.41);
                 Assert.InRange(Peak(mix, rate, 0.65, 0.85), 0.0, 0.001);
+                // The program records into a file of its own in the temporary folder.
+                File.Delete(desk.Edited.GetTrackData(0).TimelineDataList[0].Tracks[0].GetFilePath());
             }
             finally
             {

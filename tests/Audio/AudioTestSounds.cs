@@ -11,9 +11,21 @@ namespace Podium.Tests.Audio
     {
         public const long OneSecond = 10000000;
 
+        static readonly List<string> s_tempPaths = new List<string>();
+
         public static string TempPath(string extension)
         {
-            return Path.Combine(Path.GetTempPath(), "audiotest" + Guid.NewGuid().ToString("N") + extension);
+            string path = Path.Combine(Path.GetTempPath(), "audiotest" + Guid.NewGuid().ToString("N") + extension);
+            s_tempPaths.Add(path);
+            return path;
+        }
+
+        /// <summary>Deletes the files made at the paths TempPath gave.</summary>
+        public static void DeleteTempFiles()
+        {
+            foreach (string path in s_tempPaths)
+                File.Delete(path);
+            s_tempPaths.Clear();
         }
 
         /// <summary>Writes a 16-bit sine WAV made of (seconds, amplitude) parts at one frequency.</summary>

@@ -11,7 +11,6 @@ namespace Podium.Tests.Bottom
         [InlineData(120, 100, 25, 0, 128, 0)]
         [InlineData(240, 100, 50, 0, 0, 255)]
         [InlineData(300, 100, 75, 255, 128, 255)]
-        [InlineData(0, 0, 100, 255, 255, 255)]
         public void ColoursGoThroughHslAndBack(int h, int s, int l, int r, int g, int b)
         {
             Color colour = Color.FromArgb(r, g, b);

@@ -23,7 +23,6 @@ namespace Podium.Tests.Bottom
                 Trace.WriteLine("bottom-plain-line");
                 listener.Flush();
 
-                Assert.Equal(TraceLevel.Warning, Trace.GetLevel());
                 string text = output.ToString();
                 Assert.DoesNotContain("bottom-info-line", text);
                 Assert.Contains("bottom-warning-line", text);

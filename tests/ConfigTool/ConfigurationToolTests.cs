@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Evdador.Podium.Config;
 using Evdador.Podium.Config.Interface;
 using Microsoft.Win32;
-using Podium.Tests.Network;
 using Xunit;
 
 namespace Podium.Tests.ConfigTool
@@ -37,7 +36,7 @@ namespace Podium.Tests.ConfigTool
             m_savedConfig = File.Exists(m_configFile) ? File.ReadAllBytes(m_configFile) : null;
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(FolderList))
             {
-                m_savedFolderList = key == null ? new object[0]
+                m_savedFolderList = key == null ? null
                     : key.GetValueNames().OrderBy(n => n).Select(n => key.GetValue(n)).ToArray();
             }
             m_otherFolder = Path.Combine(Path.GetTempPath(), "podium-settings-" + Guid.NewGuid().ToString("N"));
@@ -53,10 +52,13 @@ namespace Podium.Tests.ConfigTool
             else if (File.Exists(m_configFile))
                 File.Delete(m_configFile);
             Registry.LocalMachine.DeleteSubKeyTree(FolderList, false);
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FolderList))
+            if (m_savedFolderList != null)
             {
-                for (int i = 0; i < m_savedFolderList.Length; i++)
-                    key.SetValue("File " + i, m_savedFolderList[i]);
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FolderList))
+                {
+                    for (int i = 0; i < m_savedFolderList.Length; i++)
+                        key.SetValue("File " + i, m_savedFolderList[i]);
+                }
             }
             Directory.Delete(m_otherFolder, true);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using Evdador.Network.FTPFolderBrowser;
 using Evdador.Podium.Config.Interface;

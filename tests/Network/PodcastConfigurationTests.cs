@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,7 +22,7 @@ namespace Podium.Tests.Network
         private readonly PodcastConfiguration m_config;
         private readonly string m_configFile;
         private readonly byte[] m_savedConfig;
-        private readonly Dictionary<string, object> m_savedFolderList = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> m_savedFolderList;
 
         private const string FolderList = @"SOFTWARE\Evdador\Podium\Configuration\MRU";
 
@@ -36,21 +35,20 @@ namespace Podium.Tests.Network
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(FolderList))
             {
                 if (key != null)
-                {
-                    foreach (string name in key.GetValueNames())
-                        m_savedFolderList[name] = key.GetValue(name);
-                }
+                    m_savedFolderList = key.GetValueNames().ToDictionary(name => name, name => key.GetValue(name));
             }
         }
 
         public void Dispose()
         {
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FolderList))
+            Registry.LocalMachine.DeleteSubKeyTree(FolderList, false);
+            if (m_savedFolderList != null)
             {
-                foreach (string name in key.GetValueNames())
-                    key.DeleteValue(name);
-                foreach (KeyValuePair<string, object> value in m_savedFolderList)
-                    key.SetValue(value.Key, value.Value);
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FolderList))
+                {
+                    foreach (KeyValuePair<string, object> value in m_savedFolderList)
+                        key.SetValue(value.Key, value.Value);
+                }
             }
             if (m_savedConfig != null)
                 File.WriteAllBytes(m_configFile, m_savedConfig);

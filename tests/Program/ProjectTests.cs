@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Evdador.Podium.Controller;
 using Evdador.Podium.Data;
@@ -21,7 +22,7 @@ namespace Podium.Tests.Program
 
         public ProjectTests()
         {
-            m_folder = Path.Combine(Path.GetTempPath(), "PodiumProgramTests", Guid.NewGuid().ToString("N"));
+            m_folder = Path.Combine(Path.GetTempPath(), "PodiumProgramTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_folder);
         }
 
@@ -33,6 +34,27 @@ namespace Podium.Tests.Program
         private static ApplicationController Controller
         {
             get { return ApplicationController.Instance; }
+        }
+
+        /// <summary>
+        /// The path of the open project as the controller keeps it; null before it is saved.
+        /// </summary>
+        private static string FilePath
+        {
+            get { return (string)ControllerField("m_filePath"); }
+        }
+
+        /// <summary>
+        /// Whether the controller counts the project as changed since it was made, opened or saved.
+        /// </summary>
+        private static bool Modified
+        {
+            get { return (bool)ControllerField("m_modified"); }
+        }
+
+        private static object ControllerField(string name)
+        {
+            return typeof(ApplicationController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Controller);
         }
 
         [Fact]
@@ -66,8 +88,8 @@ namespace Podium.Tests.Program
             Assert.Equal("The second one", podcast.Episodes[1].Description);
             Assert.Equal(new[] { "Intro", "Interview" }, ChapterNames(podcast.Episodes[1]));
             Assert.Equal(1, Controller.EpisodeController.CurrentIndex);
-            Assert.Equal(path, Controller.FilePath);
-            Assert.False(Controller.Modified);
+            Assert.Equal(path, FilePath);
+            Assert.False(Modified);
         }
 
         [Fact]
@@ -94,7 +116,7 @@ namespace Podium.Tests.Program
             Assert.Single(errors);
             Assert.Equal("Kept", Controller.PodcastController.Title);
             Assert.Equal(1, Controller.EpisodeController.Count);
-            Assert.Null(Controller.FilePath);
+            Assert.Null(FilePath);
         }
 
         [Fact]
@@ -102,7 +124,7 @@ namespace Podium.Tests.Program
         {
             Controller.New();
             DropImage("Sunrise");
-            Assert.True(Controller.Modified);
+            Assert.True(Modified);
 
             bool carryOn;
             using (MessageBoxAnswer answer = new MessageBoxAnswer(DialogResult.Cancel))
@@ -112,8 +134,8 @@ namespace Podium.Tests.Program
             }
 
             Assert.False(carryOn);
-            Assert.True(Controller.Modified);
-            Assert.Null(Controller.FilePath);
+            Assert.True(Modified);
+            Assert.Null(FilePath);
             Assert.Equal(2, Controller.EpisodeController.Count);
             Assert.Equal("Sunrise", Controller.EpisodeController.GetTitle(1));
             Assert.Empty(Directory.GetFiles(m_folder, "*.pcpjx"));

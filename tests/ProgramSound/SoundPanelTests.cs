@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -13,8 +14,13 @@ namespace Podium.Tests.ProgramSound
     /// master volume, export and the waveform.
     /// </summary>
     [Collection("Program")]
-    public class SoundPanelTests
+    public class SoundPanelTests : IDisposable
     {
+        public void Dispose()
+        {
+            DeleteTempFiles();
+        }
+
         [Fact]
         public void AnExportedChapterHasTheMasterVolumeThePanelPlaysAt()
         {

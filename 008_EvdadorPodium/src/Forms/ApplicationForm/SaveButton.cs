@@ -2,8 +2,6 @@
  * Toolbar button that picks one of two embedded resources whenever the base class asks for its
  * enabled or disabled appearance.
  */
-using System.Windows.Forms;
-
 namespace Evdador.Podium.Forms.ApplicationForm
 {
     internal class SaveButton : ToolStripButton
