@@ -22,6 +22,14 @@ namespace Podium.Tests.ProgramJobs
     {
         private static readonly Lazy<MainWindowOutcome> s_outcome = new Lazy<MainWindowOutcome>(RunJobs);
 
+        /// <summary>
+        /// What the jobs in the main window gave; the jobs run on the first call.
+        /// </summary>
+        internal static MainWindowOutcome Outcome
+        {
+            get { return s_outcome.Value; }
+        }
+
         [Fact]
         public void PastingAChapterWithAnActorLineShowsNoError()
         {
@@ -67,7 +75,7 @@ namespace Podium.Tests.ProgramJobs
     }
 
     [Serializable]
-    public class MainWindowOutcome
+    public partial class MainWindowOutcome
     {
         public int ScriptLines;
         public int Chapters;
@@ -79,11 +87,12 @@ namespace Podium.Tests.ProgramJobs
     }
 
     /// <summary>
-    /// Opens the main window in its domain and does one job in it.
+    /// Opens the main window in its domain and does the jobs in it, in order; the other files of
+    /// this class add their jobs through the partial methods.
     /// </summary>
-    public class MainWindowRunner : MarshalByRefObject
+    public partial class MainWindowRunner : MarshalByRefObject
     {
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+        internal const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
         public MainWindowOutcome Run()
         {
@@ -94,9 +103,18 @@ namespace Podium.Tests.ProgramJobs
 
             PasteChapterWithActorLine(form, outcome);
             RehearseScript(form, outcome);
+            RunPanelJobs(form, outcome);
+            RunSoundJobs(form, outcome);
+            RunWindowJobs(ref form, outcome);
+            RunPublishJobs(form, outcome);
             RaiseUnhandledError(form, outcome);
             return outcome;
         }
+
+        partial void RunPanelJobs(ApplicationForm form, MainWindowOutcome outcome);
+        partial void RunSoundJobs(ApplicationForm form, MainWindowOutcome outcome);
+        partial void RunWindowJobs(ref ApplicationForm form, MainWindowOutcome outcome);
+        partial void RunPublishJobs(ApplicationForm form, MainWindowOutcome outcome);
 
         /// <summary>
         /// Types a script, splits it at the caret with a line for the second actor, then copies the
@@ -180,7 +198,7 @@ namespace Podium.Tests.ProgramJobs
             }
         }
 
-        private static void Pump()
+        internal static void Pump()
         {
             for (int i = 0; i < 20; i++)
             {
