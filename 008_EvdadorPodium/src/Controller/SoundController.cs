@@ -936,6 +936,8 @@ namespace Evdador.Podium.Controller
                         episode.SoundEnclosureURL = webAddress + podcastFileName;
                         episode.PodcastFilename = podcastFileName;
                         episode.Mp3SavePath = fileName;
+                        // Tagged before its length is taken, so the enclosure length is the uploaded file's.
+                        ApplicationController.Instance.EpisodeController.AddID3TagsToMp3();
                         // The enclosure length is recorded only when the file is present on disk.
                         FileInfo fileInfo = new FileInfo(fileName);
 
