@@ -299,13 +299,14 @@ namespace Evdador.Podium.Forms.ApplicationForm
 
             if (PublishInProgress)
             {
-                // Cancel stops the publish; the window closes once it has stopped.
+                // Cancel stops the publish; the window closes once it has stopped. The stop runs after
+                // this closing ends, so that its Close asks to save like any other.
                 DialogResult result = MessageBox.Show(this, Sr.GetString("ApplicationForm_CloseDuringProgress_Text"),
                     Sr.GetString("ApplicationForm_CloseDuringProgress_Title"), MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
                 e.Cancel = true;
                 if (result == DialogResult.Cancel)
                 {
-                    new StoppingPublish(this);
+                    BeginInvoke(new MethodInvoker(delegate { new StoppingPublish(this); }));
                 }
                 return;
             }
