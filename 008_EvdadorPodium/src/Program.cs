@@ -363,4 +363,21 @@ static class Program
 
         Trace.WriteLine(" -- Done: current culture initialised -- ", TraceLevel.Info);
     }
+
+    /// <summary>
+    /// Opens a web or mail address with the desktop's handler. Mono on Linux no longer hands
+    /// addresses to the desktop, so there its opener, xdg-open, gets them; quotes and backslashes,
+    /// which Mono's argument parsing would take, go as %22 and %5C.
+    /// </summary>
+    internal static void OpenAddress(string address)
+    {
+        if (Type.GetType("Mono.Runtime") == null)
+        {
+            Process.Start(address);
+        }
+        else
+        {
+            Process.Start("xdg-open", "\"" + address.Replace("\\", "%5C").Replace("\"", "%22") + "\"");
+        }
+    }
 }

@@ -283,14 +283,14 @@ namespace Evdador.Podium.Forms.DemoForm
         /// </summary>
         private void emailLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            System.Diagnostics.Process.Start("mailto:" + emailLinkLabel.Text);             
+            Program.OpenAddress("mailto:" + emailLinkLabel.Text);
         }
 
         private void webLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            // The label text goes to the shell, which opens it with the default handler for that
+            // The label text goes to the desktop, which opens it with the default handler for that
             // kind of path or URL.
-            System.Diagnostics.Process.Start(webLinkLabel.Text);             
+            Program.OpenAddress(webLinkLabel.Text);
         }
 
         /// <summary>

@@ -141,8 +141,8 @@ namespace Evdador.Podium.Forms.PromoteForm
 
             string body = string.Format(Sr.GetString(emailBody), description, url);
 
-            // The shell opens the default mail handler with a draft that has no recipient.
-            Process.Start("mailto:?subject=" + title + "&IsBodyHtml=true&body=" + body);
+            // The desktop opens the default mail handler with a draft that has no recipient.
+            Program.OpenAddress("mailto:?subject=" + title + "&IsBodyHtml=true&body=" + body);
 
         }
 
