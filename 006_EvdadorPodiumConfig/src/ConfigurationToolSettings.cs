@@ -28,11 +28,6 @@ namespace Evdador.Podium.Config
         /// never written to the configuration before a load.
         /// </summary>
         private bool m_bSettingsLoaded;
-        /// <summary>
-        /// Index to fall back to when ChangeSavedFolder refuses a folder; it starts at 0 and is
-        /// updated only after a list selection, not after browsing.
-        /// </summary>
-        private int m_previousConfigurationDirectoryIndex;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.ComboBox m_ComboBoxConfigurationFileDirectory;
@@ -51,7 +46,7 @@ namespace Evdador.Podium.Config
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label m_passwordMatchLabel;
         /// <summary>
-        /// Re-entry guard, because DirectoryChanged may set SelectedIndex itself, which raises
+        /// Re-entry guard, because DirectoryChanged may set the combo's text itself, which raises
         /// SelectedIndexChanged again while the first call is still running.
         /// </summary>
         private bool m_selectedIndexChanging;
@@ -406,9 +401,6 @@ namespace Evdador.Podium.Config
             m_selectedIndexChanging = true;
             DirectoryChanged();
             m_selectedIndexChanging = false;
-            // Recorded after DirectoryChanged so that, during that call, the index to restore is
-            // still the one from before this selection.
-            m_previousConfigurationDirectoryIndex = m_ComboBoxConfigurationFileDirectory.SelectedIndex;
         }
 
         private void DirectoryChanged()
@@ -416,9 +408,9 @@ namespace Evdador.Podium.Config
             try
             {
                 PodcastConfiguration config = PodcastConfiguration.GetInstance();
-                // A false result means the folder was not accepted. The combo is then put back to
-                // the previous entry, which re-raises the selection event, and the guard swallows
-                // it.
+                // A false result means the folder was not accepted. The combo then shows again the
+                // folder the settings are in, with the guard set, so that the selection event this
+                // raises changes no folder.
                 if (config.ChangeSavedFolder(m_ComboBoxConfigurationFileDirectory.Text))
                 {
                     // On success the whole form is reset and then saved.
@@ -428,7 +420,9 @@ namespace Evdador.Podium.Config
                 }
                 else
                 {
-                    m_ComboBoxConfigurationFileDirectory.SelectedIndex = m_previousConfigurationDirectoryIndex;
+                    m_selectedIndexChanging = true;
+                    m_ComboBoxConfigurationFileDirectory.Text = config.GetConfigFileDirectory();
+                    m_selectedIndexChanging = false;
                 }
             }
             catch ( ConfigPermissionException cpme )
