@@ -252,12 +252,14 @@ namespace Evdador.Podium.Controls
         /// <summary>
         /// Selects a position without raising SelectedChapterChanged and then restores the flag's
         /// old value. The selection undo record is still made, because only the event is gated by
-        /// the flag.
+        /// the flag. The chapters are loaded again through here, the tiles then perhaps showing
+        /// others, so the tile last clicked is forgotten.
         /// </summary>
         public int SelectedChapterNoEvent
         {
             set
             {
+                m_previousSelectedChapter = null;
                 bool oldVal = m_enableSelectedChapterChangedEvent;
                 m_enableSelectedChapterChangedEvent = false;
                 SelectedChapter = value;
