@@ -232,6 +232,55 @@ namespace Podium.Tests.ConfigTool
             Assert.Equal(m_localFolder, m_config.GetConfigFileDirectory());
         }
 
+        [Fact]
+        public void ABrowsedFolderChangeCancelledLeavesTheSettingsWhereTheyWere()
+        {
+            WritePlainConfig(m_configFile, true, false);
+            string first = Path.Combine(m_otherFolder, "A");
+            string second = Path.Combine(m_otherFolder, "B");
+            Directory.CreateDirectory(first);
+            Directory.CreateDirectory(second);
+            WritePlainConfig(Path.Combine(second, "podium.config"), false, false);
+            // The settings are in the first folder, as the tool's own change puts them.
+            Assert.True(m_config.LoadConfigurationFile());
+            Assert.True(m_config.ChangeSavedFolder(first));
+            m_config.SaveConfigurationFile();
+            string settingsFolder = m_config.GetConfigFileDirectory();
+
+            ConfigurationForm form = OpenTool();
+            try
+            {
+                ComboBox folders = Find<ComboBox>(form, "m_ComboBoxConfigurationFileDirectory");
+                FolderBrowserDialog browser = (FolderBrowserDialog)typeof(ConfigurationToolSettings)
+                    .GetField("m_ConfigFileDirFolderBrowseDialog", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(folders.FindForm().Controls.OfType<ConfigurationToolSettings>().Single());
+                browser.SelectedPath = second;
+
+                // The folder browser is answered OK on the second folder, the question that follows Cancel.
+                bool browsed = false;
+                string asked = Answering(f =>
+                {
+                    if (f is OptionsDialog)
+                        return Cancel(f);
+                    if (!browsed && f.GetType().DeclaringType == typeof(CommonDialog))
+                    {
+                        browsed = true;
+                        f.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>()))
+                            .OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                    }
+                    return false;
+                }, () => Click(Find<Button>(form, "m_ButtonBrowse")));
+                Assert.NotNull(asked);
+
+                Assert.Equal(settingsFolder, m_config.GetConfigFileDirectory());
+                Assert.Equal(settingsFolder, folders.Text);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         private static bool Cancel(Form dialog)
         {
             Find<Button>(dialog, "m_buttonCancel").PerformClick();
