@@ -89,9 +89,8 @@ namespace Evdador.Podium.Forms.ApplicationForm
         {
             m_commandLine = commandLine;
 
-            // The saved choices are in place before the panels are made, so they start with them.
+            // The saved font is in place before the panels are made, so they start with it.
             ApplicationFonts.Instance.LoadFromUserSettings();
-            ApplicationColours.Instance.LoadFromUserSettings();
 
             // The panels read the current episode as they are made, so there must be one.
             if (ApplicationController.Instance.EpisodeController.Count == 0)
@@ -100,6 +99,9 @@ namespace Evdador.Podium.Forms.ApplicationForm
             }
 
             InitializeComponent();
+
+            // The panels follow colour changes only, so the saved colours come once they are made.
+            ApplicationColours.Instance.LoadFromUserSettings();
 
             Text = ApplicationController.Instance.ProductApplicationName;
             AccessibleName = Text;
