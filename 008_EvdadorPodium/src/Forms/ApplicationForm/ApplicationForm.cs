@@ -212,7 +212,7 @@ namespace Evdador.Podium.Forms.ApplicationForm
             this.AutoScaleMode = AutoScaleMode.None;
             this.ClientSize = new Size(1024, 760);
             this.Icon = Resources.PodiumIcon;
-            this.MinimumSize = new Size(800, 600);
+            this.MinimumSize = new Size(800, 760);
             this.Name = "ApplicationForm";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.VerticalTitleOffset = 8;
