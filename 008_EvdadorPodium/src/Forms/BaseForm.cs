@@ -542,6 +542,31 @@ namespace Evdador.Podium.Forms
         }
 
         /// <summary>
+        /// Mono 6.8 reads Normal back while a window manager keeps the window maximised, so it
+        /// neither reports nor restores that state: there the form keeps the state itself and
+        /// maximises and restores by its bounds.
+        /// </summary>
+        public new FormWindowState WindowState
+        {
+            get { return ( Type.GetType( "Mono.Runtime" ) != null ) ? m_windowState : base.WindowState; }
+            set
+            {
+                if( Type.GetType( "Mono.Runtime" ) == null || value == FormWindowState.Minimized )
+                    base.WindowState = value;
+                else if( value == FormWindowState.Maximized && m_windowState != value )
+                {
+                    m_restoreBounds = Bounds;
+                    Bounds = Screen.FromControl( this ).WorkingArea;
+                }
+                else if( value == FormWindowState.Normal && m_windowState == FormWindowState.Maximized )
+                    Bounds = m_restoreBounds;
+                m_windowState = value;
+            }
+        }
+        private FormWindowState m_windowState = FormWindowState.Normal;
+        private Rectangle m_restoreBounds;
+
+        /// <summary>
         /// The guard stops a second call from overwriting the saved radius with 0. The radius is
         /// saved before the corners are squared, and the buttons are then refreshed so that Restore
         /// replaces Maximise.
