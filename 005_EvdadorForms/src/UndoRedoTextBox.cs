@@ -591,6 +591,52 @@ namespace Evdador.Forms
 
 
         #region Message Handler Overrides
+        private static readonly bool s_mono = Type.GetType("Mono.Runtime") != null;
+
+        /// <summary>
+        /// Cuts through WM_CUT, which records the undo step; Mono's own Cut sends no message.
+        /// </summary>
+        public new void Cut()
+        {
+            Win32.SendMessage(Handle, Win32.Message.WM_CUT, IntPtr.Zero, IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// Pastes through WM_PASTE, which records the undo step; Mono's own Paste sends no message.
+        /// </summary>
+        public new void Paste()
+        {
+            Win32.SendMessage(Handle, Win32.Message.WM_PASTE, IntPtr.Zero, IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// Cuts or pastes for the keys that do so, and says whether keys was one of them.
+        /// </summary>
+        private bool CutPasteKey(Keys keys)
+        {
+            if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
+                Cut();
+            else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
+                Paste();
+            else
+                return false;
+            return true;
+        }
+
+        /// <summary>
+        /// The base's handling of a cut, clear or paste message; Mono's TextBoxBase ignores WM_CUT
+        /// and WM_PASTE, so there the cut or the paste of text is done here.
+        /// </summary>
+        private void BaseCutPaste(ref Message m, string text)
+        {
+            if (s_mono && (Win32.Message)m.Msg == Win32.Message.WM_CUT)
+                base.Cut();
+            else if (s_mono && (Win32.Message)m.Msg == Win32.Message.WM_PASTE)
+                Paste(text);
+            else
+                base.WndProc(ref m);
+        }
+
         /// <summary>
         /// Process Windows messages
         /// </summary>
@@ -612,6 +658,10 @@ namespace Evdador.Forms
                 // The base raises OnKeyDown from here, and that is where Delete, Backspace and
                 // Return are recorded.
                 case Win32.Message.WM_KEYDOWN:
+                    // Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or WM_PASTE,
+                    // so there the keys send those messages.
+                    if (s_mono && ShortcutsEnabled && CutPasteKey((Keys)m.WParam.ToInt32() | ModifierKeys))
+                        break;
                     base.WndProc(ref m);
                     break;
 
@@ -638,7 +688,7 @@ namespace Evdador.Forms
 						OnUndoRecordCreated(new UndoRedoRecordCreatedEventArgs(true));
 					}
 
-					base.WndProc(ref m);
+					BaseCutPaste(ref m, null);
 					break;
 				case Win32.Message.WM_PASTE:
 					// The text comes back already trimmed for single-line mode and MaxLength;
@@ -666,7 +716,7 @@ namespace Evdador.Forms
 							// The base pastes between the two halves of the record, so
 							// NewSelectionStart and NewSelectionLength capture the caret as it is
 							// after the paste.
-							base.WndProc(ref m);
+							BaseCutPaste(ref m, clipBoardText);
 
 							undoRecord.NewSelectionStart = SelectionStart;
 							undoRecord.NewSelectionLength = SelectionLength;
@@ -682,7 +732,7 @@ namespace Evdador.Forms
 							undoRecord.TextStart = SelectionStart;
 							undoRecord.SelectionStart = SelectionStart;
 					
-							base.WndProc(ref m);
+							BaseCutPaste(ref m, clipBoardText);
 
 							undoRecord.NewSelectionStart = SelectionStart;
 							undoRecord.SelectText = true;

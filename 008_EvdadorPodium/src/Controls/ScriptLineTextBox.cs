@@ -539,6 +539,39 @@ namespace Evdador.Podium.Controls
 
 		#region WNDProc
 
+		private static readonly bool s_mono = Type.GetType("Mono.Runtime") != null;
+
+		/// <summary>
+		/// Cuts through WM_CUT, which tells the script of the cut; Mono's own Cut sends no message.
+		/// </summary>
+		public new void Cut()
+		{
+			Win32.SendMessage(Handle, Win32.Message.Cut, IntPtr.Zero, IntPtr.Zero);
+		}
+
+		/// <summary>
+		/// Pastes through WM_PASTE, which tells the script of the paste; Mono's own Paste sends no
+		/// message.
+		/// </summary>
+		public new void Paste()
+		{
+			Win32.SendMessage(Handle, Win32.Message.Paste, IntPtr.Zero, IntPtr.Zero);
+		}
+
+		/// <summary>
+		/// Cuts or pastes for the keys that do so, and says whether keys was one of them.
+		/// </summary>
+		private bool CutPasteKey(Keys keys)
+		{
+			if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
+				Cut();
+			else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
+				Paste();
+			else
+				return false;
+			return true;
+		}
+
 		protected override void WndProc(ref Message m)
 		{
 
@@ -668,6 +701,9 @@ namespace Evdador.Podium.Controls
 						// Listeners are notified before the base carries out the cut or clear.
 						OnTextCut(EventArgs.Empty);
 
+						// Mono's TextBoxBase ignores WM_CUT, so there the cut is done here.
+						if (s_mono && (Win32.Message)m.Msg == Win32.Message.Cut)
+							base.Cut();
 					}
 					break;
 				}
@@ -677,6 +713,11 @@ namespace Evdador.Podium.Controls
 					if((ReadOnly == false) && Enabled == true)
 					{
 						OnTextPasted(EventArgs.Empty);
+
+						// Mono's TextBoxBase ignores WM_PASTE, so there the paste is done here.
+						string text = GetClipboardText();
+						if (s_mono && text.Length > 0)
+							Paste(text);
 					}
 
 					break;
@@ -694,6 +735,13 @@ namespace Evdador.Podium.Controls
 					}
 
 					Keys keyEvent = (Keys)m.WParam;
+
+					// Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or
+					// WM_PASTE, so there the keys send those messages.
+					if (s_mono && ShortcutsEnabled && CutPasteKey(keyEvent | ModifierKeys))
+					{
+						break;
+					}
 
 					//This will allow us to determine key move inside textbox. 
 					Panel p = this.Parent as Panel;
