@@ -43,6 +43,18 @@ namespace Podium.Tests.ProgramJobs
         }
 
         [Fact]
+        public void AMinimisedPanelComesBackFromItsPlusButton()
+        {
+            MainWindowOutcome outcome = MainWindowTests.Outcome;
+
+            Assert.Null(outcome.MinimiseError);
+            Assert.True(outcome.PlusButtonShown);
+            Assert.False(outcome.MinimisedAfterPlus);
+            Assert.True(outcome.PanelShownAfterPlus);
+            Assert.False(outcome.PlusButtonShownAfterPlus);
+        }
+
+        [Fact]
         public void APanelShowsTheSavedToolStripColourWhenTheWindowIsMadeAgain()
         {
             MainWindowOutcome outcome = MainWindowTests.Outcome;
@@ -63,6 +75,11 @@ namespace Podium.Tests.ProgramJobs
         public string AuthorAfterUndo;
         public string TitleAfterUndo;
         public string PasteError;
+        public bool PlusButtonShown;
+        public bool MinimisedAfterPlus;
+        public bool PanelShownAfterPlus;
+        public bool PlusButtonShownAfterPlus;
+        public string MinimiseError;
         public int ChosenToolStripColour;
         public int PanelToolStripColour;
         public int DefaultToolStripColour;
@@ -75,6 +92,7 @@ namespace Podium.Tests.ProgramJobs
         {
             OpenAFileThatIsNoProject(form, outcome);
             PasteFromTheToolbarAndUndo(form, outcome);
+            MinimiseAPanelAndRestoreIt(form, outcome);
             form = MakeTheWindowAgainWithChosenColours(form, outcome);
         }
 
@@ -169,6 +187,37 @@ namespace Podium.Tests.ProgramJobs
             catch (Exception ex)
             {
                 outcome.PasteError = ex.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Minimises the episode panel with its "-" button and brings it back with the "+" button
+        /// that shows in its place.
+        /// </summary>
+        private static void MinimiseAPanelAndRestoreIt(ApplicationForm form, MainWindowOutcome outcome)
+        {
+            try
+            {
+                EpisodeGroupBox episode = (EpisodeGroupBox)WorkSpaceOf(form).EpisodeGroupBox;
+                typeof(EpisodeGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(episode, new object[] { null, EventArgs.Empty });
+                Pump();
+                GroupBoxMinimised plus = null;
+                foreach (Control control in form.Controls)
+                {
+                    if (control is GroupBoxMinimised && control.Visible)
+                        plus = (GroupBoxMinimised)control;
+                }
+                outcome.PlusButtonShown = plus != null;
+
+                typeof(GroupBoxMinimised).GetMethod("maximiseButton_Click", Private).Invoke(plus, new object[] { null, EventArgs.Empty });
+                Pump();
+                outcome.MinimisedAfterPlus = episode.Minimised;
+                outcome.PanelShownAfterPlus = episode.Visible;
+                outcome.PlusButtonShownAfterPlus = plus.Visible;
+            }
+            catch (Exception ex)
+            {
+                outcome.MinimiseError = ex.ToString();
             }
         }
 

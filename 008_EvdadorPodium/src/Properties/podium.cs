@@ -141,6 +141,17 @@ namespace Evdador.Podium.Controls {
         /// </summary>
         private const int ScriptMinimumHeight = 160;
         
+        /// <summary>
+        /// The height of a minimised panel's row: its GroupBoxMinimised.
+        /// </summary>
+        private const int MinimisedHeight = 32;
+        
+        /// <summary>
+        /// Each panel's collapsed form, which stands in the panel's place in the column while the
+        /// panel is minimised; its "+" button restores the panel.
+        /// </summary>
+        private readonly System.Collections.Generic.Dictionary<GroupBox, GroupBoxMinimised> m_minimisedGroupBoxes = new System.Collections.Generic.Dictionary<GroupBox, GroupBoxMinimised>();
+        
         private EpisodeGroupBox episodeGroupBox;
         
         private ChaptersGroupBox chaptersGroupBox;
@@ -555,6 +566,9 @@ namespace Evdador.Podium.Controls {
             // back.
             availableHeight = (availableHeight - ((rows - 1)
                         * 10));
+            // Each minimised panel's row takes its GroupBoxMinimised and a gap.
+            availableHeight = (availableHeight - ((5 - rows)
+                        * (MinimisedHeight + 10)));
             required = (((heights[0]
                         + heights[1])
                         + heights[2])
@@ -712,14 +726,18 @@ namespace Evdador.Podium.Controls {
             podcast.Y = top;
             podcast.Width = width;
             podcast.Height = heights[0];
-            // Only an open panel moves the running top down by its height plus a 10 pixel gap; a
-            // minimised panel's rectangle is built at the current top but takes no space. With
+            // An open panel moves the running top down by its height plus a 10 pixel gap, a
+            // minimised one by its GroupBoxMinimised's height plus the gap. With all open and
             // heights 80, 80, 160, 160, 160 and the area at the origin, the tops are 10, 100, 190,
             // 360 and 530. The sound panel then ends at 690, which leaves the 10 pixel bottom
             // margin.
             if (!(this.podcastGroupBox.Minimised))
             {
                 top = (top + (podcast.Height + 10));
+            }
+            else
+            {
+                top = (top + (MinimisedHeight + 10));
             }
             episode = new System.Drawing.Rectangle();
             episode.X = left;
@@ -730,6 +748,10 @@ namespace Evdador.Podium.Controls {
             {
                 top = (top + (episode.Height + 10));
             }
+            else
+            {
+                top = (top + (MinimisedHeight + 10));
+            }
             chapters = new System.Drawing.Rectangle();
             chapters.X = left;
             chapters.Y = top;
@@ -739,6 +761,10 @@ namespace Evdador.Podium.Controls {
             {
                 top = (top + (chapters.Height + 10));
             }
+            else
+            {
+                top = (top + (MinimisedHeight + 10));
+            }
             script = new System.Drawing.Rectangle();
             script.X = left;
             script.Y = top;
@@ -747,6 +773,10 @@ namespace Evdador.Podium.Controls {
             if (!(this.scriptGroupBox.Minimised))
             {
                 top = (top + (script.Height + 10));
+            }
+            else
+            {
+                top = (top + (MinimisedHeight + 10));
             }
             sound = new System.Drawing.Rectangle();
             sound.X = left;
@@ -770,8 +800,14 @@ namespace Evdador.Podium.Controls {
             {
                 parent.SuspendLayout();
             }
-            // Minimised panels are skipped and keep the bounds they already have. Open panels get
-            // Location and Size assigned only when these differ from the target rectangle.
+            // A minimised panel keeps the bounds it has and its GroupBoxMinimised shows at the top
+            // of its rectangle. Open panels get Location and Size assigned only when these differ
+            // from the target rectangle.
+            this.PlaceMinimisedGroupBox(this.podcastGroupBox, podcast, parent, "PodcastToolbarTitle");
+            this.PlaceMinimisedGroupBox(this.episodeGroupBox, episode, parent, "EpisodeToolbarTitle");
+            this.PlaceMinimisedGroupBox(this.chaptersGroupBox, chapters, parent, "ChaptersToolbarTitle");
+            this.PlaceMinimisedGroupBox(this.scriptGroupBox, script, parent, "ScriptToolbarTitle");
+            this.PlaceMinimisedGroupBox(this.soundGroupBox, sound, parent, "SoundToolbarTitle");
             if (!(this.podcastGroupBox.Minimised))
             {
                 if (((this.podcastGroupBox.Left != podcast.Left)
@@ -842,6 +878,31 @@ namespace Evdador.Podium.Controls {
                 // Pairs with the SuspendLayout above and lets the parent run its pending layout.
                 parent.ResumeLayout();
             }
+        }
+        
+        /// <summary>
+        /// The GroupBoxMinimised is made the first time its panel is minimised, straight into the
+        /// panel's parent: one made earlier and refreshed before it has a parent loses its "+"
+        /// button's window under Mono.
+        /// </summary>
+        private void PlaceMinimisedGroupBox(GroupBox groupBox, System.Drawing.Rectangle rectangle, System.Windows.Forms.Control parent, string titleKey)
+        {
+            GroupBoxMinimised minimised;
+            if (!(this.m_minimisedGroupBoxes.TryGetValue(groupBox, out minimised)))
+            {
+                if (((parent == null)
+                            || !(groupBox.Minimised)))
+                {
+                    return;
+                }
+                minimised = new GroupBoxMinimised();
+                minimised.Title = Sr.GetString(titleKey);
+                minimised.MaximiseClick += delegate { groupBox.Minimised = false; };
+                parent.Controls.Add(minimised);
+                this.m_minimisedGroupBoxes.Add(groupBox, minimised);
+            }
+            minimised.Location = rectangle.Location;
+            minimised.Visible = groupBox.Minimised;
         }
         
         /// <summary>
