@@ -22,23 +22,12 @@ namespace Evdador.DirectShow
         }
 
         /// <summary>
-        /// As ConvertToInternalFormat, but a file the engine cannot read gives null instead of an
-        /// error.
+        /// As ConvertToInternalFormat: a file the engine cannot read throws, so the importer can
+        /// report it.
         /// </summary>
         public static string ConvertUnsupported(string pFilePath, IntPtr progressHandle, FileType internalType)
         {
-            try
-            {
-                return ConvertToInternalFormat(pFilePath, progressHandle, internalType);
-            }
-            catch (InvalidMediaTypeException)
-            {
-                return null;
-            }
-            catch (System.IO.IOException)
-            {
-                return null;
-            }
+            return ConvertToInternalFormat(pFilePath, progressHandle, internalType);
         }
     }
 }
