@@ -473,8 +473,8 @@ namespace Evdador.Podium.Controller
         }
 
         /// <summary>
-        /// Polls the desk rather than waiting for an end event, so the timer keeps ticking until
-        /// Pause or Stop.
+        /// Polls the desk rather than waiting for an end event; playback that reached its end is
+        /// ended as the Stop buttons end it.
         /// </summary>
         void PlaybackTimer_Tick(object sender, EventArgs e)
         {
@@ -482,6 +482,12 @@ namespace Evdador.Podium.Controller
                 throw new NullReferenceException();
 
             UpdatePlayProgress();
+            if (Stopped)
+            {
+                Stop();
+                ApplicationController.Instance.EnableUI();
+                ApplicationController.Instance.RefreshUI();
+            }
         }
 
         /// <summary>
