@@ -393,6 +393,8 @@ namespace Evdador.Podium.Controls
                 new EnableUserInterfaceEventHandler(SoundController_EnableUserInterface);
 
             ApplicationController.Instance.SoundController.ExportError += new SoundController.ExportErrorEventHandler(SoundController_ExportError);
+            // The controller works on this desk from the start, before any chapter sync.
+            ApplicationController.Instance.SoundController.MixingDesk = this.SoundContainer;
 
             // Runs after the controls exist, giving each toolbar button its enabled image.
             InitialiseToolStripButtons();
