@@ -1075,7 +1075,7 @@ namespace Evdador.DirectShow
 
         /// <summary>
         /// Mutes the range by calling AlterSelectionVolume with a change of 0 and the mute flag
-        /// set. No undo record is pushed and MarkForRebuild is not called here.
+        /// set, after recording the track's first timeline for undo.
         /// </summary>
         public void MuteSelectionVolume(int trackIndex, long selectionStart, long selectionEnd)
         {
@@ -1083,13 +1083,14 @@ namespace Evdador.DirectShow
 
             if (pAudioTrack != null)
             {
+                RecordTrackUndo(trackIndex);
                 pAudioTrack.AlterSelectionVolume(0, selectionStart, selectionEnd, 0, true);
             }
         }
 
         /// <summary>
-        /// Passes the volume change over a range straight to the track. Like the mute helper, it
-        /// pushes no undo record.
+        /// Passes the volume change over a range to the track. Like the mute helper, it first
+        /// records the track's first timeline for undo.
         /// </summary>
         public void AlterSelectionVolume(int trackIndex, long selectionStart, long selectionEnd, int change, bool bMute)
         {
@@ -1097,6 +1098,7 @@ namespace Evdador.DirectShow
 
             if (pAudioTrack != null)
             {
+                RecordTrackUndo(trackIndex);
                 pAudioTrack.AlterSelectionVolume(0, selectionStart, selectionEnd, change, bMute);
             }
         }
@@ -1111,6 +1113,7 @@ namespace Evdador.DirectShow
 
             if (pAudioTrack != null)
             {
+                RecordTrackUndo(trackIndex);
                 pAudioTrack.AlterSelectionVolume(0, selectionStart, selectionEnd, change, false);
             }
         }

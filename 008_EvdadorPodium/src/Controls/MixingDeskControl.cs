@@ -1223,6 +1223,7 @@ namespace Evdador.Podium.Controls
 				GetSelection(SelectedTrack, ref selectionStart, ref selectionEnd);
 				if (selectionEnd>selectionStart )
                 {
+					RegisterUndoRecord();
 					Composition.AlterSelectionVolume(SelectedTrack, selectionStart, selectionEnd, bVolumeIncrease);
 					GetCurrent().SetVolumeControlPointsFromWaveformVolume();
 					Composition.MarkForRebuild();
@@ -1241,6 +1242,7 @@ namespace Evdador.Podium.Controls
 				GetSelection(SelectedTrack, ref selectionStart, ref selectionEnd);
 				if (selectionEnd>selectionStart )
                 {
+					RegisterUndoRecord();
 					Composition.AlterSelectionVolume(SelectedTrack, selectionStart, selectionEnd, bVolumeIncrease);
 					GetCurrent().SetVolumeControlPointsFromWaveformVolume();
 				}
