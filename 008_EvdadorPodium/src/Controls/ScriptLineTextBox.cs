@@ -192,6 +192,15 @@ namespace Evdador.Podium.Controls
 		}
 
 		/// <summary>
+		/// Lines count from 0, as GetFirstCharIndexFromLine takes them; Mono counts them from 1
+		/// here.
+		/// </summary>
+		public override int GetLineFromCharIndex(int index)
+		{
+			return base.GetLineFromCharIndex(index) - ((Type.GetType("Mono.Runtime") != null) ? 1 : 0);
+		}
+
+		/// <summary>
 		/// Line shown at the top-left client corner, the first visible line.
 		/// </summary>
 		public int GetFirstLine() 
