@@ -45,6 +45,24 @@ namespace Podium.Tests.ProgramSound
         }
 
         [Fact]
+        public void ImportingATextFileNamedWavThrowsToTheImporter()
+        {
+            using (Form form = new Form())
+            {
+                MixingDeskControl desk = new MixingDeskControl();
+                form.Controls.Add(desk);
+                form.Show();
+                desk.SetSelectedTrack(desk.AddTrack());
+                string path = TempPath(".wav");
+                System.IO.File.WriteAllText(path, "This is no sound.");
+
+                // The panel's import thread reports whatever the desk throws here.
+                Assert.ThrowsAny<Exception>(() => desk.AddTrackToCurrent(path));
+                Assert.Equal(0, desk.CompositionData.duration);
+            }
+        }
+
+        [Fact]
         public void TheWaveformShowsTheSoundAndTheSelection()
         {
             using (Form form = new Form())
