@@ -158,7 +158,9 @@ namespace Podium.Tests.ProgramJobs
             shown.Add(title.Text);
             outcome.EpisodeTitlesShown = shown.ToArray();
 
-            string picture = Path.Combine(folder, "cover.png");
+            // In the temp folder itself: Mono's file dialog starts next time in the folder it last
+            // showed, and stops with an error where that folder is gone.
+            string picture = AudioTestSounds.TempPath(".png");
             using (Bitmap bitmap = new Bitmap(16, 8))
             {
                 bitmap.Save(picture, ImageFormat.Png);
@@ -355,7 +357,7 @@ namespace Podium.Tests.ProgramJobs
         private void Timer_Tick(object sender, EventArgs e)
         {
             Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(form => form.GetType().Name == "DialogForm");
+                .FirstOrDefault(form => form.GetType().Name == "DialogForm" && form.Visible);
             if (box == null)
                 return;
 

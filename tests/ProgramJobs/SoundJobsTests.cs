@@ -150,26 +150,10 @@ namespace Podium.Tests.ProgramJobs
         /// </summary>
         private static void Import(SoundGroupBox sound, string path)
         {
-            Timer timer = new Timer();
-            timer.Interval = 100;
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
-                if (dialog != null)
-                {
-                    dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                    dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
-                }
-            };
-            timer.Start();
-            try
+            using (new FileDialogAnswer(path))
             {
                 typeof(SoundGroupBox).GetMethod("importButton_Click", Private).Invoke(sound, new object[] { null, EventArgs.Empty });
                 Pump();
-            }
-            finally
-            {
-                timer.Dispose();
             }
         }
 
