@@ -91,10 +91,10 @@ namespace Podium.Tests.ProgramJobs
             ApplicationController.Instance.New();
             Pump();
 
-            outcome.ImportError = Try(() => Import(sound, Sine(440, 44100, 1, 1.5, 0.8)));
+            outcome.ImportError = Record(() => Import(sound, Sine(440, 44100, 1, 1.5, 0.8)));
             outcome.ImportedSeconds = desk.CompositionData.duration / (double)OneSecond;
 
-            outcome.PlaybackError = Try(() =>
+            outcome.PlaybackError = Record(() =>
             {
                 typeof(SoundGroupBox).GetMethod("playButton_Click", Private).Invoke(sound, new object[] { null, EventArgs.Empty });
                 Pump();
@@ -106,7 +106,7 @@ namespace Podium.Tests.ProgramJobs
                 outcome.ChaptersEnabledAfterPlayback = ((ToolStripImageButton)typeof(ChaptersGroupBox).GetField("playButton", Private).GetValue(chapters)).Enabled;
             });
 
-            outcome.MuteError = Try(() =>
+            outcome.MuteError = Record(() =>
             {
                 desk.GetTrackControls()[0].SetSelection(OneSecond / 2, OneSecond);
                 desk.MuteSelection();
@@ -118,7 +118,7 @@ namespace Podium.Tests.ProgramJobs
                 outcome.ExportEnabledAfterMuteUndo = ((ToolStripImageButton)typeof(SoundGroupBox).GetField("exportButton", Private).GetValue(sound)).Enabled;
             });
 
-            outcome.MoveNextError = Try(() =>
+            outcome.MoveNextError = Record(() =>
             {
                 ScriptGroupBox script = (ScriptGroupBox)workSpace.ScriptGroupBox;
                 ScriptBox scriptBox = (ScriptBox)typeof(ScriptGroupBox).GetField("scriptBox", Private).GetValue(script);
@@ -173,19 +173,6 @@ namespace Podium.Tests.ProgramJobs
             {
                 System.Windows.Forms.Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
-            }
-        }
-
-        private static string Try(Action job)
-        {
-            try
-            {
-                job();
-                return null;
-            }
-            catch (Exception e)
-            {
-                return e.ToString();
             }
         }
     }
