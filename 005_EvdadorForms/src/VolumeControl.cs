@@ -1144,11 +1144,9 @@ namespace Evdador.Forms
         // The location equals the new point's centre, so both offsets are zero and the clip is the
         // drawing rectangle itself, because new points can move in both directions.
         SetCursorClip(controlPoint, location);
-        // The event is raised after the point is inserted and already being dragged.
-        if (VolumeControlPointAdded != null)
-        {
-          VolumeControlPointAdded.Invoke(this, new VolumeControlPointAddedEventArgs());
-        }
+        // The event waits for the mouse-up, so the insert and its drag reach listeners as one
+        // change, as they are one undo snapshot here.
+        m_pointAdded = true;
       }
     }
     /// <summary>Selects a control point.</summary>
@@ -1531,9 +1529,17 @@ namespace Evdador.Forms
         DeselectControlPoint();
         m_draggingControlPoint = null;
         m_DragUndoDone = false;
-        // The event is raised only when the release position differs from the press position. It
-        // also fires after a newly inserted point is dragged.
-        if (VolumeControlPointMoved != null && e.Location != m_mouseDownLocation)
+        // A newly inserted point raises its Added event here. Otherwise the Moved event is raised
+        // only when the release position differs from the press position.
+        if (m_pointAdded)
+        {
+          m_pointAdded = false;
+          if (VolumeControlPointAdded != null)
+          {
+            VolumeControlPointAdded.Invoke(this, new VolumeControlPointAddedEventArgs());
+          }
+        }
+        else if (VolumeControlPointMoved != null && e.Location != m_mouseDownLocation)
         {
           VolumeControlPointMoved.Invoke(this, new VolumeControlPointMovedEventArgs());
         }
@@ -1903,6 +1909,10 @@ namespace Evdador.Forms
     /// covers the gesture.
     /// </summary>
     private bool m_DragUndoDone;
+    /// <summary>
+    /// True from a point's insert until the mouse-up that ends its drag.
+    /// </summary>
+    private bool m_pointAdded;
 
     /// <summary>
     /// Both stacks hold VolumeControlPointsUndoRedo records, each holding a percentage snapshot.

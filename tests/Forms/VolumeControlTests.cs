@@ -54,7 +54,8 @@ namespace Podium.Tests.Forms
                 Assert.True(volume.HasSelectedControlPoint());
                 volume.PreProcessMessage(ref delete);
                 Assert.Equal(2, volume.ControlPointsData.Count);
-                Assert.Equal(new[] { "added", "moved", "deleted" }, events);
+                // The add and its drag are one change, as they are one undo step.
+                Assert.Equal(new[] { "added", "deleted" }, events);
             }
         }
     }

@@ -50,6 +50,16 @@ namespace Podium.Tests.ProgramJobs
         }
 
         [Fact]
+        public void UndoingAnAddedEnvelopePointTakesItOffTheEnvelope()
+        {
+            MainWindowOutcome outcome = MainWindowTests.Outcome;
+
+            Assert.Null(outcome.EnvelopeError);
+            Assert.Equal(outcome.EnvelopePointsBefore + 1, outcome.EnvelopePointsAdded);
+            Assert.Equal(outcome.EnvelopePointsBefore, outcome.EnvelopePointsAfterUndo);
+        }
+
+        [Fact]
         public void ARehearsalMovesToTheNextLine()
         {
             MainWindowOutcome outcome = MainWindowTests.Outcome;
@@ -72,6 +82,10 @@ namespace Podium.Tests.ProgramJobs
         public double SecondsAfterMuteUndo;
         public double PeakAfterMuteUndo;
         public bool ExportEnabledAfterMuteUndo;
+        public string EnvelopeError;
+        public int EnvelopePointsBefore;
+        public int EnvelopePointsAdded;
+        public int EnvelopePointsAfterUndo;
         public string MoveNextError;
         public string LineAfterMoveNext;
     }
@@ -79,7 +93,7 @@ namespace Podium.Tests.ProgramJobs
     public partial class MainWindowRunner
     {
         /// <summary>
-        /// Imports a WAV through the panel's Import button and its dialog, plays the sound to its end, mutes a part and undoes it with the window's Undo, and
+        /// Imports a WAV through the panel's Import button and its dialog, plays the sound to its end, mutes a part and undoes it with the window's Undo, adds and drags an envelope point and undoes it, and
         /// moves a rehearsal on by a line; a new project is left open for the jobs after these.
         /// </summary>
         partial void RunSoundJobs(ApplicationForm form, MainWindowOutcome outcome)
@@ -116,6 +130,25 @@ namespace Podium.Tests.ProgramJobs
                 outcome.SecondsAfterMuteUndo = desk.CompositionData.duration / (double)OneSecond;
                 outcome.PeakAfterMuteUndo = ExportedPeak(desk, 0.6, 0.9);
                 outcome.ExportEnabledAfterMuteUndo = ((ToolStripImageButton)typeof(SoundGroupBox).GetField("exportButton", Private).GetValue(sound)).Enabled;
+            });
+
+            outcome.EnvelopeError = Record(() =>
+            {
+                Evdador.Forms.VolumeControl volume = desk.GetTrackControls()[0].VolumeControl;
+                outcome.EnvelopePointsBefore = volume.ControlPointsData.Count;
+                // A press on the line between the second and third points adds a point there, and the drag lowers it.
+                System.Collections.IList points = (System.Collections.IList)typeof(Evdador.Forms.VolumeControl).GetProperty("ControlPoints", Private).GetValue(volume);
+                System.Drawing.Point first = (System.Drawing.Point)points[1].GetType().GetProperty("Location").GetValue(points[1]);
+                System.Drawing.Point second = (System.Drawing.Point)points[2].GetType().GetProperty("Location").GetValue(points[2]);
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, (first.X + second.X) / 2, first.Y, 0);
+                MouseEventArgs drop = new MouseEventArgs(MouseButtons.Left, 1, press.X, press.Y + 10, 0);
+                typeof(Control).GetMethod("OnMouseDown", Private).Invoke(volume, new object[] { press });
+                typeof(Control).GetMethod("OnMouseMove", Private).Invoke(volume, new object[] { drop });
+                typeof(Control).GetMethod("OnMouseUp", Private).Invoke(volume, new object[] { drop });
+                outcome.EnvelopePointsAdded = volume.ControlPointsData.Count;
+                typeof(ApplicationForm).GetMethod("undoButton_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                Pump();
+                outcome.EnvelopePointsAfterUndo = volume.ControlPointsData.Count;
             });
 
             outcome.MoveNextError = Record(() =>
