@@ -610,20 +610,6 @@ namespace Evdador.Forms
         }
 
         /// <summary>
-        /// Cuts or pastes for the keys that do so, and says whether keys was one of them.
-        /// </summary>
-        private bool CutPasteKey(Keys keys)
-        {
-            if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
-                Cut();
-            else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
-                Paste();
-            else
-                return false;
-            return true;
-        }
-
-        /// <summary>
         /// The base's handling of a cut, clear or paste message; Mono's TextBoxBase ignores WM_CUT
         /// and WM_PASTE, so there the cut or the paste of text is done here.
         /// </summary>
@@ -660,7 +646,7 @@ namespace Evdador.Forms
                 case Win32.Message.WM_KEYDOWN:
                     // Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or WM_PASTE,
                     // so there the keys send those messages.
-                    if (s_mono && ShortcutsEnabled && CutPasteKey((Keys)m.WParam.ToInt32() | ModifierKeys))
+                    if (s_mono && ShortcutsEnabled && Win32.SendCutPasteKey(Handle, (Keys)m.WParam.ToInt32() | ModifierKeys))
                         break;
                     base.WndProc(ref m);
                     break;

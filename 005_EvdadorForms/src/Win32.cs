@@ -194,6 +194,21 @@ namespace Evdador
 		}
 
 		/// <summary>
+		/// Sends WM_CUT or WM_PASTE to the window for the keys that cut or paste, and says whether
+		/// keys was one of them.
+		/// </summary>
+		public static bool SendCutPasteKey(IntPtr hWnd, Keys keys)
+		{
+			if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
+				SendMessage(hWnd, Message.WM_CUT, IntPtr.Zero, IntPtr.Zero);
+			else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
+				SendMessage(hWnd, Message.WM_PASTE, IntPtr.Zero, IntPtr.Zero);
+			else
+				return false;
+			return true;
+		}
+
+		/// <summary>
 		/// Sends a message whose lParam points to a RECT, and copies back what the control wrote
 		/// there.
 		/// </summary>

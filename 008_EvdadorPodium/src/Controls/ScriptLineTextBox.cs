@@ -567,20 +567,6 @@ namespace Evdador.Podium.Controls
 			Win32.SendMessage(Handle, Win32.Message.Paste, IntPtr.Zero, IntPtr.Zero);
 		}
 
-		/// <summary>
-		/// Cuts or pastes for the keys that do so, and says whether keys was one of them.
-		/// </summary>
-		private bool CutPasteKey(Keys keys)
-		{
-			if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
-				Cut();
-			else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
-				Paste();
-			else
-				return false;
-			return true;
-		}
-
 		protected override void WndProc(ref Message m)
 		{
 
@@ -747,7 +733,7 @@ namespace Evdador.Podium.Controls
 
 					// Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or
 					// WM_PASTE, so there the keys send those messages.
-					if (s_mono && ShortcutsEnabled && CutPasteKey(keyEvent | ModifierKeys))
+					if (s_mono && ShortcutsEnabled && Win32.SendCutPasteKey(Handle, keyEvent | ModifierKeys))
 					{
 						break;
 					}
