@@ -58,6 +58,15 @@ namespace Podium.Tests.ProgramJobs
         }
 
         [Fact]
+        public void OneClickOnAChapterTileInAnotherEpisodeLeavesItsTitleBoxShut()
+        {
+            MainWindowOutcome outcome = MainWindowTests.Outcome;
+
+            Assert.Null(outcome.ChapterError);
+            Assert.False(outcome.TitleBoxOpenAfterOneClick);
+        }
+
+        [Fact]
         public void TheScriptPanelsActorsAreSavedAndTheTextResizes()
         {
             MainWindowOutcome outcome = MainWindowTests.Outcome;
@@ -86,6 +95,7 @@ namespace Podium.Tests.ProgramJobs
         public string FirstChapterName;
         public string[] ChaptersAfterMove;
         public string[] PastedChapters;
+        public bool TitleBoxOpenAfterOneClick;
         public long CopiedSoundLength;
         public long PastedSoundLength;
 
@@ -191,7 +201,7 @@ namespace Podium.Tests.ProgramJobs
         /// <summary>
         /// Adds a chapter with the chapter panel, names it in its title box and gives it a script
         /// line and a sound, drags the first chapter after it, then copies the new chapter and
-        /// pastes it into a new episode.
+        /// pastes it into a new episode; then clicks the first tile once in each episode.
         /// </summary>
         private static void ChapterJob(WorkSpace workSpace, MainWindowOutcome outcome)
         {
@@ -231,6 +241,16 @@ namespace Podium.Tests.ProgramJobs
             ApplicationController.Instance.SyncData();
             outcome.PastedChapters = Chapters(1);
             outcome.PastedSoundLength = ApplicationController.Instance.SoundController.CompositionData.duration;
+
+            // A click on the first tile, then one click on the first tile of the other episode.
+            MethodInfo mouseUp = typeof(ChapterContainer).GetMethod("Chapter_MouseUp", Private);
+            Func<Control> firstTile = () => container.Controls.Cast<Control>().Where(control => control.GetType().Name == "ChapterControl" && control.Visible).OrderBy(control => control.Left).First();
+            mouseUp.Invoke(container, new object[] { firstTile(), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            Click(workSpace.EpisodeGroupBox, "prevButton_Click");
+            Control otherTile = firstTile();
+            mouseUp.Invoke(container, new object[] { otherTile, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            Pump();
+            outcome.TitleBoxOpenAfterOneClick = (bool)otherTile.GetType().GetProperty("TitleTextBoxVisible").GetValue(otherTile);
         }
 
         /// <summary>
