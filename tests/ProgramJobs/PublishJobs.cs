@@ -116,9 +116,9 @@ namespace Podium.Tests.ProgramJobs
                         + "</section></configuration>");
                     config.LoadConfigurationFile();
 
-                    Record(() => Publish(form, server, config, outcome), error => outcome.PublishError = error);
-                    Record(() => RefuseWrongPassword(form, config, outcome), error => outcome.PasswordError = error);
-                    Record(() => Promote(form, outcome), error => outcome.PromoteError = error);
+                    outcome.PublishError = Record(() => Publish(form, server, config, outcome));
+                    outcome.PasswordError = Record(() => RefuseWrongPassword(form, config, outcome));
+                    outcome.PromoteError = Record(() => Promote(form, outcome));
                 }
             }
             catch (Exception ex)
@@ -132,19 +132,7 @@ namespace Podium.Tests.ProgramJobs
                 else
                     File.Delete(configFile);
             }
-            Record(() => PrintScript(form, outcome), error => outcome.PrintError = error);
-        }
-
-        private static void Record(Action job, Action<string> error)
-        {
-            try
-            {
-                job();
-            }
-            catch (Exception ex)
-            {
-                error(ex.ToString());
-            }
+            outcome.PrintError = Record(() => PrintScript(form, outcome));
         }
 
         /// <summary>

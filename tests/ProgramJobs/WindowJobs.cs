@@ -90,9 +90,10 @@ namespace Podium.Tests.ProgramJobs
     {
         partial void RunWindowJobs(ref ApplicationForm form, MainWindowOutcome outcome)
         {
-            OpenAFileThatIsNoProject(form, outcome);
-            PasteFromTheToolbarAndUndo(form, outcome);
-            MinimiseAPanelAndRestoreIt(form, outcome);
+            ApplicationForm window = form;
+            outcome.FailedOpenError = Record(() => OpenAFileThatIsNoProject(window, outcome));
+            outcome.PasteError = Record(() => PasteFromTheToolbarAndUndo(window, outcome));
+            outcome.MinimiseError = Record(() => MinimiseAPanelAndRestoreIt(window, outcome));
             form = MakeTheWindowAgainWithChosenColours(form, outcome);
         }
 
@@ -149,10 +150,6 @@ namespace Podium.Tests.ProgramJobs
                 controller.New();
                 Pump();
             }
-            catch (Exception ex)
-            {
-                outcome.FailedOpenError = ex.ToString();
-            }
             finally
             {
                 DeleteTempFiles();
@@ -166,28 +163,21 @@ namespace Podium.Tests.ProgramJobs
         /// </summary>
         private static void PasteFromTheToolbarAndUndo(ApplicationForm form, MainWindowOutcome outcome)
         {
-            try
-            {
-                ApplicationController.Instance.New();
-                PodcastGroupBox podcast = (PodcastGroupBox)WorkSpaceOf(form).PodcastGroupBox;
-                Evdador.Podium.Controls.RoundTextBox title = (Evdador.Podium.Controls.RoundTextBox)typeof(PodcastGroupBox).GetField("titleTextBox", Private).GetValue(podcast);
-                Evdador.Podium.Controls.RoundTextBox author = (Evdador.Podium.Controls.RoundTextBox)typeof(PodcastGroupBox).GetField("authorTextBox", Private).GetValue(podcast);
-                title.Focus();
-                title.Text = "AB Show";
-                Clipboard.SetText("AB");
-                author.Focus();
-                ClickButton(form, "pasteButton_Click");
-                outcome.AuthorAfterPaste = author.Text;
-                ClickButton(form, "undoButton_Click");
-                outcome.AuthorAfterUndo = author.Text;
-                outcome.TitleAfterUndo = title.Text;
-                ApplicationController.Instance.New();
-                Pump();
-            }
-            catch (Exception ex)
-            {
-                outcome.PasteError = ex.ToString();
-            }
+            ApplicationController.Instance.New();
+            PodcastGroupBox podcast = (PodcastGroupBox)WorkSpaceOf(form).PodcastGroupBox;
+            Evdador.Podium.Controls.RoundTextBox title = (Evdador.Podium.Controls.RoundTextBox)typeof(PodcastGroupBox).GetField("titleTextBox", Private).GetValue(podcast);
+            Evdador.Podium.Controls.RoundTextBox author = (Evdador.Podium.Controls.RoundTextBox)typeof(PodcastGroupBox).GetField("authorTextBox", Private).GetValue(podcast);
+            title.Focus();
+            title.Text = "AB Show";
+            Clipboard.SetText("AB");
+            author.Focus();
+            ClickButton(form, "pasteButton_Click");
+            outcome.AuthorAfterPaste = author.Text;
+            ClickButton(form, "undoButton_Click");
+            outcome.AuthorAfterUndo = author.Text;
+            outcome.TitleAfterUndo = title.Text;
+            ApplicationController.Instance.New();
+            Pump();
         }
 
         /// <summary>
@@ -196,29 +186,22 @@ namespace Podium.Tests.ProgramJobs
         /// </summary>
         private static void MinimiseAPanelAndRestoreIt(ApplicationForm form, MainWindowOutcome outcome)
         {
-            try
+            EpisodeGroupBox episode = (EpisodeGroupBox)WorkSpaceOf(form).EpisodeGroupBox;
+            typeof(EpisodeGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(episode, new object[] { null, EventArgs.Empty });
+            Pump();
+            GroupBoxMinimised plus = null;
+            foreach (Control control in form.Controls)
             {
-                EpisodeGroupBox episode = (EpisodeGroupBox)WorkSpaceOf(form).EpisodeGroupBox;
-                typeof(EpisodeGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(episode, new object[] { null, EventArgs.Empty });
-                Pump();
-                GroupBoxMinimised plus = null;
-                foreach (Control control in form.Controls)
-                {
-                    if (control is GroupBoxMinimised && control.Visible)
-                        plus = (GroupBoxMinimised)control;
-                }
-                outcome.PlusButtonShown = plus != null;
+                if (control is GroupBoxMinimised && control.Visible)
+                    plus = (GroupBoxMinimised)control;
+            }
+            outcome.PlusButtonShown = plus != null;
 
-                typeof(GroupBoxMinimised).GetMethod("maximiseButton_Click", Private).Invoke(plus, new object[] { null, EventArgs.Empty });
-                Pump();
-                outcome.MinimisedAfterPlus = episode.Minimised;
-                outcome.PanelShownAfterPlus = episode.Visible;
-                outcome.PlusButtonShownAfterPlus = plus.Visible;
-            }
-            catch (Exception ex)
-            {
-                outcome.MinimiseError = ex.ToString();
-            }
+            typeof(GroupBoxMinimised).GetMethod("maximiseButton_Click", Private).Invoke(plus, new object[] { null, EventArgs.Empty });
+            Pump();
+            outcome.MinimisedAfterPlus = episode.Minimised;
+            outcome.PanelShownAfterPlus = episode.Visible;
+            outcome.PlusButtonShownAfterPlus = plus.Visible;
         }
 
         /// <summary>
