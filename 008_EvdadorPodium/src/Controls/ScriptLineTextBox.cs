@@ -197,7 +197,7 @@ namespace Evdador.Podium.Controls
 		/// </summary>
 		public override int GetLineFromCharIndex(int index)
 		{
-			return base.GetLineFromCharIndex(index) - ((Type.GetType("Mono.Runtime") != null) ? 1 : 0);
+			return base.GetLineFromCharIndex(index) - (s_mono ? 1 : 0);
 		}
 
 		/// <summary>
@@ -710,9 +710,12 @@ namespace Evdador.Podium.Controls
 						OnTextPasted(EventArgs.Empty);
 
 						// Mono's TextBoxBase ignores WM_PASTE, so there the paste is done here.
-						string text = GetClipboardText();
-						if (s_mono && text.Length > 0)
-							Paste(text);
+						if (s_mono)
+						{
+							string text = GetClipboardText();
+							if (text.Length > 0)
+								Paste(text);
+						}
 					}
 
 					break;

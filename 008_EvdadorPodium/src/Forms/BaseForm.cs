@@ -548,10 +548,10 @@ namespace Evdador.Podium.Forms
         /// </summary>
         public new FormWindowState WindowState
         {
-            get { return ( Type.GetType( "Mono.Runtime" ) != null ) ? m_windowState : base.WindowState; }
+            get { return s_mono ? m_windowState : base.WindowState; }
             set
             {
-                if( Type.GetType( "Mono.Runtime" ) == null || value == FormWindowState.Minimized )
+                if( !s_mono || value == FormWindowState.Minimized )
                     base.WindowState = value;
                 else if( value == FormWindowState.Maximized && m_windowState != value )
                 {
@@ -563,6 +563,7 @@ namespace Evdador.Podium.Forms
                 m_windowState = value;
             }
         }
+        private static readonly bool s_mono = Type.GetType( "Mono.Runtime" ) != null;
         private FormWindowState m_windowState = FormWindowState.Normal;
         private Rectangle m_restoreBounds;
 
