@@ -67,19 +67,52 @@ namespace Podium.Tests.Program
     }
 
     /// <summary>
-    /// Answers the next message box the program shows on this thread, as a user would.
+    /// Answers the next visible form of the named toolkit type that the program shows on this
+    /// thread, as a user would: a timer looks for it every 50 ms.
     /// </summary>
-    internal sealed class MessageBoxAnswer : IDisposable
+    internal abstract class FormAnswer : IDisposable
     {
         private readonly Timer m_timer = new Timer();
-        private readonly DialogResult m_answer;
+        private readonly string m_formTypeName;
 
-        public MessageBoxAnswer(DialogResult answer)
+        protected FormAnswer(string formTypeName)
         {
-            m_answer = answer;
+            m_formTypeName = formTypeName;
             m_timer.Interval = 50;
             m_timer.Tick += Timer_Tick;
             m_timer.Start();
+        }
+
+        protected abstract void Answer(Form box);
+
+        private void Timer_Tick(object sender, EventArgs e)
+        {
+            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>()
+                .FirstOrDefault(form => form.GetType().Name == m_formTypeName && form.Visible);
+            if (box == null)
+                return;
+
+            m_timer.Stop();
+            Answer(box);
+        }
+
+        public void Dispose()
+        {
+            m_timer.Stop();
+            m_timer.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Answers the next message box the program shows on this thread, as a user would.
+    /// </summary>
+    internal sealed class MessageBoxAnswer : FormAnswer
+    {
+        private readonly DialogResult m_answer;
+
+        public MessageBoxAnswer(DialogResult answer) : base("MessageBoxForm")
+        {
+            m_answer = answer;
         }
 
         /// <summary>
@@ -87,22 +120,10 @@ namespace Podium.Tests.Program
         /// </summary>
         public string Caption { get; private set; }
 
-        private void Timer_Tick(object sender, EventArgs e)
+        protected override void Answer(Form box)
         {
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(form => form.GetType().Name == "MessageBoxForm");
-            if (box != null)
-            {
-                m_timer.Stop();
-                Caption = box.Text;
-                box.DialogResult = m_answer;
-            }
-        }
-
-        public void Dispose()
-        {
-            m_timer.Stop();
-            m_timer.Dispose();
+            Caption = box.Text;
+            box.DialogResult = m_answer;
         }
     }
 }

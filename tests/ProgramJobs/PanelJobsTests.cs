@@ -12,6 +12,7 @@ using Evdador.Podium.Data;
 using Evdador.Podium.Forms.ApplicationForm;
 using Evdador.Xml.Podcasting;
 using Podium.Tests.Audio;
+using Podium.Tests.Program;
 using Xunit;
 
 namespace Podium.Tests.ProgramJobs
@@ -361,38 +362,22 @@ namespace Podium.Tests.ProgramJobs
     /// Picks a file in the next file dialog the program shows on this thread, as a user types its
     /// name and presses Open. Under Mono the dialog is a form of the toolkit's own.
     /// </summary>
-    internal sealed class FileDialogAnswer : IDisposable
+    internal sealed class FileDialogAnswer : FormAnswer
     {
-        private readonly Timer m_timer = new Timer();
         private readonly string m_path;
 
-        public FileDialogAnswer(string path)
+        public FileDialogAnswer(string path) : base("DialogForm")
         {
             m_path = path;
-            m_timer.Interval = 50;
-            m_timer.Tick += Timer_Tick;
-            m_timer.Start();
         }
 
-        private void Timer_Tick(object sender, EventArgs e)
+        protected override void Answer(Form box)
         {
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(form => form.GetType().Name == "DialogForm" && form.Visible);
-            if (box == null)
-                return;
-
-            m_timer.Stop();
             const BindingFlags instance = BindingFlags.Instance | BindingFlags.NonPublic;
             object dialog = typeof(CommonDialog).GetNestedType("DialogForm", instance).GetField("owner", instance).GetValue(box);
             ComboBox name = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", instance).GetValue(dialog);
             name.Text = m_path;
             typeof(FileDialog).GetMethod("OnClickOpenSaveButton", instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
-        }
-
-        public void Dispose()
-        {
-            m_timer.Stop();
-            m_timer.Dispose();
         }
     }
 }
