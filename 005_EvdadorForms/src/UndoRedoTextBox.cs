@@ -644,9 +644,9 @@ namespace Evdador.Forms
                 // The base raises OnKeyDown from here, and that is where Delete, Backspace and
                 // Return are recorded.
                 case Win32.Message.WM_KEYDOWN:
-                    // Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or WM_PASTE,
-                    // so there the keys send those messages.
-                    if (s_mono && ShortcutsEnabled && Win32.SendCutPasteKey(Handle, (Keys)m.WParam.ToInt32() | ModifierKeys))
+                    // Mono's TextBoxBase cuts, pastes and undoes for these keys without WM_CUT,
+                    // WM_PASTE or WM_UNDO, so there the keys send those messages.
+                    if (s_mono && ShortcutsEnabled && Win32.SendEditKey(Handle, (Keys)m.WParam.ToInt32() | ModifierKeys))
                         break;
                     base.WndProc(ref m);
                     break;

@@ -194,15 +194,17 @@ namespace Evdador
 		}
 
 		/// <summary>
-		/// Sends WM_CUT or WM_PASTE to the window for the keys that cut or paste, and says whether
-		/// keys was one of them.
+		/// Sends WM_CUT, WM_PASTE or WM_UNDO to the window for the keys that cut, paste or undo, and
+		/// says whether keys was one of them.
 		/// </summary>
-		public static bool SendCutPasteKey(IntPtr hWnd, Keys keys)
+		public static bool SendEditKey(IntPtr hWnd, Keys keys)
 		{
 			if (keys == (Keys.Control | Keys.X) || keys == (Keys.Shift | Keys.Delete))
 				SendMessage(hWnd, Message.WM_CUT, IntPtr.Zero, IntPtr.Zero);
 			else if (keys == (Keys.Control | Keys.V) || keys == (Keys.Shift | Keys.Insert))
 				SendMessage(hWnd, Message.WM_PASTE, IntPtr.Zero, IntPtr.Zero);
+			else if (keys == (Keys.Control | Keys.Z))
+				SendMessage(hWnd, Message.WM_UNDO, IntPtr.Zero, IntPtr.Zero);
 			else
 				return false;
 			return true;

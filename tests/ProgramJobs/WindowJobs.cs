@@ -43,6 +43,16 @@ namespace Podium.Tests.ProgramJobs
         }
 
         [Fact]
+        public void CtrlZAfterCtrlVGivesBackTheTypedTextInTheShowTitleAndAScriptLine()
+        {
+            MainWindowOutcome outcome = MainWindowTests.Outcome;
+
+            Assert.Null(outcome.KeysError);
+            Assert.Equal(new[] { "ShowXYZ", "Show" }, outcome.TitleAfterKeys);
+            Assert.Equal(new[] { "hello XYZ", "hello " }, outcome.ScriptLineAfterKeys);
+        }
+
+        [Fact]
         public void AMinimisedPanelComesBackFromItsPlusButton()
         {
             MainWindowOutcome outcome = MainWindowTests.Outcome;
@@ -75,6 +85,9 @@ namespace Podium.Tests.ProgramJobs
         public string AuthorAfterUndo;
         public string TitleAfterUndo;
         public string PasteError;
+        public string[] TitleAfterKeys;
+        public string[] ScriptLineAfterKeys;
+        public string KeysError;
         public bool PlusButtonShown;
         public bool MinimisedAfterPlus;
         public bool PanelShownAfterPlus;
@@ -93,6 +106,7 @@ namespace Podium.Tests.ProgramJobs
             ApplicationForm window = form;
             outcome.FailedOpenError = Record(() => OpenAFileThatIsNoProject(window, outcome));
             outcome.PasteError = Record(() => PasteFromTheToolbarAndUndo(window, outcome));
+            outcome.KeysError = Record(() => PasteAndUndoWithKeys(window, outcome));
             outcome.MinimiseError = Record(() => MinimiseAPanelAndRestoreIt(window, outcome));
             form = MakeTheWindowAgainWithChosenColours(form, outcome);
         }
@@ -178,6 +192,40 @@ namespace Podium.Tests.ProgramJobs
             outcome.TitleAfterUndo = title.Text;
             ApplicationController.Instance.New();
             Pump();
+        }
+
+        /// <summary>
+        /// Types into the show title and into a script line, and in each presses Ctrl+V with "XYZ"
+        /// on the clipboard, then Ctrl+Z.
+        /// </summary>
+        private static void PasteAndUndoWithKeys(ApplicationForm form, MainWindowOutcome outcome)
+        {
+            ApplicationController.Instance.New();
+            Pump();
+            PodcastGroupBox podcast = (PodcastGroupBox)WorkSpaceOf(form).PodcastGroupBox;
+            ScriptGroupBox script = (ScriptGroupBox)WorkSpaceOf(form).ScriptGroupBox;
+            ScriptBox scriptBox = (ScriptBox)typeof(ScriptGroupBox).GetField("scriptBox", Private).GetValue(script);
+            outcome.TitleAfterKeys = TypePasteAndUndo(form, (Control)typeof(PodcastGroupBox).GetField("titleTextBox", Private).GetValue(podcast), "Show");
+            outcome.ScriptLineAfterKeys = TypePasteAndUndo(form, scriptBox.Lines[0].TextBox, "hello ");
+            ApplicationController.Instance.New();
+            Pump();
+        }
+
+        private static string[] TypePasteAndUndo(ApplicationForm form, Control box, string typed)
+        {
+            // Xvfb has no window manager to give the window the keyboard.
+            System.Diagnostics.Process.Start("xdotool", "windowfocus " + form.Handle).WaitForExit();
+            box.Focus();
+            Pump();
+            SendKeys.SendWait(typed);
+            Pump();
+            Clipboard.SetText("XYZ");
+            SendKeys.SendWait("^v");
+            Pump();
+            string pasted = box.Text;
+            SendKeys.SendWait("^z");
+            Pump();
+            return new[] { pasted, box.Text };
         }
 
         /// <summary>

@@ -734,9 +734,9 @@ namespace Evdador.Podium.Controls
 
 					Keys keyEvent = (Keys)m.WParam;
 
-					// Mono's TextBoxBase cuts and pastes for these keys without WM_CUT or
-					// WM_PASTE, so there the keys send those messages.
-					if (s_mono && ShortcutsEnabled && Win32.SendCutPasteKey(Handle, keyEvent | ModifierKeys))
+					// Mono's TextBoxBase cuts, pastes and undoes for these keys without WM_CUT,
+					// WM_PASTE or WM_UNDO, so there the keys send those messages.
+					if (s_mono && ShortcutsEnabled && Win32.SendEditKey(Handle, keyEvent | ModifierKeys))
 					{
 						break;
 					}
