@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Evdador.DirectShow;
 using Evdador.Forms;
@@ -72,6 +73,7 @@ namespace Podium.Tests.ProgramJobs
             Assert.Null(outcome.ColourError);
             Assert.NotEqual(outcome.DefaultToolStripColour, outcome.ChosenToolStripColour);
             Assert.Equal(outcome.ChosenToolStripColour, outcome.PanelToolStripColour);
+            Assert.Equal(outcome.ChosenToolStripColour, outcome.MinimisedToolStripColour);
         }
     }
 
@@ -95,6 +97,7 @@ namespace Podium.Tests.ProgramJobs
         public string MinimiseError;
         public int ChosenToolStripColour;
         public int PanelToolStripColour;
+        public int MinimisedToolStripColour;
         public int DefaultToolStripColour;
         public string ColourError;
     }
@@ -254,7 +257,7 @@ namespace Podium.Tests.ProgramJobs
 
         /// <summary>
         /// Chooses a tool-strip colour, closes the window, which saves it, puts the colours back
-        /// to those a new start has and makes the window again.
+        /// to those a new start has, makes the window again and minimises its show panel.
         /// </summary>
         private static ApplicationForm MakeTheWindowAgainWithChosenColours(ApplicationForm form, MainWindowOutcome outcome)
         {
@@ -278,6 +281,12 @@ namespace Podium.Tests.ProgramJobs
                 PodcastGroupBox podcast = (PodcastGroupBox)WorkSpaceOf(form).PodcastGroupBox;
                 GradientTextButton minimise = (GradientTextButton)typeof(PodcastGroupBox).GetField("minimiseButton", Private).GetValue(podcast);
                 outcome.PanelToolStripColour = minimise.BackColor2.ToArgb();
+                typeof(PodcastGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(podcast, new object[] { null, EventArgs.Empty });
+                Pump();
+                GroupBoxMinimised minimised = form.Controls.OfType<GroupBoxMinimised>().Single(control => control.Visible);
+                outcome.MinimisedToolStripColour = ((GradientTextButton)typeof(GroupBoxMinimised).GetField("maximiseButton", Private).GetValue(minimised)).BackColor2.ToArgb();
+                podcast.Minimised = false;
+                Pump();
                 outcome.DefaultToolStripColour = ((ApplicationColours)Activator.CreateInstance(typeof(ApplicationColours), true)).ToolStripNormal.ToArgb();
             }
             catch (Exception ex)

@@ -209,6 +209,9 @@ namespace Evdador.Podium.Controls
 
             // We want to be notified when the application colour changes.
             ApplicationColours.Instance.ApplicationColoursChanged += new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+            // A panel's strip is made on its first minimise, after the colours were loaded, so it
+            // takes the current ones.
+            OnApplicationColoursChanged(this, new ApplicationColoursChangedEventArgs(true, true, true));
 
             // Subscribe to the refresh all user interface event
             ApplicationController.Instance.RefreshUserInterface += ApplicationController_RefreshUserInterface;
