@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Evdador.Network;
 using Evdador.Network.FTPFolderBrowser;
 using Evdador.Podium.Config.Interface;
 using Podium.Tests.Network;
@@ -65,7 +67,22 @@ namespace Podium.Tests.ConfigTool
             finally
             {
                 Console.SetOut(console);
+                WaitUntilTheConnectionCloses();
             }
+        }
+
+        /// <summary>
+        /// A user runs each command as a process of its own. Here the runs share one configuration,
+        /// whose list answers before its QUIT is done, so each run waits until its connection has
+        /// closed: a run that starts at once takes the closing connection for an open one.
+        /// </summary>
+        private static void WaitUntilTheConnectionCloses()
+        {
+            object connection = typeof(PodcastConfiguration).GetField("m_ftpConnection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(PodcastConfiguration.GetInstance());
+            object client = connection.GetType().GetProperty("Client").GetValue(connection);
+            FieldInfo socket = typeof(FtpClientCore).GetField("m_controlSocket", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = 0; i < 250 && socket.GetValue(client) != null; i++)
+                System.Threading.Thread.Sleep(20);
         }
 
         [Fact]
