@@ -121,6 +121,15 @@ namespace Podium.Tests.ProgramJobs
             return (WorkSpace)typeof(ApplicationForm).GetField("workSpace", Private).GetValue(form);
         }
 
+        /// <summary>
+        /// The strip with the "+" button that shows in place of the one minimised panel; null when
+        /// none shows.
+        /// </summary>
+        private static GroupBoxMinimised MinimisedStripShown(ApplicationForm form)
+        {
+            return form.Controls.OfType<GroupBoxMinimised>().SingleOrDefault(control => control.Visible);
+        }
+
         private static void ClickButton(ApplicationForm form, string handler)
         {
             // The buttons' states follow the window's idle time, which DoEvents doesn't bring.
@@ -240,12 +249,7 @@ namespace Podium.Tests.ProgramJobs
             EpisodeGroupBox episode = (EpisodeGroupBox)WorkSpaceOf(form).EpisodeGroupBox;
             typeof(EpisodeGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(episode, new object[] { null, EventArgs.Empty });
             Pump();
-            GroupBoxMinimised plus = null;
-            foreach (Control control in form.Controls)
-            {
-                if (control is GroupBoxMinimised && control.Visible)
-                    plus = (GroupBoxMinimised)control;
-            }
+            GroupBoxMinimised plus = MinimisedStripShown(form);
             outcome.PlusButtonShown = plus != null;
 
             typeof(GroupBoxMinimised).GetMethod("maximiseButton_Click", Private).Invoke(plus, new object[] { null, EventArgs.Empty });
@@ -283,8 +287,7 @@ namespace Podium.Tests.ProgramJobs
                 outcome.PanelToolStripColour = minimise.BackColor2.ToArgb();
                 typeof(PodcastGroupBox).GetMethod("minimiseButton_Click", Private).Invoke(podcast, new object[] { null, EventArgs.Empty });
                 Pump();
-                GroupBoxMinimised minimised = form.Controls.OfType<GroupBoxMinimised>().Single(control => control.Visible);
-                outcome.MinimisedToolStripColour = ((GradientTextButton)typeof(GroupBoxMinimised).GetField("maximiseButton", Private).GetValue(minimised)).BackColor2.ToArgb();
+                outcome.MinimisedToolStripColour = ((GradientTextButton)typeof(GroupBoxMinimised).GetField("maximiseButton", Private).GetValue(MinimisedStripShown(form))).BackColor2.ToArgb();
                 podcast.Minimised = false;
                 Pump();
                 outcome.DefaultToolStripColour = ((ApplicationColours)Activator.CreateInstance(typeof(ApplicationColours), true)).ToolStripNormal.ToArgb();
