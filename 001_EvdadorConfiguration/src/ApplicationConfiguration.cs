@@ -235,9 +235,14 @@ namespace Evdador.Configuration
 		private void LoadXmlDocument(ref XmlDocument xmlDocument, string path)
 		{
 			Stream fileStream = OpenFileStream(path);
-			xmlDocument.Load(fileStream);
-			// A parse exception thrown by Load skips this Close call.
-			fileStream.Close();
+			try
+			{
+				xmlDocument.Load(fileStream);
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 
 		private void SaveFileStream(Stream stream, string path)
@@ -395,10 +400,8 @@ namespace Evdador.Configuration
 		/// <param name="skipRemoteConfig">Specify true to skip writing the alternate configuration file, if there is one.</param>
 		public void SaveAs(string configFilePath, bool skipRemoteConfig)
 		{
-			// Passes the file path as the directory argument. GetRemoteConfigPath then combines it
-			// with the file name, so the full file is written under a path built from the file
-			// path.
-			SaveAs(configFilePath, configFilePath, skipRemoteConfig);
+			// Keeps the current redirect folder, if there is one.
+			SaveAs(configFilePath, m_remoteConfigDirectory, skipRemoteConfig);
 		}
 
 		/// <summary>
@@ -440,9 +443,8 @@ namespace Evdador.Configuration
 			XmlComment xmlComment;
 			XmlElement configurationElement;
 
-			// Reads the instance fields, not these arguments, so SaveAs with a different path
-			// still follows the current redirect.
-			bool isSingleFileConfiguration = IsSingleFileConfiguration;
+			// Uses these arguments, so SaveAs with a different path follows the given redirect.
+			bool isSingleFileConfiguration = GetIsSingleFileConfiguration(configFilePath, remoteConfigDirectory);
 
 			if (skipRemoteConfig == false)
 			{
