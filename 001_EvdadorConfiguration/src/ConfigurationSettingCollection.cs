@@ -47,8 +47,9 @@ namespace Evdador.Configuration
 		/// <param name="value">The value of the setting.</param>
 		public void Add(String key, String value)
 		{
-			// Nothing checks for an existing name, so adding "A" twice stores two entries. Name
-			// lookups then find only the first one.
+			// A name that already exists is rejected, as IDictionary.Add requires.
+			if (Contains(key))
+				throw new ArgumentException("A setting with the same name already exists.", "key");
 			ConfigurationSetting setting = new ConfigurationSetting(key, value);
 			Add(setting);
 		}
