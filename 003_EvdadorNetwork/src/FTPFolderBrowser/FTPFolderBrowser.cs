@@ -388,7 +388,13 @@ namespace Evdador.Network.FTPFolderBrowser
         {
             // While m_newFolder is set, ListSelectedFolder does nothing.
             lock (Lock)
+            {
+                // Refused while a listing is in progress, because the placeholder could not be
+                // selected then.
+                if (m_processing)
+                    return;
                 m_newFolder = true;
+            }
             m_makeNewFolderButton.Enabled = false;
             //Stop the list from beeing recived and updated the tree
             m_ftpClient.DirectoryStatus += new FtpClientDirectoryEventHandler(FtpClientDirectoryStatus);
@@ -653,9 +659,9 @@ namespace Evdador.Network.FTPFolderBrowser
                 if (IsUnique(m_selectedNode.Parent, foldername))
                 {
                     // With the placeholder under a, SelectedDirectory is "/a/" and the request is
-                    // "/a/NewName". The node is renamed before the server replies, and DeleteNode
-                    // removes it on failure.
-                    m_ftpClient.MakeDirectory(SelectedDirectory + foldername);
+                    // the working directory followed by "/a/NewName". The node is renamed before
+                    // the server replies, and DeleteNode removes it on failure.
+                    m_ftpClient.MakeDirectory(m_strWorkingDir.TrimEnd('/') + SelectedDirectory + foldername);
                     m_selectedNode.Text = foldername;
 
                     SetSelectedDir(m_selectedNode);
@@ -774,6 +780,9 @@ namespace Evdador.Network.FTPFolderBrowser
                 //invoke a delegate to update the hierarchy_tree
                 this.Invoke(new DeleteNodeDelegate(DeleteNode), new object[] { e.DirectoryName });
                 MessageBox.Show( string.Format(FtpBrowseResource.FolderCreationFailureText, e.DirectoryName), FtpBrowseResource.FolderCreationFailureTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);                
+                EnabledControlDelegate enableDelegate = new EnabledControlDelegate(EnableNewFolder);
+                this.Invoke(enableDelegate, new object[] { true });
+                m_ftpClient.DirectoryStatus -= new FtpClientDirectoryEventHandler(FtpClientDirectoryStatus);
             }
             else
             {
@@ -781,7 +790,7 @@ namespace Evdador.Network.FTPFolderBrowser
                 // attached.
                 if (m_okButtonSelected)
                 {
-                    OnOKResult();
+                    this.Invoke(new MethodInvoker(OnOKResult));
                 }
                 else
                 {
