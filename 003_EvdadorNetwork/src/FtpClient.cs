@@ -732,6 +732,7 @@ namespace Evdador.Network {
 								DisconnectData(true, "Upload retry complete!",
 									e);
 							}
+							fileStream.Close();
 						} else {
 							// Else, just upload the entire file...
 							byte[] data = File.ReadAllBytes(m_currentUploadFilePath);
@@ -761,7 +762,11 @@ namespace Evdador.Network {
 						|| m_state == ClientState.RemovingDirectory) {
 						SetIdle();
 					} else if (m_state == ClientState.Listing) {
-						OnListComplete(e);
+						if (m_sizing) {
+							OnSizingStepComplete();
+						} else {
+							OnListComplete(e);
+						}
 					}
 					break;
 			} // switch
