@@ -104,7 +104,8 @@ namespace Evdador.Network {
 			bool gotCompleteResponse = false;
 			byte[] buffer = m_bufferStream.ToArray();
 
-			string str = System.Text.Encoding.ASCII.GetString(buffer);
+			// One char per byte, so string indices below equal byte offsets into buffer.
+			string str = System.Text.Encoding.GetEncoding(28591).GetString(buffer);
 
 			// Multiline lets ^ match at the start of any line. Three digits followed by a space
 			// mark the last line of a reply, while continuation lines use "ddd-" and do not match,
@@ -130,7 +131,7 @@ namespace Evdador.Network {
 					// The regex guarantees three digits here, so the parse always gets a number
 					// from 000 to 999.
 					int opCode = int.Parse(str.Substring(opCodeIndex, 3));
-					string textCode = str.Substring(startOfTextCodeIndex, endOfLine - startOfTextCodeIndex);
+					string textCode = System.Text.Encoding.UTF8.GetString(buffer, startOfTextCodeIndex, endOfLine - startOfTextCodeIndex);
 					gotCompleteResponse = true;
 
 					//multiline FTP response
@@ -141,10 +142,10 @@ namespace Evdador.Network {
 
 					// Bytes after the parsed reply stay in the buffer so the next ParseByteBucket
 					// call can read them.
-					string leftOverString = str.Substring(endOfLine, str.Length - endOfLine);
+					int leftOverLength = buffer.Length - endOfLine;
 
 					m_bufferStream = new MemoryStream(initialBufferSize);//clear mem stream
-					m_bufferStream.Write(System.Text.Encoding.ASCII.GetBytes(leftOverString), 0, leftOverString.Length);//re-adding extra left-over after parsing
+					m_bufferStream.Write(buffer, endOfLine, leftOverLength);//re-adding extra left-over after parsing
 				}
 			}
 
