@@ -147,7 +147,7 @@ namespace Evdador.Network
             /// Time/year group takes either "HH:MM" or a four-digit year; ParseBinLS tells them
             /// apart by the colon.
             /// </summary>
-            public const string BinLS = @"(?<access>[drwx\-]{10})(?:\s*)(?<links>\d*)(?:\s*)(?<owner>\w*)(?:\s*)(?<group>(\w*)?)(?:\s*)(?<size>\d*)(?:\s*)(?<month>\w*)\s*(?<day>\d*)\s*(?<timeOrYear>\d\d(:)?\d\d)(?:\s*)(?<filename>[a-zA-Z0-9 \-\._\&\%\(\)\!\+\',]*)";
+            public const string BinLS = @"(?<access>[dlrwxsStT\-]{10})(?:\s*)(?<links>\d*)(?:\s*)(?<owner>\w*)(?:\s*)(?<group>(\w*)?)(?:\s*)(?<size>\d*)(?:\s*)(?<month>\w*)\s*(?<day>\d*)\s*(?<timeOrYear>\d\d(:)?\d\d)(?:\s*)(?<filename>[a-zA-Z0-9 \-\._\&\%\(\)\!\+\',]*)";
             public const string MSDOS = @"(?<date>[0-9/\-]*)(?:\s*)(?<time>\d\d:\d\d\w{2})(?:\s*)(?<dirmark>([<DIR>]*)?)(?:\s*)(?<size>(([0-9]*)\s)?)(?:\s*)(?<filename>[a-zA-Z0-9 \-\._\&\%\(\)\!\+\',]*)";
 
             public const string MS_FTP = @"(?<access>[drwx\-]{10})(?:\s*)(?<links>\d*)(?:\s*)(?<owner>\w*)(?:\s*)(?<group>(\w*)?)(?:\s*)(?<size>\d*)(?:\s*)(?<month>\w*)\s*(?<day>\d*)\s*(?<timeOrYear>\d\d(:)?\d\d)(?:\s*)(?<filename>[a-zA-Z0-9 \-\._\&\%\(\)\!\+\',]*)";
@@ -164,7 +164,7 @@ namespace Evdador.Network
             /// Group 1 captures the comma-separated facts after '+', and the tab before the
             /// filename is required.
             /// </summary>
-            public const string EPLF = @"\+(([rsmiup/][\S^,]{0,}(?:,)?){0,})\t(?<filename>[a-zA-Z0-9\.]{1,})";
+            public const string EPLF = @"\+(([rsmiup/][\S^,]{0,}(?:,)?){0,})\t(?<filename>[a-zA-Z0-9 \-\._\&\%\(\)\!\+\',]{1,})";
         }
 
         /// <summary>
@@ -216,9 +216,9 @@ namespace Evdador.Network
                     return FtpListParser.ListFormat.EPLF;
             }
 
-            // Reached also when the line matched no pattern; Blank is returned only when every
-            // skipped line was empty, so a listing of only headers is Unsupported.
-            if (allEmpty == true)
+            // Reached also when the line matched no pattern, which is Blank when every skipped
+            // line was empty; an empty listing or a listing of only headers is Blank too.
+            if (allEmpty == true || currentLine == null)
                 return FtpListParser.ListFormat.Blank;
             return FtpListParser.ListFormat.Unsupported;
         }
@@ -277,7 +277,7 @@ namespace Evdador.Network
                     // convert from TIME to YEAR for DateTime to be able to put the year in there...
                     string dateString = (isTime == true ? yearOrTime + ":00 " : "") +
                         day + @"/" + month + (isTime == true ? "" : @"/" + yearOrTime);
-                    DateTime date = DateTime.Parse(dateString);
+                    DateTime date = DateTime.Parse(dateString, CultureInfo.InvariantCulture);
                     if (isTime == true)
                     {
                         // If time being shown, we're looking at a file that is within one calendar 
@@ -300,7 +300,7 @@ namespace Evdador.Network
                         // Rebuilt with the year pinned, since the first parse assumed the current
                         // year.
                         dateString = yearOrTime + ":00 " + day + @"/" + month + @"/" + year;
-                        date = DateTime.Parse(dateString);
+                        date = DateTime.Parse(dateString, CultureInfo.InvariantCulture);
                     }
                     fileInfo.Date = date;
                     fileInfo.Permissions = access;
