@@ -128,6 +128,8 @@ namespace Evdador.Network
                 // effect and the timeout can overshoot by up to a second.
                 Thread.Sleep(1000);
             }
+            if (worker.CancellationPending == true)
+                e.Cancel = true;
         }
 
         /// <summary>
