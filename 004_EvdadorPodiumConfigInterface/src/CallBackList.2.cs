@@ -18,7 +18,7 @@ namespace Evdador.Podium.Config.Interface
 					}
 					finally
 					{
-						i++;
+						i--;
 						Remove(callBackFunction);
 					}
 				}
