@@ -190,25 +190,26 @@ namespace Evdador.Podium.Config.Interface
 			// Each Write call is decoded on its own with the system default code page, so a
 			// multi-byte character split across two calls is logged as two partial fragments.
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
-			sb.Append( System.Text.Encoding.Default.GetChars( buffer, offset, count ), 0, count );
+			sb.Append( System.Text.Encoding.Default.GetString( buffer, offset, count ) );
 			string str = sb.ToString();
 
 			// Any chunk containing the text PASS is treated as the FTP password command.
-			// Everything after the first five characters, "PASS " plus the password, is replaced
-			// with one asterisk per character. For example, "PASS abc\r\n" gives a tail of five
+			// Any text before PASS is kept, and everything after the five characters starting at
+			// PASS is replaced with one asterisk per character. For example, "PASS abc\r\n" gives a tail of five
 			// characters and is logged as "PASS *****\r\n".
 			if ( str.Contains( "PASS" ) )
 			{
 				// The tail still holds the trailing CR LF, so the masked length is the password
 				// length plus two. The line break is then written again.
-				string pass = str.Substring( 5 );
+				int index = str.IndexOf( "PASS" );
+				string pass = str.Length > index + 5 ? str.Substring( index + 5 ) : "";
 				int length = pass.Length;
 
 				System.Text.StringBuilder sbPass = new System.Text.StringBuilder( length );
 				for ( int i = 0; i < length; i++ )
 					sbPass.Append( "*" );
 
-				str = "PASS " + sbPass.ToString() + "\r\n";
+				str = str.Substring( 0, index ) + "PASS " + sbPass.ToString() + "\r\n";
 			}
 
 			// Nothing is kept in the underlying MemoryStream. The text goes only to the trace
