@@ -43,11 +43,12 @@ namespace Evdador.Forms
         {
             Rectangle r = ClientRectangleForDrawing;
 
-            GraphicsPath pathEllipse = GetGraphicsPathFromRectangle(r);
+            using (GraphicsPath pathEllipse = GetGraphicsPathFromRectangle(r))
+            {
+                Region controlRegion = new Region(pathEllipse);
 
-            Region controlRegion = new Region(pathEllipse);
-
-            return controlRegion;
+                return controlRegion;
+            }
         }
 
         /// <summary>
@@ -73,7 +74,9 @@ namespace Evdador.Forms
 
             // The window region is rebuilt at every size change so that hit-testing and clipping
             // follow the ellipse.
+            Region oldRegion = Region;
             Region = CalculateControlRegion();
+            if (oldRegion != null) oldRegion.Dispose();
             Invalidate();
         }
 
