@@ -199,6 +199,8 @@ namespace Evdador.Forms
 		}
 		protected override void PaintBackground(Graphics graphics)
 		{
+			if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+				return;
 			using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, GetCurrentBackColor(), GetCurrentBackColor2(), LinearGradientMode))
 			{
 				// A blend replaces the two-colour gradient, so once it is set the state colours no
@@ -245,9 +247,9 @@ namespace Evdador.Forms
 		protected Region CalculateControlRegion()
 		{
 			Rectangle bounds = ClientRectangleForDrawing;
-			GraphicsPath path = GetGraphicsPathFromRectangle(bounds);
-			// The path is not disposed here; Region copies its outline.
-			return new Region(path);
+			// Region copies the path's outline, so the path can be disposed afterwards.
+			using (GraphicsPath path = GetGraphicsPathFromRectangle(bounds))
+				return new Region(path);
 		}
 
 		protected GraphicsPath GetGraphicsPathFromRectangle(Rectangle area)
@@ -261,7 +263,9 @@ namespace Evdador.Forms
 			base.OnSizeChanged(e);
 			// The region clips the control to the ellipse and must be rebuilt on every resize or
 			// it keeps the old shape.
+			Region oldRegion = Region;
 			Region = CalculateControlRegion();
+			if (oldRegion != null) oldRegion.Dispose();
 			Invalidate();
 		}
 		protected virtual void PaintParentBackground(Graphics graphics)
@@ -299,6 +303,8 @@ namespace Evdador.Forms
 		protected override void PaintBackground(Graphics graphics)
 		{
 			PaintParentBackground(graphics);
+			if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+				return;
 			// The brush spans the full client rectangle while the fill uses the inset ellipse, so
 			// the gradient keeps the same colours at its edges whatever the inset.
 			using (LinearGradientBrush brush =
