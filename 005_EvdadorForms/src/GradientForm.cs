@@ -20,7 +20,7 @@ namespace Evdador.Forms
 		private LinearGradientMode m_linearGradientMode = LinearGradientMode.ForwardDiagonal;
 		private Color m_backColor2 = Color.FromKnownColor(KnownColor.Control);
 		private Color m_borderColor = Color.Black;
-		private BorderStyle m_borderStyle;
+		private BorderStyle m_borderStyle = BorderStyle.FixedSingle;
 		private ColorBlend m_gradientInterpolation;
 
 		public GradientForm()
@@ -129,6 +129,8 @@ namespace Evdador.Forms
 
 		protected virtual void PaintBackgroundColor(Graphics graphics)
 		{
+			if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+				return;
 			// The brush spans the client rectangle, so the gradient always stretches from edge to
 			// edge at the current size.
 			using (LinearGradientBrush linearBrush = new LinearGradientBrush(ClientRectangle, this.BackColor, BackColor2, LinearGradientMode))
