@@ -161,6 +161,7 @@ namespace Evdador.Forms
             {
                 if (brush != null)
                     brush.Dispose();
+                format.Dispose();
             }    
 		}
 
