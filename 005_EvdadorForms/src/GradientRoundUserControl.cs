@@ -106,6 +106,8 @@ namespace Evdador.Forms
 				base.PaintBackgroundColor(graphics, path);
 				return;
 			}
+			if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+				return;
 			// The brush spans ClientRectangle while the fill follows the rounded path, so the
 			// gradient ends sit at the control's corners, not at the curve.
 			using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, BackColor, BackColor2, LinearGradientMode)) {
