@@ -107,6 +107,8 @@ namespace Evdador.Forms
                 return;
             }
 
+            if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+                return;
             // The gradient covers ClientRectangle, not the path bounds, so it runs the full width
             // and height of the form.
             using (LinearGradientBrush brush =

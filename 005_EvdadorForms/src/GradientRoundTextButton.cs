@@ -176,6 +176,8 @@ namespace Evdador.Forms
         }
         protected override void PaintBackgroundColor( System.Drawing.Graphics graphics, GraphicsPath path )
         {
+            if( this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0 )
+                return;
             // The brush spans the full ClientRectangle while the path is inset, so the gradient's
             // end colors sit at the control's edges and the fill shows the inner part of the
             // blend. Example with ForwardDiagonal on a 100 by 30 button: the first color starts at

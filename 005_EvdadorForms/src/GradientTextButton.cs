@@ -250,6 +250,9 @@ namespace Evdador.Forms
 			// The gradient uses the state colors for both ends, so hover and press change the
 			// whole gradient. When a ColorBlend is set, its colors and positions replace the two
 			// end colors.
+			if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+				return;
+
 			using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, GetCurrentBackColor(), GetCurrentBackColor2(), LinearGradientMode)) {
 				if (GradientInterpolation != null)
 					brush.InterpolationColors = GradientInterpolation;

@@ -92,6 +92,8 @@ namespace Evdador.Forms
         /// </summary>
         protected override void PaintBackgroundColor(System.Drawing.Graphics graphics)
         {
+            if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
+                return;
             // The gradient spans the client rectangle. A non-null GradientInterpolation replaces
             // the two-colour blend with its colour stops.
             using (LinearGradientBrush brush = new LinearGradientBrush(this.ClientRectangle, BackColor, BackColor2, LinearGradientMode))
