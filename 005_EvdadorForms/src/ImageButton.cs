@@ -187,7 +187,8 @@ namespace Evdador.Forms
                     }
                 }
 
-                ImageAttributes attributes = new ImageAttributes();
+                using (ImageAttributes attributes = new ImageAttributes())
+                {
 
                 // An optional remap table swaps the listed colours while drawing; it has no effect
                 // on the stored image.
@@ -200,6 +201,7 @@ namespace Evdador.Forms
                                                                         GraphicsUnit.Pixel, //source units
                                                                         attributes
                                                                         );
+                }
             }
 
             base.OnPaint(e);
