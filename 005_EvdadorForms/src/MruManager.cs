@@ -96,6 +96,7 @@ namespace Evdador.Forms
             }
 
             SetMruList(temp.ToArray());
+            m_cachedMruList = temp.Count > 0 ? temp.ToArray() : null;
         }
 
         /**
@@ -194,10 +195,7 @@ namespace Evdador.Forms
             }
 
             // Cache it:
-            if (mru_list != null)
-            {
-                m_cachedMruList = mru_list;
-            }
+            m_cachedMruList = mru_list;
 
             return mru_list;
         }
