@@ -250,6 +250,10 @@ namespace Evdador.Forms
                 e.Graphics.DrawPath(pBorderMiddle, borderMiddle);
                 e.Graphics.DrawPath(pBorderIn, borderIn);
 
+                borderOut.Dispose();
+                borderMiddle.Dispose();
+                borderIn.Dispose();
+
                 e.Graphics.SmoothingMode = currentSmoothingMode;
             }
         }
@@ -260,7 +264,9 @@ namespace Evdador.Forms
             GraphicsPath border = CreateBorderGraphicsPath(drawingArea);
             // Clipping to the notched path keeps blocks off the cut corners and trims any block
             // that runs past the right edge of the drawing area.
-            e.Graphics.Clip = new Region(border);
+            using (Region clip = new Region(border))
+                e.Graphics.Clip = clip;
+            border.Dispose();
 
             Rectangle progressArea = drawingArea;
             // Worked example: a 100 px wide control leaves a 94 px area, so with Minimum 0,
@@ -308,7 +314,11 @@ namespace Evdador.Forms
         public Color BorderColor
         {
             get { return m_borderColor; }
-            set { m_borderColor = value; }
+            set
+            {
+                m_borderColor = value;
+                Invalidate();
+            }
         }
 
         [DefaultValue(0)]
@@ -360,7 +370,7 @@ namespace Evdador.Forms
             }
         }
 
-        [DefaultValue(10)]
+        [DefaultValue(0)]
         [Browsable(true)]
         [Category("Behaviour")]
         [Description("The amount to increment the current value of the control by when the PerformStep() method is called.")]
@@ -381,7 +391,7 @@ namespace Evdador.Forms
             }
         }
 
-        [DefaultValue(ProgressBarStyle.Blocks)]
+        [DefaultValue(ProgressBarStyle.Smooth)]
         [Browsable(true)]
         [Category("Behaviour")]
         [Description("This property allows the user to set the style of the ProgressBar.")]
@@ -516,7 +526,7 @@ namespace Evdador.Forms
             if (StyleIsAnimated)
                 StartTimer();
             else
-                StopTimer();
+                Timer.Stop();
 
             Invalidate();
 
