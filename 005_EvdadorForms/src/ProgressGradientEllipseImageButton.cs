@@ -239,6 +239,8 @@ namespace Evdador.Forms {
             {
                 return;
             }
+            if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+                return;
             float range = this.Maximum - this.Minimum;
             // Example: Minimum 0, Maximum 200 and Value 50 give 25 percent and an angle of 90, a
             // quarter pie from twelve to three o'clock. An empty range with Value above Minimum
@@ -259,7 +261,10 @@ namespace Evdador.Forms {
                 path.AddPie(this.ClientRectangle, -90, angle);
                 // Clipping to the pie lets FillRectangle paint the gradient across the whole
                 // client area while only the swept part shows.
-                graphics.Clip = new Region(path);
+                using (Region pieRegion = new Region(path))
+                {
+                    graphics.Clip = pieRegion;
+                }
 
                 // translate top and bottom colors for linear gradient along slope of progress.
                 using (LinearGradientBrush hatch = new LinearGradientBrush(this.ClientRectangle, this.ProgressBackColor, this.ProgressBackColor2, this.LinearGradientMode))
@@ -283,6 +288,7 @@ namespace Evdador.Forms {
             }
             graphics.SmoothingMode = smoothing;
             graphics.Clip = region;
+            region.Dispose();
         }
     }
 }
