@@ -113,7 +113,10 @@ namespace Evdador.Forms
 
             m_path = GetGraphicsPathFromRectangle(rect);
 
+            Region oldRegion = this.Region;
             this.Region = new Region(path);
+            if (oldRegion != null) oldRegion.Dispose();
+            path.Dispose();
         }
 
         /// <summary>
