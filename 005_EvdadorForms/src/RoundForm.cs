@@ -203,7 +203,10 @@ namespace Evdador.Forms
 			m_path = GetGraphicsPathFromRectangle(rect);
 
 			// Create the Region
+			Region oldRegion = Region;
 			Region = new Region(totalPath);
+			if (oldRegion != null) oldRegion.Dispose();
+			totalPath.Dispose();
 		}
 
 		/// <summary>
