@@ -34,7 +34,9 @@ namespace Evdador.Forms
 				Invalidate();
 				// The Region is rebuilt before the repaint so both clipping and mouse input follow
 				// the new corner shape.
+				Region oldRegion = Region;
 				Region = CalculateControlRegion();
+				if (oldRegion != null) oldRegion.Dispose();
 				Invalidate();
 			}
 		}
@@ -61,9 +63,11 @@ namespace Evdador.Forms
 			Rectangle rect = this.ClientRectangleForDrawing;
 			// and pass it to our helper which will construct a shape
 			// based on the CornerRadius
-			GraphicsPath path = GetGraphicsPathFromRectangle(rect);
-			// convert/return as a region
-			return new Region(path);
+			using (GraphicsPath path = GetGraphicsPathFromRectangle(rect))
+			{
+				// convert/return as a region
+				return new Region(path);
+			}
 		}
 
 		protected GraphicsPath GetGraphicsPathFromRectangle(Rectangle area)
@@ -179,7 +183,9 @@ namespace Evdador.Forms
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
+			Region oldRegion = Region;
 			Region = CalculateControlRegion();
+			if (oldRegion != null) oldRegion.Dispose();
 			Invalidate();
 		}
 	}
