@@ -42,8 +42,8 @@ namespace Evdador.Forms
 		public new event System.Windows.Forms.KeyEventHandler KeyUp
 		{
 			// Also raised from TextBox_KeyUp through base.OnKeyUp, with this control as sender.
-			// Add and remove must stay paired on both sources.
-			add{base.KeyUp += value;TextBoxControl.KeyUp += value;}
+			// Handlers attach only to this control, since inner editor key releases reach it that way.
+			add{base.KeyUp += value;}
 			remove{base.KeyUp -= value;TextBoxControl.KeyUp -= value;}
 		}
 		/// <summary>

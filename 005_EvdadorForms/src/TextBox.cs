@@ -46,7 +46,6 @@ namespace Evdador.Forms
 			add
 			{
 				base.KeyUp += value;
-				TextBoxControl.KeyUp += value;
 			}
 			remove
 			{
