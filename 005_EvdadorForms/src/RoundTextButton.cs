@@ -42,7 +42,9 @@ namespace Evdador.Forms
 
                 m_cornerRadius = value;
                 Invalidate();
+                Region oldRegion = this.Region;
                 this.Region = CalculateControlRegion();
+                if( oldRegion != null ) oldRegion.Dispose();
                 Invalidate();
             }
         }
@@ -146,8 +148,10 @@ namespace Evdador.Forms
         protected Region CalculateControlRegion()
         {
             Rectangle r = this.ClientRectangleForDrawing;
-            GraphicsPath path = GetGraphicsPathFromRectangle( r );
-            return new Region( path );
+            using( GraphicsPath path = GetGraphicsPathFromRectangle( r ) )
+            {
+                return new Region( path );
+            }
         }
 
         protected GraphicsPath GetGraphicsPathFromRectangle( Rectangle area )
@@ -216,7 +220,9 @@ namespace Evdador.Forms
         {
             base.OnSizeChanged( e );
             // The region depends on the client size, so it has to be rebuilt on every resize.
+            Region oldRegion = Region;
             Region = CalculateControlRegion();
+            if( oldRegion != null ) oldRegion.Dispose();
             Invalidate();
         }
     }
