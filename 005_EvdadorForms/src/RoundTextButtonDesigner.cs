@@ -8,8 +8,8 @@ namespace Evdador.Forms
     {
         protected override void PreFilterProperties(IDictionary properties)
         {
-            // This override is PreFilterProperties, but it calls the base PostFilterProperties.
-            base.PostFilterProperties(properties);
+            // This override is PreFilterProperties, and it calls the base PreFilterProperties.
+            base.PreFilterProperties(properties);
         }
     }
 }
