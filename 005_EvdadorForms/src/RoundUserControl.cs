@@ -79,7 +79,10 @@ namespace Evdador.Forms
 
             // The region is built from the outer path, so everything outside the rounded shape,
             // including the corners, is clipped from the window.
+            Region oldRegion = this.Region;
             this.Region = new Region(pathBackground);
+            if (oldRegion != null) oldRegion.Dispose();
+            pathBackground.Dispose();
         }
 
         /// <summary>
