@@ -111,6 +111,7 @@ namespace Evdador.Forms
                 SizeF fontZeroSize = graphics.MeasureString(this.Text, this.Font, new Point(0, 0), stringFormat);
                 SizeF hoverZeroSize = graphics.MeasureString(this.Text, this.HoverFont, new Point(0, 0), stringFormat);
                 SizeF pressedZeroSize = graphics.MeasureString(this.Text, this.PressedFont, new Point(0, 0), stringFormat);
+                stringFormat.Dispose();
 
                 SizeF zeroSize = new SizeF(fontZeroSize);
 
@@ -150,12 +151,14 @@ namespace Evdador.Forms
                         this.Left += offsetIncrement;
                         this.Top += offsetIncrement;
                     }
+                    m_previousShadowOffset = ShadowOffset;
 
                     // For example, with offset -2 on 60 x 18 text, the control becomes 62 x 20 and
                     // OnPaint moves the text 2 pixels right and down.
                     this.Width += offsetIncrement;
                     this.Height += offsetIncrement;
                 }
+                m_textArea = this.ClientRectangle;
             }
         }
 
@@ -366,6 +369,7 @@ namespace Evdador.Forms
                 e.Graphics.TextRenderingHint = TextRenderingHint.SystemDefault;
                 e.Graphics.DrawString(Text, fontToUse, textBrush, textArea, stringFormat);
             }
+            stringFormat.Dispose();
 
             // The base paint runs after the text and before the border, so the border is drawn
             // last, on top.
