@@ -31,11 +31,11 @@ namespace Evdador.Forms
                 }
                 if (imageButton.Stretch == true)
                 {
-                    return SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
+                    return SelectionRules.Visible | SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
                 }
                 else
                 {
-                    return SelectionRules.Moveable;
+                    return SelectionRules.Visible | SelectionRules.Moveable;
                 }
             }
 		}

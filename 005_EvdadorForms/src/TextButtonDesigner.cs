@@ -45,11 +45,11 @@ namespace Evdador.Forms
                 // A fixed-size button gets all four resize edges.
                 if (button.AutoSize)
                 {
-                    return SelectionRules.Moveable;
+                    return SelectionRules.Visible | SelectionRules.Moveable;
                 }
                 else
                 {
-                    return SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
+                    return SelectionRules.Visible | SelectionRules.Moveable | SelectionRules.TopSizeable | SelectionRules.BottomSizeable | SelectionRules.LeftSizeable | SelectionRules.RightSizeable;
                 }
             }
         }
