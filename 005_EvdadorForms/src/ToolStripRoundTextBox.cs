@@ -56,15 +56,13 @@ namespace Evdador.Forms
 
         protected override void OnMouseEnter(EventArgs e)
         {
+            base.OnMouseEnter(e);
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
         }
 
-        /// <summary>
-        /// This override does not call the base method, so MouseLeave subscribers on this control
-        /// are not raised.
-        /// </summary>
         protected override void OnMouseLeave(EventArgs e)
         {
+            base.OnMouseLeave(e);
             if (!this.TextBoxControl.Focused)
             {
                 System.Drawing.Point pos = this.Parent.PointToClient(System.Windows.Forms.Cursor.Position);
