@@ -86,6 +86,7 @@ namespace Evdador.Forms
         /// </summary>
         protected override void OnMouseEnter(EventArgs e)
         {
+            base.OnMouseEnter(e);
             this.BorderStyle = BorderStyle.FixedSingle;
         }
 
@@ -94,6 +95,7 @@ namespace Evdador.Forms
         /// </summary>
         protected override void OnMouseLeave(EventArgs e)
         {
+            base.OnMouseLeave(e);
             // Same rule as the handler above: focus keeps the border visible.
             if (TextBoxControl.Focused) { return; }
 
