@@ -163,7 +163,10 @@ namespace Evdador.Forms
                 for (int i = controls.Count - 1; i > index; --i)
                 {
                     Control control = controls[i];
-                    PaintControls(control, graphics, bounds);
+                    GraphicsState state = graphics.Save();
+                    graphics.TranslateTransform(control.Left, control.Top);
+                    PaintControls(control, graphics, new Rectangle(bounds.Left - control.Left, bounds.Top - control.Top, bounds.Width, bounds.Height));
+                    graphics.Restore(state);
                 }
                 graphics.ResetTransform();
                 graphics.EndContainer(gc);
