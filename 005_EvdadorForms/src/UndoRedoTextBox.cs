@@ -417,7 +417,7 @@ namespace Evdador.Forms
             {
                 return;
             }
-            if (this.Text.Length >= this.MaxLength)
+            if (this.Text.Length >= this.MaxLength && e.KeyCode != Keys.Delete && e.KeyCode != Keys.Back)
             {
                 return;
             }
@@ -459,7 +459,7 @@ namespace Evdador.Forms
 					// Backspace moves the start back by a length of 1 or 2. Example: in "ab\r\ncd"
 					// with the caret at 4 and nothing selected, the pair check gives length 2 and
 					// start 2, so DeletedText is the \r\n.
-					if ( e.KeyCode == Keys.Back && SelectionStart > 0)
+					if ( e.KeyCode == Keys.Back && SelectionLength == 0 && SelectionStart > 0)
 					{
 						if ( selectionLength == 1)
 						{
