@@ -61,13 +61,13 @@ namespace Evdador.Forms
 
 		private void OnMouseDown( object sender, MouseEventArgs e )
 		{
-			// An empty title or URL throws before any drag starts; a press of any mouse button
+			// A missing or empty title or URL starts no drag; a press of any mouse button
 			// reaches the drag.
-			if( m_urlTitle == String.Empty)
-				throw new NullReferenceException();
+			if( String.IsNullOrEmpty( m_urlTitle ) )
+				return;
 
-			if( m_url == String.Empty )
-				throw new NullReferenceException();
+			if( String.IsNullOrEmpty( m_url ) )
+				return;
 
 			DataObject dataObject = CreateUrlDataObject( m_urlTitle, m_url );
 			// DoDragDrop returns only when the drag ends.
@@ -91,16 +91,17 @@ namespace Evdador.Forms
 
 			descriptor[4] = 64; descriptor[5] = 128;
 
-			descriptor[72] = 120;
+			string internetShortcutText = "[InternetShortcut]" + System.Environment.NewLine +
+			"URL=" + url + System.Environment.NewLine;
+			byte[] internetShortcutTextBytes = System.Text.Encoding.ASCII.GetBytes( internetShortcutText );
+
+			BitConverter.GetBytes( internetShortcutTextBytes.Length ).CopyTo( descriptor, 72 );
 
 			MemoryStream descriptorMemoryStream = new MemoryStream( descriptor );
 
 			byte[] urlBytes = System.Text.Encoding.ASCII.GetBytes( url );
 			MemoryStream urlMemoryStream = new MemoryStream( urlBytes );
 
-			string internetShortcutText = "[InternetShortcut]" + System.Environment.NewLine +
-			"URL=" + url + System.Environment.NewLine;
-			byte[] internetShortcutTextBytes = System.Text.Encoding.ASCII.GetBytes( internetShortcutText );
 			MemoryStream internetShortcutTextMemoryStream = new MemoryStream( internetShortcutTextBytes );
 
 			DataObject dataObject = new DataObject();
