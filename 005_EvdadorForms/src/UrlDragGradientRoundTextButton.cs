@@ -37,12 +37,11 @@ namespace Evdador.Forms
 
         protected override void OnMouseDown( MouseEventArgs e )
         {
-            // Both values must be set before any press: a null or empty title or address throws on
-            // mouse down, before any drag starts.
+            // A null or empty title or address starts no drag.
             if( string.IsNullOrEmpty( this.UrlTitle ) )
-                throw new NullReferenceException();
+                return;
             if( string.IsNullOrEmpty( this.Url ) )
-                throw new NullReferenceException();
+                return;
 
             // Use the DataObject and DoDragDrop methods to
             // begin the drag.
@@ -61,7 +60,6 @@ namespace Evdador.Forms
             fileGroupDescriptorBytes[ 0x00 ] = 1;
             fileGroupDescriptorBytes[ 0x04 ] = 0x40;
             fileGroupDescriptorBytes[ 0x05 ] = 0x80;
-            fileGroupDescriptorBytes[ 0x48 ] = 0x78;
             MemoryStream fileGroupDescriptor = new MemoryStream( fileGroupDescriptorBytes );
 
             byte[] urlBytes = Encoding.ASCII.GetBytes( url );
@@ -71,6 +69,7 @@ namespace Evdador.Forms
             // with a line break.
             string urlFile = "[InternetShortcut]" + Environment.NewLine + "URL=" + url + Environment.NewLine;
             byte[] urlFileBytes = Encoding.ASCII.GetBytes( urlFile );
+            BitConverter.GetBytes( urlFileBytes.Length ).CopyTo( fileGroupDescriptorBytes, 0x48 );
             MemoryStream urlFileStream = new MemoryStream( urlFileBytes );
 
             DataObject data = new DataObject();
