@@ -193,11 +193,13 @@ namespace Evdador.Forms
       /// <param name="diameter">The new diameter to set.</param>
       public void SetControlPointsDiameter(int diameter)
       {
-        // Only the stored diameter changes. A point rebuilds its hit-test and drawing path only
-        // when Location or CanDelete is set, so Contains and Paint keep the old size until the
-        // point is next moved or reloaded.
+        // A point rebuilds its hit-test and drawing path only when Location or CanDelete is set,
+        // so Location is assigned again to apply the new size to Contains and Paint.
         foreach (VolumeControlPoint controlPoint in this)
+        {
           controlPoint.Diameter = diameter;
+          controlPoint.Location = controlPoint.Location;
+        }
       }
       /// <summary>Sets the border width for all VolumeControlPoints in this list.</summary>
       /// <param name="borderWidth">The new border width to set.</param>
@@ -1038,6 +1040,10 @@ namespace Evdador.Forms
           }
           this.ControlPoints.Add(controlPoint);
         }
+        this.ControlPoints.SetControlPointsDiameter(ControlPointDiameter);
+        this.ControlPoints.SetControlPointsBorderWidth(ControlPointBorderWidth);
+        this.ControlPoints.SetControlPointsBackgroundColor(ControlPointBackgroundColor);
+        this.ControlPoints.SetControlPointsBorderColor(ControlPointBorderColor);
         // Positions are computed after all points exist, because CalculateControlPointsLocation
         // walks the list in order.
         CalculateControlPointsLocation();
@@ -1054,6 +1060,8 @@ namespace Evdador.Forms
       VolumeControlPoint thisPoint = null;
       VolumeControlPoint lastPoint = null;
       int count = this.ControlPoints.Count;
+      if (count < 2)
+        return path;
       for (int index = 1; index < count; index++)
       {
         lastPoint = this.ControlPoints[index - 1];
@@ -1076,7 +1084,7 @@ namespace Evdador.Forms
       // Makes one open path per segment, where entry i joins points i and i + 1.
       // PointOverControlLines uses that index to choose the insertion position. The caller owns
       // the returned paths.
-      GraphicsPath[] linePaths = new GraphicsPath[ControlPoints.Count - 1];
+      GraphicsPath[] linePaths = new GraphicsPath[Math.Max(ControlPoints.Count - 1, 0)];
       VolumeControlPoint thisPoint = null;
       VolumeControlPoint lastPoint = null;
       int count = this.ControlPoints.Count;
@@ -1234,7 +1242,7 @@ namespace Evdador.Forms
         // The scan direction depends on which half of the graph was clicked, from the last point
         // backward or from the first point forward. Where several points overlap, the first hit in
         // that order is the one grabbed.
-        if (PointToClient(location).X < DrawingRectangle.Width / 2 + DrawingRectangle.Left)
+        if (location.X < DrawingRectangle.Width / 2 + DrawingRectangle.Left)
         {
           start = controlPointCount - 1;
           end = -1;
@@ -1377,6 +1385,8 @@ namespace Evdador.Forms
           path.Dispose();
         }
       }
+      foreach (GraphicsPath linePath in paths)
+        linePath.Dispose();
       if (result)
         index = i;
       else
@@ -1492,6 +1502,8 @@ namespace Evdador.Forms
           // add-and-drag gesture. OnMouseUp clears the flag when a drag ends.
           m_DragUndoDone = true;
           AddNewControlPoint(e.Location);
+          if (m_draggingControlPoint == null)
+            m_DragUndoDone = false;
         }
       }
     }
@@ -1750,8 +1762,7 @@ namespace Evdador.Forms
       get { return m_controlPointDiameter; }
       set
       {
-        // The new value is pushed to existing points, but their paths keep the old size until each
-        // is next moved.
+        // The new value is pushed to existing points, whose paths are rebuilt at the new size.
         m_controlPointDiameter = value;
         this.ControlPoints.SetControlPointsDiameter(m_controlPointDiameter);
       }
