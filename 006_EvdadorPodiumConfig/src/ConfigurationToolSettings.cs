@@ -230,8 +230,10 @@ namespace Evdador.Podium.Config
             // applied at once, without going through the selection handler.
             if (m_ConfigFileDirFolderBrowseDialog.ShowDialog() == DialogResult.OK)
             {
+                m_selectedIndexChanging = true;
                 m_ComboBoxConfigurationFileDirectory.Text = m_ConfigFileDirFolderBrowseDialog.SelectedPath;
                 DirectoryChanged();
+                m_selectedIndexChanging = false;
             }
         }
 
@@ -294,7 +296,10 @@ namespace Evdador.Podium.Config
             string directory = config.GetConfigFileDirectory();
             // Setting Text rather than SelectedIndex lets the current folder show even when it is
             // not one of the listed entries.
+            bool selectedIndexChanging = m_selectedIndexChanging;
+            m_selectedIndexChanging = true;
             m_ComboBoxConfigurationFileDirectory.Text = directory;
+            m_selectedIndexChanging = selectedIndexChanging;
 
             m_bSettingsLoaded = true;
         }
@@ -429,32 +434,32 @@ namespace Evdador.Podium.Config
             {
                 // A read-only file only reports the error; unlike the other failures, it does not
                 // reset the form.
-                string sError = string.Format( Sr.GetString( "ReadOnlyConfigFile", cpme.Filename ) );
+                string sError = Sr.GetString( "ReadOnlyConfigFile", cpme.Filename );
                 MessageBox.Show(sError, ConfigurationForm.ProductApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch ( ConfigFileNotFoundException cfnfe )
             {
                 // Every other failure resets the form before showing its message.
                 ResetAll();
-                string sError = string.Format( Sr.GetString( "FileLoadError", cfnfe.Filename ) );
+                string sError = Sr.GetString( "FileLoadError", cfnfe.Filename );
                 MessageBox.Show(sError, ConfigurationForm.ProductApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch ( FileNotFoundException fnfe )
             {
                 ResetAll();
-                string sError = string.Format( Sr.GetString( "FileLoadError", fnfe.FileName ) );
+                string sError = Sr.GetString( "FileLoadError", fnfe.FileName );
                 MessageBox.Show(sError, ConfigurationForm.ProductApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch ( DirectoryNotFoundException dnfe )
             {
                 ResetAll();
-                string sError = string.Format( Sr.GetString( "DirectoryNotFound", dnfe.Message ) );
+                string sError = Sr.GetString( "DirectoryNotFound", dnfe.Message );
                 MessageBox.Show(sError, ConfigurationForm.ProductApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch ( ConfigDirectoryNotFoundException cdnfe )
             {
                 ResetAll();
-                string sError = string.Format(Sr.GetString("DirectoryNotFound", cdnfe.Directory));
+                string sError = Sr.GetString("DirectoryNotFound", cdnfe.Directory);
                 MessageBox.Show(sError, ConfigurationForm.ProductApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch ( Exception exception )
