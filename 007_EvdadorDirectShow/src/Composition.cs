@@ -290,6 +290,11 @@ namespace Evdador.DirectShow
 
                         pAudioTrackDataList.Add(pAudioTrackData);
 
+                        if (format == FileType.Mp3)
+                        {
+                            MP3Hack(pAudioTrackDataList);
+                        }
+
                         pAudioService.ExportComposition(pAudioTrackDataList, pDestFile, format);
                     }
                 }
