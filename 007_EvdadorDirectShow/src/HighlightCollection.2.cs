@@ -49,9 +49,8 @@ public class HighlightCollection
                 // The first highlight keeps its own start time; every later one is moved to start
                 // at the previous end, with its duration kept.
                 previous = highlight;
-                // Reset here and recomputed below. The first highlight's colour is never compared
-                // with the default, so it alone cannot set the flag.
-                m_bNoneDefaultColour = false;
+                // Set here from the first highlight's colour and updated below from the rest.
+                m_bNoneDefaultColour = highlight.Colour != DefaultColour;
                 arrayList = null;
                 if (bCompact)
                 {
@@ -205,6 +204,15 @@ public class HighlightCollection
             {
                 // An empty collection adopts the incoming list object itself, not a copy.
                 m_pHighlights = pInfo.Highlights;
+                m_bNoneDefaultColour = false;
+                foreach (object item in m_pHighlights)
+                {
+                    Highlight added = (Highlight)item;
+                    if (added is object && added.Colour != DefaultColour)
+                    {
+                        m_bNoneDefaultColour = true;
+                    }
+                }
             }
         }
     }
@@ -293,6 +301,11 @@ public class HighlightCollection
         {
             Highlight highlight = (Highlight)m_pSelectedHighlights[0];
             Highlight highlight2 = (Highlight)m_pSelectedHighlights[m_pSelectedHighlights.Count - 1];
+            if (m_pSelectedHighlights.Count > 1 && highlight.EndTime == pSelectionTimes.Start)
+            {
+                m_pSelectedHighlights.RemoveAt(0);
+                highlight = (Highlight)m_pSelectedHighlights[0];
+            }
             m_pHighlights.RemoveRange(0, m_pHighlights.IndexOf(highlight));
             int num = m_pHighlights.IndexOf(highlight2) + 1;
             m_pHighlights.RemoveRange(num, m_pHighlights.Count - num);
