@@ -97,9 +97,9 @@ namespace Evdador.DirectShow
                     // start after it ends, a default-coloured filler closes the gap. Example: the
                     // previous segment ends at 400 and the new first starts at 500, so a 400–500
                     // filler is inserted and the index moves past it.
-                    Highlight highlight = this.m_pHighlights[selectionStartIndex - 1];
+                    Highlight highlight = (selectionStartIndex > 0) ? this.m_pHighlights[selectionStartIndex - 1] : null;
                     Highlight highlight2 = pInfo.Highlights[0];
-                    if (highlight2.StartTime > highlight.EndTime)
+                    if ((highlight != null) && (highlight2.StartTime > highlight.EndTime))
                     {
                         int colorIndex = m_defaultColourIndex;
                         this.m_pHighlights.Insert(selectionStartIndex, new Highlight(highlight.EndTime, highlight2.StartTime, colorIndex));
@@ -151,6 +151,12 @@ namespace Evdador.DirectShow
             {
                 Highlight highlight = this.m_pSelectedHighlights[0];
                 Highlight highlight2 = this.m_pSelectedHighlights[this.m_pSelectedHighlights.Count - 1];
+                // A segment that only touches the selection start holds none of it.
+                if (this.m_pSelectedHighlights.Count > 1 && highlight.EndTime == pSelectionTimes.Start)
+                {
+                    this.m_pSelectedHighlights.RemoveAt(0);
+                    highlight = this.m_pSelectedHighlights[0];
+                }
                 // Drops every segment before the first selected one and after the last selected
                 // one. The second index is looked up only after the first removal, because
                 // positions have shifted.
@@ -214,7 +220,10 @@ namespace Evdador.DirectShow
                         long endTime = highlight2.EndTime;
                         highlight2.EndTime = timelineSelectionTimes.Start;
                         long num4 = endTime - timelineSelectionTimes.End;
-                        this.m_pHighlights.Insert(startIndex + 1, new Highlight(timelineSelectionTimes.Start, timelineSelectionTimes.Start + num4, highlight2.ColorIndex));
+                        if (num4 > 0L)
+                        {
+                            this.m_pHighlights.Insert(startIndex + 1, new Highlight(timelineSelectionTimes.Start, timelineSelectionTimes.Start + num4, highlight2.ColorIndex));
+                        }
                         this.TidyHighlightList();
                     }
                     else
@@ -232,8 +241,16 @@ namespace Evdador.DirectShow
                         // it measures how far that segment reached past the selection end.
                         num = highlight2.EndTime - timelineSelectionTimes.End;
                         highlight.EndTime = timelineSelectionTimes.Start;
-                        highlight2.StartTime = highlight.EndTime;
-                        highlight2.EndTime = highlight2.StartTime + num;
+                        if (num > 0L)
+                        {
+                            highlight2.StartTime = highlight.EndTime;
+                            highlight2.EndTime = highlight2.StartTime + num;
+                        }
+                        else
+                        {
+                            // Nothing of the last segment lies past the selection end.
+                            this.m_pHighlights.Remove(highlight2);
+                        }
                         // GetRange(1, num5 - 1) covers only the middle segments; with exactly two
                         // selected it is empty and nothing is removed.
                         List<Highlight>.Enumerator enumerator = this.m_pSelectedHighlights.GetRange(1, num5 - 1).GetEnumerator();
