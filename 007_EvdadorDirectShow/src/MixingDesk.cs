@@ -122,6 +122,10 @@ namespace Evdador.DirectShow
             // combined length into duration, in DirectShow's 100-nanosecond units.
             CompositionData pCombinedData = Composition.CombineCompositions(pCompositionDataList, ref duration, pBackgroundTrackData, backingTrackOffset );
 
+            Composition pPreviousComposition = this.PlaybackComposition;
+            if ( pPreviousComposition != null )
+                pPreviousComposition.Stop();
+
             Composition pMediaComposition = new Composition(this);
             pMediaComposition.Play(pCombinedData, backingTrackOffset, -1, masterVolume );
 
@@ -444,6 +448,19 @@ namespace Evdador.DirectShow
         }
 
         // ---------------------------------------------------------------------------
+        protected override void Dispose( bool disposing )
+        {
+            // A running indicator timer would go on firing at the disposed control.
+            if ( disposing && m_pPlaybackTimer != null )
+            {
+                m_pPlaybackTimer.Stop();
+                m_pPlaybackTimer.Elapsed -= new ElapsedEventHandler(OnPlaybackTimerEvent);
+                m_pPlaybackTimer.Dispose();
+            }
+            base.Dispose( disposing );
+        }
+
+        // ---------------------------------------------------------------------------
         protected PlaybackProgressUpdatedEventHandler UpdatePlaybackProgress
         {
             get { return m_pUpdatePlaybackProgress; }
@@ -479,6 +496,8 @@ namespace Evdador.DirectShow
 		{
 			// Serialises ticks across all MixingDesk instances through the shared static lock.
 			Monitor.Enter( Lock );
+			try
+			{
 
             if ( UpdatePlaybackProgress != null )
             {
@@ -499,7 +518,7 @@ namespace Evdador.DirectShow
                         // CurrentTime of 5,500,000 means 0.05 s of playback.
                         long lastPosition = m_pPlaybackTimeInfo.CurrentTime;
 
-                        m_pPlaybackIndicatorComposition.GetPlaybackTimeInfo( this.m_pPlaybackTimeInfo );
+                        pComposition.GetPlaybackTimeInfo( this.m_pPlaybackTimeInfo );
                         
                         PlaybackProgressUpdatedEventArgs args = new PlaybackProgressUpdatedEventArgs( this.m_pPlaybackTimeInfo, lastPosition );
                         
@@ -517,7 +536,11 @@ namespace Evdador.DirectShow
                 }
             }
 
-			Monitor.Exit( Lock );
+			}
+			finally
+			{
+				Monitor.Exit( Lock );
+			}
         }
 
        
