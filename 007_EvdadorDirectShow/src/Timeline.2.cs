@@ -1362,7 +1362,7 @@ namespace Evdador.DirectShow
 			{
 				if(m_pTimelineData != null) 
 				{
-                    System.Single* tt = m_pTimelineData.WaveformMinValues;
+					m_pTimelineData.WaveformMinValues = value;
 				}
 			}
 			get
@@ -1381,7 +1381,7 @@ namespace Evdador.DirectShow
 			{
 				if(m_pTimelineData != null) 
 				{
-                    System.Single* tt = m_pTimelineData.WaveformRMSValues;
+					m_pTimelineData.WaveformRMSValues = value;
 				}
 			}
 			get
@@ -1529,7 +1529,7 @@ namespace Evdador.DirectShow
 		
 		private void DisableUndo(bool bDisable)
 		{
-			m_UndoEnabled = bDisable;
+			m_UndoEnabled = !bDisable;
 		}
 		
 		private void RecordUndo()
