@@ -196,7 +196,7 @@ namespace Evdador.DirectShow
                     else
                         volumeDefaults = 2;
 
-                    if (existingVol.VolumeCount != volumeDefaults)
+                    if (existingVol == null || existingVol.VolumeCount != volumeDefaults)
                     {
                         int newDefaults = pTimeline.NumberDefaultVolumePoints;
 
@@ -257,12 +257,12 @@ namespace Evdador.DirectShow
         /// <summary>
         /// Merges another TimelineData into this one at the selection: tracks first, then
         /// highlights, then volume points. All three receive the same TimelineTimes, so they shift
-        /// together. Returns selectionStart, or 0 when pTimelineData is null.
+        /// together. Returns selectionStart, or 0 when pTimelineData or this timeline's data is null.
         /// </summary>
         public long AddTracks(TimelineData pTimelineData, long durationAfterTracks,
              long selectionStart, long selectionEnd)
         {
-            if (pTimelineData != null)
+            if (pTimelineData != null && m_pTimelineData != null)
             {
                 // currentTimelineDuration is read before the track collection changes. The volume
                 // envelope is therefore told the timeline length as it was before the insert.
@@ -313,6 +313,12 @@ namespace Evdador.DirectShow
                     else
                         pAddTrackCollection = null;
 
+                    if (pAddTrackCollection == null && pAddTimelineData != null)
+                    {
+                        pAddTrackCollection = new TrackCollection();
+                        pAddTrackCollection.Tracks = new List<Track>();
+                        pAddTimelineData.TrackList = pAddTrackCollection;
+                    }
 
                     // The gap is passed to the collection as well, so the track positions agree
                     // with the highlight and volume spans worked out from tracksDuration.
@@ -1519,7 +1525,7 @@ namespace Evdador.DirectShow
                     pTimelineData.HighlightList.Highlights = pHighlight;
                 }
 
-                if (pTimelineData.VolumeList == null)
+                if (pTimelineData.VolumeList != null)
                 {
                     long duration = pTimelineData.Duration;
                     pTimelineData.VolumeList.CreateDefaultVolumePoints(2, duration, 100.0f);
