@@ -176,6 +176,10 @@ namespace Evdador.DirectShow
                 long num2 = 0L;
                 TrackCollection trackCollection = this.m_pTrackCollection;
                 List<Track> tracks = trackCollection?.Tracks;
+                if (tracks == null)
+                {
+                    return 0L;
+                }
                 List<Track>.Enumerator enumerator = tracks.GetEnumerator();
                 if (enumerator.MoveNext())
                 {
@@ -346,6 +350,10 @@ namespace Evdador.DirectShow
             List<Track> sourceList = new List<Track>();
             long timelineStartTime = 0L;
             long startTime = 0L;
+            if (tracks == null)
+            {
+                return list;
+            }
             List<Track>.Enumerator enumerator = tracks.GetEnumerator();
             if (enumerator.MoveNext())
             {
