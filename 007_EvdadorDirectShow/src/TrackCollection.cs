@@ -298,6 +298,10 @@ namespace Evdador.DirectShow
                             // here when it is also the last, because that case is handled just
                             // below.
                             m_pTrackList.Remove(pFirstTrack);
+
+                            // The tracks after it move down one place, so both indices follow.
+                            nReturnIndex--;
+                            nTrackMin--;
                         }
                         if (pLastTrack.TimelineDuration == 0)
                         {
