@@ -211,7 +211,7 @@ namespace Evdador.DirectShow
             {
                pAudioTrackDataList = new List<AudioTrackData>(wCount);
                Int64 wCurrentOffset;
-               wCurrentOffset = (Int64)0;
+               wCurrentOffset = start;
                using (List<TimelineData>.Enumerator eTimelineData = m_pTimelineDataList.GetEnumerator())
                {
                   while (eTimelineData.MoveNext())
@@ -222,7 +222,7 @@ namespace Evdador.DirectShow
                         // Each timeline starts after the previous stop time plus its own
                         // TimeOffset. Example: with start 0, offsets 0 and 50 and durations 1000
                         // and 400, the first timeline runs 0–1000 and the second 1050–1450.
-                        Int64 wTimelineOffset = pTimelineData.TimeOffset + wCurrentOffset + start;
+                        Int64 wTimelineOffset = pTimelineData.TimeOffset + wCurrentOffset;
 
                              
                         List<VolumeTime> pVolumes = null;
