@@ -124,14 +124,13 @@ namespace Evdador.DirectShow
 					VolumeData	prevData	= (VolumeData)m_pVolumeDataList[0];
 					VolumeData	prevStartData = prevData;
 					// Leading points at time 0 are skipped so only the last of them supplies the
-					// starting volume; if every point is at 0 this indexing runs past the list
-					// end.
+					// starting volume; the skipping stops at the last point of the list.
 					startIndex	= 0;
 					// Move the prev data object until it's pointing
 					// at a data element with a non-zero value
 					// This is so we can do frame accurate edits
 					// when the timline doesn't start at 0
-					if(prevData.Time==0.0)
+					if((prevData.Time==0.0)&&(numberDataElements>1))
 					{	
 						// After the loop prevStartData is the last point at time 0 and startIndex
 						// points at the first later point.
@@ -141,7 +140,7 @@ namespace Evdador.DirectShow
 							prevStartData = prevData;
 							// Get the next data
 							prevData = (VolumeData)m_pVolumeDataList[++startIndex];
-						}while(prevData.Time==0.0);
+						}while((prevData.Time==0.0)&&(startIndex<numberDataElements-1));
 					}
 					// master volume %
 					float	MasterVolume = (float)m_MasterVolume*0.01F;
@@ -495,6 +494,7 @@ namespace Evdador.DirectShow
 					// define them may be removed.
 					double fVolumeEnd = GetVolumeFromVolume(pTimes.End,pVolumeList);
 					// Create a volume selection list first
+					m_pVolumeDataSelectionList.Clear();
 					if(BuildVolumeSelectionList(pTimes,pVolumeList))
 					{
 						// Prepare clean the volume list for deletion of annotations
