@@ -311,6 +311,7 @@ namespace Evdador.DirectShow
 
                     // remove all but the volumes at the trim times and then overwrite
                     // any time values with the timeline start added to the VolumeTime value
+                    m_pVolumeTimeSelectionList.Clear();
                     if (BuildVolumeSelectionList(pTimes, pList))
                     {
                         // Removals are gathered first because a List cannot change while foreach
