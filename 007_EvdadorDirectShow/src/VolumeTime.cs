@@ -61,7 +61,7 @@ namespace Evdador.DirectShow
             long originalTime = m_time;
             originalVolume = m_volume;
 
-            VolumeTime clonedVolume = new VolumeTime(originalVolume, originalTime);
+            VolumeTime clonedVolume = new VolumeTime(originalVolume, originalTime, m_interpolate);
             return clonedVolume;
         }
 
