@@ -183,7 +183,11 @@ namespace Evdador.DirectShow
 		{
 			if (pTimelineDataList != null)
 			{
-				// The preview replaces any earlier temp timeline without stopping it.
+				// The preview stops and replaces any earlier temp timeline.
+				if (m_pTempTimeline != null)
+				{
+					m_pTempTimeline.Stop();
+				}
 				m_pTempTimeline = new Timeline(this, false);
 				if (m_pTempTimeline != null)
 				{
@@ -1546,6 +1550,11 @@ namespace Evdador.DirectShow
 		{
 			if( disposing )
 			{
+				if (m_pPlaybackTimer != null)
+				{
+					m_pPlaybackTimer.Stop();
+					m_pPlaybackTimer.Dispose();
+				}
 				if (components != null)
 				{
 					components.Dispose();
@@ -2011,10 +2020,13 @@ namespace Evdador.DirectShow
 		private void OnPlaybackTimerEvent(object source, ElapsedEventArgs e)
 		{
 			// Runs on a thread-pool thread from System.Timers.Timer, so ticks can overlap; the
-			// shared lock keeps only one tick at a time working on the indicator state. An
-			// exception between Enter and Exit would leave the lock held.
+			// shared lock keeps only one tick at a time working on the indicator state. The
+			// lock is released in a finally block, even when an exception occurs.
 			Monitor.Enter(this.Lock);
-			if (m_pPlaybackIndicatorTimeline != null)
+			try
+			{
+			Timeline pIndicatorTimeline = m_pPlaybackIndicatorTimeline;
+			if (pIndicatorTimeline != null)
 			{
 				PlayState state = this.GetPlayState();
 				switch(state)
@@ -2035,7 +2047,7 @@ namespace Evdador.DirectShow
 
 							// Refreshes m_pPlaybackTimeInfo from the playing timeline; OnPaint
 							// reads this same object to place the line.
-							m_pPlaybackIndicatorTimeline.GetPlaybackTimeInfo(m_pPlaybackTimeInfo);
+							pIndicatorTimeline.GetPlaybackTimeInfo(m_pPlaybackTimeInfo);
 
 							// selectionStart/End - use to work out if the vertical cursor needs to stay within the selection
 							long selectionStart;
@@ -2079,7 +2091,7 @@ namespace Evdador.DirectShow
 							// control, because Update cannot be called from this timer thread.
 							// Invoke blocks until the UI thread runs it, and it is still inside
 							// the lock.
-							m_pPlaybackIndicatorTimeline.Waveform.Invoke(repaintHandler);
+							pIndicatorTimeline.Waveform.Invoke(repaintHandler);
 						}
 						break;
 					case PlayState.Paused:
@@ -2094,7 +2106,11 @@ namespace Evdador.DirectShow
 						break;
 				}
 			}
-			Monitor.Exit(this.Lock);
+			}
+			finally
+			{
+				Monitor.Exit(this.Lock);
+			}
 		}
 
 		object Lock
