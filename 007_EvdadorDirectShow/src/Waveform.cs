@@ -258,10 +258,15 @@ namespace Evdador.DirectShow
 
                 IntPtr noUserForm = new IntPtr(0);
 
-                Composition.Export(pTimeline.GetTimelineData(), pNewFilepath, internalType, noUserForm, false);
-
-                // Release objects
-                pTimeline.Clear(true);
+                try
+                {
+                    Composition.Export(pTimeline.GetTimelineData(), pNewFilepath, internalType, noUserForm, false);
+                }
+                finally
+                {
+                    // Release objects
+                    pTimeline.Clear(true);
+                }
 
                 // Store results for future use
                 FileManager.Add(new ConvertedFiles(pFilePath, pNewFilepath));
@@ -857,6 +862,18 @@ namespace Evdador.DirectShow
             }
         }
 
+        private static void DisposeHighlightPaths(List<HighlightPath> paths)
+        {
+            if (paths != null)
+            {
+                foreach (HighlightPath pPath in paths)
+                {
+                    if (pPath != null && pPath.Path != null)
+                        pPath.Path.Dispose();
+                }
+            }
+        }
+
         private List<HighlightPath> RMSHighlightPaths
         {
             get
@@ -893,6 +910,8 @@ namespace Evdador.DirectShow
                 //
                 // Destroy the current paths
                 //
+                DisposeHighlightPaths(HighlightPaths);
+                DisposeHighlightPaths(this.RMSHighlightPaths);
                 HighlightPaths = null;
                 this.RMSHighlightPaths = null;
 
@@ -1041,7 +1060,7 @@ namespace Evdador.DirectShow
                                                         if (m_WaveformStyle == WaveformStyle.Solid)
                                                         {
                                                             /* This is the spike code */
-                                                            int MaxHeight = (int)(maxEnum.Current) * volumeWidth / 2000000;
+                                                            int MaxHeight = (int)((long)(maxEnum.Current) * volumeWidth / 2000000);
 
                                                             int MaxGraphicalProgress = (int)xpos;
 
@@ -1059,7 +1078,7 @@ namespace Evdador.DirectShow
                                                             topPoint.X = MaxGraphicalProgress;
                                                             // Minimum values are negative, so subtracting them
                                                             // moves this point below the centre line.
-                                                            topPoint.Y = vertMidPoint - (int)(SmoothMin) * volumeWidth / 2000000;
+                                                            topPoint.Y = vertMidPoint - (int)((long)(SmoothMin) * volumeWidth / 2000000);
 
                                                             if (hasRMS)
                                                             {
@@ -1069,7 +1088,7 @@ namespace Evdador.DirectShow
                                                                     SmoothRMS = RMSEnum.Current;
                                                                 }
 
-                                                                int RMSheight = SmoothRMS * volumeWidth / 2000000;
+                                                                int RMSheight = (int)((long)SmoothRMS * volumeWidth / 2000000);
 
                                                                 // Populate the RMS Points
                                                                 botPointSmooth.X = MaxGraphicalProgress;
@@ -1154,6 +1173,16 @@ namespace Evdador.DirectShow
                                             // Store the reference to show it has been completed
                                             lastIndex = index;
                                         }
+                                        else
+                                        {
+                                            pGraphicsPath.Dispose();
+                                            pRMSGraphicsPath.Dispose();
+                                        }
+                                    }
+                                    else
+                                    {
+                                        pGraphicsPath.Dispose();
+                                        pRMSGraphicsPath.Dispose();
                                     }
                                 } while (pHLightEnum.MoveNext());
                             }
