@@ -610,14 +610,16 @@ namespace Evdador.Podium
                 // Deserialising builds a temporary instance through the private constructor, which
                 // subscribes that instance to the undo manager as well.
                 XmlSerializer serializer = new XmlSerializer(typeof(ApplicationColours));
-                StreamReader reader = new StreamReader(filename);
-                ApplicationColours colours = (ApplicationColours)serializer.Deserialize(reader);
-                // Each assignment goes through the public setters, so a successful load can add up
-                // to three undo records and raise three change events.
-                ApplicationNormal = colours.ApplicationNormal;
-                ToolStripNormal = colours.ToolStripNormal;
-                BorderNormal = colours.BorderNormal;
-                reader.Close();
+                using (StreamReader reader = new StreamReader(filename))
+                {
+                    ApplicationColours colours = (ApplicationColours)serializer.Deserialize(reader);
+                    // Each assignment goes through the public setters, so a successful load can add up
+                    // to three undo records and raise three change events.
+                    ApplicationNormal = colours.ApplicationNormal;
+                    ToolStripNormal = colours.ToolStripNormal;
+                    BorderNormal = colours.BorderNormal;
+                    reader.Close();
+                }
             }
             catch (Exception)
             {
@@ -631,9 +633,11 @@ namespace Evdador.Podium
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(ApplicationColours));
                 // The second argument is false, so the file is overwritten, not appended to.
-                StreamWriter writer = new StreamWriter(filename, false);
-                serializer.Serialize(writer, this);
-                writer.Close();
+                using (StreamWriter writer = new StreamWriter(filename, false))
+                {
+                    serializer.Serialize(writer, this);
+                    writer.Close();
+                }
             }
             catch (Exception)
             {
