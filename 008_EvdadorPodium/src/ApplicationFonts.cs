@@ -103,6 +103,7 @@ namespace Evdador.Podium
                 // rejects the stored value instead of accepting a substitute.
                 if (font.Name != xmlSerializableFont.FontName)
                 {
+                    font.Dispose();
                     throw new ArgumentException();
                 }
                 return font;
@@ -271,6 +272,7 @@ namespace Evdador.Podium
                     }
                 }
             }
+            installedFontCollection.Dispose();
             List<string> availableSupportedFonts = new List<string>();
             for (int i = 0, count = available.Length; i < count; i++)
             {
