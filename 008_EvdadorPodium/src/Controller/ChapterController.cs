@@ -368,7 +368,8 @@ namespace Evdador.Podium.Controller
 		/// </summary>
 		public void SetMediaCompositionData(CompositionData data)
 		{
-			Media media = Current.Media;
+			Chapter chapter = Current;
+			Media media = chapter != null ? chapter.Media : null;
 			if( media != null )
 				media.CompositionData = data;
 		}
@@ -535,6 +536,7 @@ namespace Evdador.Podium.Controller
 			if (previous >= chapterCount)
 			{
 				previous = chapterCount - 1;
+				Position = previous;
 			}
 			
 			bool suspendArrangedState = chapterContainer.ArrangeSuspended;
