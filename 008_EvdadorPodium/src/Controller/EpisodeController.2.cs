@@ -605,7 +605,7 @@ namespace Evdador.Podium.Controller
     {
       bool returnValue = this.MoveNext();
 
-		if (loadAudio && this.Current.EpisodeStatus == EpisodeStatus.ChaptersProcessed)
+		if (loadAudio && this.Current != null && this.Current.EpisodeStatus == EpisodeStatus.ChaptersProcessed)
       {
         if (threadedLoad)
         {
@@ -644,7 +644,7 @@ namespace Evdador.Podium.Controller
     {
       bool returnValue = this.MovePrevious();
 
-		if (loadAudio && this.Current.EpisodeStatus == EpisodeStatus.ChaptersProcessed)
+		if (loadAudio && this.Current != null && this.Current.EpisodeStatus == EpisodeStatus.ChaptersProcessed)
       {
         if (threadedLoad)
         {

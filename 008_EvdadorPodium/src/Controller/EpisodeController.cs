@@ -706,7 +706,7 @@ namespace Evdador.Podium.Controller
             // move, such as one already at the end, still reloads the current episode's audio when
             // it is Ready.
             bool moved = this.MoveNext();
-            if (loadAudio == true &&
+            if (loadAudio == true && this.Current != null &&
                 this.Current.EpisodeStatus == EpisodeStatus.Ready)
             {
                 if (threadedLoad == true)
@@ -751,7 +751,7 @@ namespace Evdador.Podium.Controller
             // Same audio rule as the MoveNext overload: a failed move still reloads a Ready
             // current episode.
             bool moved = this.MovePrevious();
-            if (loadAudio == true && 
+            if (loadAudio == true && this.Current != null &&
                 this.Current.EpisodeStatus == EpisodeStatus.Ready)
             {
                 if (threadedLoad == true)
