@@ -223,6 +223,11 @@ namespace Evdador.Podium.Controller
           case PodcastFolderNameElement:
           case "podcastfoldername":
             PodcastFolderName = xmlTextReader.ReadElementContentAsString();
+            if ( ( xmlTextReader.NodeType == XmlNodeType.EndElement ) &&
+                 ( ( xmlTextReader.Name == PodcastControllerElement ) || ( xmlTextReader.Name == "podcastcontroller" ) ) )
+            {
+              return;
+            }
             break;
         }
       } while ( xmlTextReader.Read() );
