@@ -650,6 +650,7 @@ namespace Evdador.Podium.Controller
 							audioFilePathUsed = Waveform.Export(audioFilePathUsed, arrayList, FileType.MP3 );
 							if (audioFilePathUsed != null)
 							{
+								soundfileName = Path.GetFileName(audioFilePathUsed);
 								episode.SoundEnclosureURL = string.Concat(webAddress, soundfileName);
 								episode.PodcastFilename = soundfileName;
 								episode.Mp3SavePath = audioFilePathUsed;
@@ -662,7 +663,10 @@ namespace Evdador.Podium.Controller
 								}
 							}
 						}
-						audioFilesUsedInRssFeed.Add(audioFilePathUsed);
+						if (audioFilePathUsed != null)
+						{
+							audioFilesUsedInRssFeed.Add(audioFilePathUsed);
+						}
 						// Counts every episode, whichever branch runs, so file numbers stay tied
 						// to list position.
 						episodePosition++;
@@ -1047,13 +1051,6 @@ namespace Evdador.Podium.Controller
                     Waveform.Export(exportThreadOptions.TemporaryPath, arrayList, Waveform.FileTypeFromFileName(options.FilePath));
                 }
             
-                // Marked before the temporary file is moved into place. If the move then fails,
-                // the sound stays marked as exported.
-                if (options.MarkAsExported)
-                {
-                    ApplicationController.Instance.SoundController.MarkSoundAsExported(options.FilePath);
-                }
-
                 if (options.FilePath != exportThreadOptions.TemporaryPath)
                 {
                     // An existing target is first moved aside under a free temporary name and then
@@ -1064,6 +1061,13 @@ namespace Evdador.Podium.Controller
                         File.Delete(temporaryExportPath);
                     }
                     File.Move(exportThreadOptions.TemporaryPath, options.FilePath);
+                }
+
+                // Marked only after the temporary file is moved into place, so a failed move
+                // leaves the sound unmarked.
+                if (options.MarkAsExported)
+                {
+                    ApplicationController.Instance.SoundController.MarkSoundAsExported(options.FilePath);
                 }
                 
                 ProgressBar progressBar = ProgressBar.GetInstance();

@@ -939,8 +939,10 @@ namespace Evdador.Podium.Controller
 
                     if (fileName != null)
                     {
-                        episode.SoundEnclosureURL = webAddress + podcastFileName;
-                        episode.PodcastFilename = podcastFileName;
+                        // The unique name may differ from podcastFileName; the enclosure names the written file.
+                        string writtenFileName = Path.GetFileName(fileName);
+                        episode.SoundEnclosureURL = webAddress + writtenFileName;
+                        episode.PodcastFilename = writtenFileName;
                         episode.Mp3SavePath = fileName;
                         // Tagged before its length is taken, so the enclosure length is the uploaded file's.
                         ApplicationController.Instance.EpisodeController.AddID3TagsToMp3();
@@ -1485,12 +1487,6 @@ namespace Evdador.Podium.Controller
                 else
                     MixingDesk.Export(exportOptions.TemporaryPath, options.Compositions, ConvertedFileManager.FileTypeFromFileName(options.FilePath));
 
-                // Marking happens before the temporary file is moved into place.
-                if (options.MarkAsExported)
-                {
-                    ApplicationController.Instance.SoundController.MarkSoundAsExported(options.FilePath);
-                }
-
                 // An existing target is moved to another temporary name and deleted before the new
                 // file is moved in, because File.Move fails when the destination exists.
                 if (options.FilePath != exportOptions.TemporaryPath)
@@ -1502,6 +1498,12 @@ namespace Evdador.Podium.Controller
                         File.Delete(backupFilePath);
                     }
                     File.Move(exportOptions.TemporaryPath, options.FilePath);
+                }
+
+                // Marking happens once the file is in place.
+                if (options.MarkAsExported)
+                {
+                    ApplicationController.Instance.SoundController.MarkSoundAsExported(options.FilePath);
                 }
 
                 // Success hides the bar. Every catch below also hides it and raises ExportError
