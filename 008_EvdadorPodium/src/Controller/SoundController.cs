@@ -373,12 +373,12 @@ namespace Evdador.Podium.Controller
                 if (combinedEpisodes == false)
                 {
                     // Visits every chapter with a do-while, so at least one chapter is assumed.
-                    // Durations are in microseconds; for example, chapters of 30 s and 45 s sum to
-                    // 75,000,000.
+                    // Durations are in 100-nanosecond units; for example, chapters of 3 s and 4.5 s
+                    // sum to 75,000,000.
                     ApplicationController.Instance.ChapterController.MoveFirst();
                     do
                     {
-                        totalDurationUsec += Current.CompositionData.duration; // duration is in micro-seconds
+                        totalDurationUsec += Current.CompositionData.duration; // duration is in 100-nanosecond units
                     } while (ApplicationController.Instance.ChapterController.MoveNext());
 
                     ApplicationController.Instance.ChapterController.MovePosition(index);
@@ -393,9 +393,9 @@ namespace Evdador.Podium.Controller
                         totalDurationUsec = backingCompositionData.duration - backingTrackOffset;
                     }
 
-                    // Integer division truncates; for example, 90,500,000 microseconds becomes 90
-                    // seconds.
-                    duration = (int)(totalDurationUsec / 1000000); // convert to seconds
+                    // Integer division truncates; for example, 90,500,000 units of 100 ns become 90
+                    // tenths of a second, the unit of the desk's position.
+                    duration = (int)(totalDurationUsec / 1000000); // convert to tenths of a second
                 }
 
                 List<CompositionData> compositionList = new List<CompositionData>();
@@ -416,9 +416,9 @@ namespace Evdador.Podium.Controller
                     if (combinedEpisodes == false)
                     {
                         // Places the played media at the end of the range. With a duration of 90
-                        // and a returned 40, progress starts at 50; a result of 100 would give
-                        // -10, which is clamped to 0.
-                        m_startValue = duration - totalDurationSecs;
+                        // tenths and a returned 4 seconds, progress starts at 50; a result of 10
+                        // seconds would give -10, which is clamped to 0.
+                        m_startValue = duration - totalDurationSecs * 10;
                         if (m_startValue <= 0)
                             m_startValue = 0;
                     }
@@ -427,7 +427,7 @@ namespace Evdador.Podium.Controller
                         // Combined playback has no chapter sum, so the range is simply the desk's
                         // returned total, starting at 0.
                         m_startValue = 0;
-                        duration = totalDurationSecs;
+                        duration = totalDurationSecs * 10;
                     }
 
                     ApplicationController.Instance.InitialisePlayProgress(0, duration, m_startValue);
@@ -540,7 +540,7 @@ namespace Evdador.Podium.Controller
             // Only a playing, paused or recording desk is stopped and the UI re-enabled; any other
             // state skips both steps.
             if ((state == PlayState.Playing) || (state == PlayState.Paused)
-                || (state == PlayState.Recording))
+                || (state == PlayState.Recording) || (state == PlayState.RecordingPaused))
             {
                 MixingDesk.Stop();
                 ApplicationController.Instance.EnableUI();
@@ -1380,6 +1380,11 @@ namespace Evdador.Podium.Controller
                 Trace.WriteLine(exception, TraceLevel.Error);
             }
             catch (System.IO.IOException exception)
+            {
+                cannotCreateTemporaryFile = true;
+                Trace.WriteLine(exception, TraceLevel.Error);
+            }
+            catch (UnauthorizedAccessException exception)
             {
                 cannotCreateTemporaryFile = true;
                 Trace.WriteLine(exception, TraceLevel.Error);
