@@ -167,6 +167,17 @@ namespace Evdador.Podium.Controls
 				ApplicationFonts.Instance.FontChanged += new EventHandler(this.ApplicationFonts_FontChanged);
 			}
 
+			protected override void Dispose (bool disposing)
+			{
+				if (disposing)
+				{
+					ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler (this.ApplicationColours_ApplicationColoursChanged);
+					ApplicationController.Instance.ChapterController.SynchroniseUserInterface -= new EventHandler (this.ChapterController_SynchroniseUserInterface);
+					ApplicationFonts.Instance.FontChanged -= new EventHandler(this.ApplicationFonts_FontChanged);
+				}
+				base.Dispose (disposing);
+			}
+
 			private void chapterTitleTextBox_KeyUp (object sender, KeyEventArgs e)
 			{
 				this.CheckSelectionChanged();
@@ -294,6 +305,7 @@ namespace Evdador.Podium.Controls
 				{
 					e.Graphics.DrawString (this.Text, this.Font, myForeBrush, this.ClientRectangle, myStringFormat);
 				}
+				myStringFormat.Dispose();
 			}
 
 			protected override void OnTextChanged (EventArgs e)
@@ -1955,7 +1967,7 @@ namespace Evdador.Podium.Controls
 			{
 				this.Dragging = true;
 				this.Location = location;
-				this.PreviousLocation = location;
+				this.PreviousLocation = new Point (-1, -1);
 			}
 
 			public void UpdateDrag (Point location)
@@ -2244,7 +2256,7 @@ namespace Evdador.Podium.Controls
 						// The dragged tile's own slot empties as it leaves, so a gap before the
 						// tile at p stands for slot p - 1.
 						this.ChapterSpacePositionIndex = this.GetChapterIndexes (control).PositionIndex - 1;
-						if (previousControl == null)
+						if ((previousControl == null) && (index == 0))
 							this.ChapterSpacePositionIndex = 0;
 						doneArrangeChapters = true;
 					}
@@ -2792,6 +2804,7 @@ namespace Evdador.Podium.Controls
 				// Removing a tile leaves a hole in the numbering, which this closes.
 				this.OrderChapters();
 				this.ArrangeChapters();
+				chapterControl.Dispose();
 			}
 		}
 

@@ -2033,13 +2033,13 @@ namespace Evdador.Podium.Controls
             }
 
             /// <summary>
-            /// Starts a drag with both points at the given location.
+            /// Starts a drag at the given location, with no previous location yet.
             /// </summary>
             public void StartDrag(Point location)
             {
                 this.Dragging = true;
                 this.Location = location;
-                this.PreviousLocation = location;
+                this.PreviousLocation = new Point(-1, -1);
             }
 
             /// <summary>
@@ -2521,7 +2521,7 @@ namespace Evdador.Podium.Controls
                         // C2 D3 with A dragged past B's midpoint but not C's gives 2 - 1 = 1, and
                         // the drop yields B0 A1 C2 D3.
                         ChapterSpacePositionIndex = GetChapterIndexes(currentChapterControl).PositionIndex - 1;
-                        if (previousChapterControl == null)
+                        if (previousChapterControl == null && chapterIndex == 0)
                         {
                             ChapterSpacePositionIndex = 0;
                         }
