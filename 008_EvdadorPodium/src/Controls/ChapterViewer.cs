@@ -47,6 +47,11 @@ namespace Evdador.Podium.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(OnApplicationFontChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -199,6 +204,7 @@ namespace Evdador.Podium.Controls
                 // Labels are detached from the holder before the tracking list is cleared.
                 // Otherwise the old labels would stay on screen beneath the new ones.
                 ChapterHolder.Controls.Remove(label);
+                label.Dispose();
             }
 
             m_chapterDisplayControls.Clear();
@@ -255,7 +261,7 @@ namespace Evdador.Podium.Controls
                         ChapterHolder.Controls.Add(gradient);
 
                         // Set location and size first and then become visible in the order it goes together.
-                        gradient.Location = new Point(xt, Top + 1);
+                        gradient.Location = new Point(xt, 1);
                         gradient.Size = new Size(w, yt);
                         gradient.DisplayName = data.Name;
                         gradient.BackColor = Color.FromArgb(198, 229, 179);
