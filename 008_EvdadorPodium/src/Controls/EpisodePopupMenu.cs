@@ -93,6 +93,7 @@ namespace Evdador.Podium.Controls
 
         private List<IUndoRecord> m_undoStack;
         private List<IUndoRecord> m_redoStack;
+        private Image m_checkBoxImage;
 
         public EpisodePopupMenu()
         {
@@ -123,7 +124,7 @@ namespace Evdador.Podium.Controls
             EpisodePopupMenuItem item;
 
             int index = 0;
-            // Loaded once per rebuild and shared by every row rather than once per episode.
+            // Loaded once and shared by every row and every rebuild rather than once per episode.
             Image image = GetCheckBoxImage();
 
             for (int i = 0; i < ApplicationController.Instance.EpisodeController.Count; i++)
@@ -194,9 +195,12 @@ namespace Evdador.Podium.Controls
         /// </summary>
         private Image GetCheckBoxImage()
         {
-            MemoryStream stream = new MemoryStream(Resources.PublishSmall);
-            Image image = Image.FromStream(stream);
-            return image;
+            if (m_checkBoxImage == null)
+            {
+                MemoryStream stream = new MemoryStream(Resources.PublishSmall);
+                m_checkBoxImage = Image.FromStream(stream);
+            }
+            return m_checkBoxImage;
         }
 
         /// <summary>
@@ -364,6 +368,10 @@ namespace Evdador.Podium.Controls
                 m_redoStack.RemoveAt(count - 1);
                 OnUndoRecordCreated(new UndoRedoRecordCreatedEventArgs(false));
             }
+            else
+            {
+                undo.Perform(this);
+            }
         }
 
         public void Redo()
@@ -400,6 +408,17 @@ namespace Evdador.Podium.Controls
         public void Undo()
         {
             this.Undo(false);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            // Disposed after the items, whose buttons show it.
+            if (disposing && m_checkBoxImage != null)
+            {
+                m_checkBoxImage.Dispose();
+                m_checkBoxImage = null;
+            }
         }
 
         // End Undo/Redo
