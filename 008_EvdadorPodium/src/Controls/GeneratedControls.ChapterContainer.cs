@@ -589,8 +589,11 @@ namespace Evdador.Podium.Controls
             BackingChapter backingChapter = e.Control as BackingChapter;
             if (backingChapter != null)
             {
-                m_backingChapter = null;
-                m_backingChapterCreated = false;
+                if (backingChapter == m_backingChapter)
+                {
+                    m_backingChapter = null;
+                    m_backingChapterCreated = false;
+                }
                 OrderChapters();
                 ArrangeChapters();
             }
@@ -1056,6 +1059,10 @@ namespace Evdador.Podium.Controls
             {
                 childCount--;
             }
+            if (m_backingChapter != null)
+            {
+                childCount--;
+            }
             // The dictionary and the child list have to describe the same tiles; a mismatch throws
             // instead of laying out part of the row.
             if (this.ChaptersIndexesDictionary.Count != childCount)
@@ -1111,7 +1118,7 @@ namespace Evdador.Podium.Controls
 
             // The backing tile starts where the first chapter's slot starts, at the same scroll
             // offset as the row.
-            ArrangeBackingChapter(availableArea.Left - scrollValue, startPosition - availableArea.Left - scrollValue);
+            ArrangeBackingChapter(availableArea.Left - scrollValue, startPosition - availableArea.Left + scrollValue);
         }
 
         /// <summary>
@@ -1906,14 +1913,14 @@ namespace Evdador.Podium.Controls
 
             // When the moved tile lies past the container's left or right edge, the scroll value
             // is shifted by the overshoot and the row re-laid, bringing the tile back into view.
-            if (chapter.Left < this.Left)
+            if (chapter.Left < 0)
             {
-                m_scrollBar.Value -= this.Left - chapter.Left;
+                m_scrollBar.Value -= 0 - chapter.Left;
                 ArrangeChapters();
             }
-            else if (chapter.Right > this.Right)
+            else if (chapter.Right > this.Width)
             {
-                m_scrollBar.Value += chapter.Right - this.Right;
+                m_scrollBar.Value += chapter.Right - this.Width;
                 ArrangeChapters();
             }
 
@@ -2431,6 +2438,10 @@ namespace Evdador.Podium.Controls
         {
             int childCount = this.Controls.Count;
             if (m_scrollBar != null)
+            {
+                childCount--;
+            }
+            if (m_backingChapter != null)
             {
                 childCount--;
             }
@@ -3739,6 +3750,34 @@ namespace Evdador.Podium.Controls
                 chapterTitleTextBox.Font = Font;
             }
 
+            private void DetachApplicationHandlers()
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+                ApplicationController.Instance.ChapterController.SynchroniseUserInterface -= new EventHandler(ChapterController_SynchroniseUserInterface);
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+            }
+
+            protected override void OnParentChanged(EventArgs e)
+            {
+                base.OnParentChanged(e);
+                DetachApplicationHandlers();
+                if (this.Parent != null)
+                {
+                    ApplicationColours.Instance.ApplicationColoursChanged += new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+                    ApplicationController.Instance.ChapterController.SynchroniseUserInterface += new EventHandler(ChapterController_SynchroniseUserInterface);
+                    ApplicationFonts.Instance.FontChanged += new EventHandler(ApplicationFonts_FontChanged);
+                }
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    DetachApplicationHandlers();
+                }
+                base.Dispose(disposing);
+            }
+
             /// <summary>
             /// Sets the default gradient, border and font; the tile starts invisible until
             /// ArrangeChapters gives it a place and makes it visible.
@@ -3837,14 +3876,16 @@ namespace Evdador.Podium.Controls
 
                 if (chapterTitleTextBox.Visible == false)
                 {
-                    StringFormat format = new StringFormat();
-                    format.Alignment = StringAlignment.Center;
-                    format.FormatFlags = StringFormatFlags.NoWrap;
-                    format.LineAlignment = StringAlignment.Center;
-                    format.Trimming = StringTrimming.EllipsisCharacter;
-                    using (SolidBrush b = new SolidBrush(ForeColor))
+                    using (StringFormat format = new StringFormat())
                     {
-                        e.Graphics.DrawString(this.Text, Font, b, this.ClientRectangle, format);
+                        format.Alignment = StringAlignment.Center;
+                        format.FormatFlags = StringFormatFlags.NoWrap;
+                        format.LineAlignment = StringAlignment.Center;
+                        format.Trimming = StringTrimming.EllipsisCharacter;
+                        using (SolidBrush b = new SolidBrush(ForeColor))
+                        {
+                            e.Graphics.DrawString(this.Text, Font, b, this.ClientRectangle, format);
+                        }
                     }
                 }
             }
