@@ -357,6 +357,17 @@ namespace Evdador.Podium.Controls
             // refresh can read the new SelectedControl.
             ApplicationController.Instance.RefreshUI();
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+            }
+
+            base.Dispose(disposing);
+        }
         #endregion Overrides
 
         #region Event Handlers
