@@ -39,6 +39,14 @@ namespace Evdador.Podium.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+                ApplicationColours.Instance.ApplicationColoursChanged -= new Podium.ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+                ApplicationController.Instance.RefreshUserInterface -= new EventHandler(ApplicationController_RefreshUserInterface);
+                ApplicationController.Instance.DisableUserInterface -= new DisableUserInterfaceEventHandler(ApplicationController_DisableUserInterface);
+                ApplicationController.Instance.EnableUserInterface -= new EnableUserInterfaceEventHandler(ApplicationController_EnableUserInterface);
+            }
             base.Dispose(disposing);
         }
         #region Component Designer generated code
