@@ -53,11 +53,19 @@ namespace Evdador.Podium.Controls
         private GradientTextButton maximiseButton;
 
         /// <summary>
-        /// Only the components container is disposed here before the base class runs its own
-        /// disposal.
+        /// The application-wide subscriptions are removed and the components container is disposed
+        /// here before the base class runs its own disposal.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+                ApplicationController.Instance.RefreshUserInterface -= ApplicationController_RefreshUserInterface;
+                ApplicationController.Instance.DisableUserInterface -= new DisableUserInterfaceEventHandler(ApplicationController_DisableUserInterface);
+                ApplicationController.Instance.EnableUserInterface -= new EnableUserInterfaceEventHandler(ApplicationController_EnableUserInterface);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
