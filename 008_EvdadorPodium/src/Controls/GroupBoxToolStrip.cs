@@ -319,7 +319,7 @@ namespace Evdador.Podium.Controls
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged (e);
-            if (AutoSize)
+            if (AutoSize && m_width >= 0)
             {
                 Width = m_width;
             }
@@ -344,6 +344,10 @@ namespace Evdador.Podium.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
