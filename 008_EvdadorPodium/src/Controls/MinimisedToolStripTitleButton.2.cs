@@ -9,8 +9,8 @@ namespace Evdador.Podium.Controls {
         #region Constructors
 
         public MinimisedToolStripTitleButton() {
-            // The handler stays subscribed to the shared ApplicationColours instance, which holds
-            // a reference to this button after it is removed.
+            // The handler is subscribed to the shared ApplicationColours instance until this
+            // button is disposed.
             ApplicationColours.Instance.ApplicationColoursChanged += ApplicationColours_ApplicationColoursChanged;
 
             BorderColor = Color.Transparent;
@@ -18,6 +18,14 @@ namespace Evdador.Podium.Controls {
 
             HoverBackColor = Color.Transparent;
             PressedBackColor = Color.Transparent;
+        }
+
+        protected override void Dispose( bool disposing ) {
+            if ( disposing ) {
+                ApplicationColours.Instance.ApplicationColoursChanged -= ApplicationColours_ApplicationColoursChanged;
+            }
+
+            base.Dispose( disposing );
         }
 
         #endregion
