@@ -22,6 +22,15 @@ namespace Evdador.Podium.Controls
 			PressedBackColor = System.Drawing.Color.Transparent;
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing) {
+				ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+			}
+
+			base.Dispose(disposing);
+		}
+
 		private void ApplicationColours_ApplicationColoursChanged(object sender, ApplicationColoursChangedEventArgs e)
 		{
 			OnApplicationColoursChanged(e);
