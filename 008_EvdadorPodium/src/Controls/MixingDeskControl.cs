@@ -1298,12 +1298,12 @@ namespace Evdador.Podium.Controls
 			if (Composition != null)
 			{
 				Composition.Stop();
+	            Composition.Data = data;
+	            if ( data != null )
+	            {
+	                ZoomScale = data.ZoomLevel;
+	            }
 			}
-            Composition.Data = data;
-            if ( data != null )
-            {
-                ZoomScale = data.ZoomLevel;
-            }
 		}
 
         /// <summary>
@@ -1439,6 +1439,8 @@ namespace Evdador.Podium.Controls
 									UpdatePlaybackProgress -= trackControl.WaveformControl.OnProgressUpdate;
 								}
 								Controls.Remove(trackControl);
+								HScrollBar.Scroll -= new ScrollEventHandler(trackControl.On_ScrollSegments);
+								trackControl.Dispose();
 								count=count-1;
 							}
 						}
