@@ -70,6 +70,7 @@ namespace Evdador.Podium.Controls
             stopLabel.Text = Sr.GetString("PauseStopButtons_stopLabel_Recording");
 
 			progressBar.Paused = false;
+			m_paused = false;
 			InitialiseToolStripButtons();
 
 		}
@@ -288,8 +289,8 @@ namespace Evdador.Podium.Controls
             if (Visible)
             {
                 // Each time the window is shown, the labels, progress state and button images go
-                // back to the recording state. m_paused is not cleared, so the next click can
-                // resume instead of pausing.
+                // back to the recording state. m_paused is cleared too, so the next click
+                // pauses.
                 Reset();
             }
         }
