@@ -85,7 +85,7 @@ namespace Evdador.Podium.Controls
             this.stopButton.Location = new System.Drawing.Point(72, 6);
             this.stopButton.Margin = new System.Windows.Forms.Padding(1);
             this.stopButton.Mnemonic = '\0';
-            this.stopButton.Name = "pauseButton";
+            this.stopButton.Name = "stopButton";
             this.stopButton.NormalImage = null;
             this.stopButton.PressedBackColor2 = System.Drawing.Color.Empty;
             this.stopButton.PressedImage = null;
