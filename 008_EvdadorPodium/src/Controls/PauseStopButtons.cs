@@ -29,7 +29,7 @@ namespace Evdador.Podium.Controls
 
         /// <summary>
         /// True while the recording is paused; read and flipped only by Pause and cleared by
-        /// ResetPause. Reset does not touch it.
+        /// ResetPause, which Stop also calls.
         /// </summary>
         private bool m_paused;
 
@@ -351,6 +351,7 @@ namespace Evdador.Podium.Controls
 
         private void Stop()
         {
+            this.ResetPause();
             OnStopClicked(EventArgs.Empty);
         }
 
@@ -359,9 +360,6 @@ namespace Evdador.Podium.Controls
             Pause();
         }
 
-        /// <summary>
-        /// Unlike the stop button, this path does not call ResetPause.
-        /// </summary>
         private void stopLabel_Click(object sender, EventArgs e)
         {
             Stop();
