@@ -275,7 +275,8 @@ internal class PictureBox : GradientUserControl, IUndoRedo
 
 	public void ChooseImageFromDialog()
 	{
-		OpenFileDialog dlg = new OpenFileDialog();
+		using (OpenFileDialog dlg = new OpenFileDialog())
+		{
 		dlg.AddExtension = true;
 		dlg.CheckFileExists = true;
 		dlg.CheckPathExists = true;
@@ -307,6 +308,7 @@ internal class PictureBox : GradientUserControl, IUndoRedo
 					Sr.GetString("AddImageErrorTitle"),
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
+		}
 		}
 	}
 
@@ -457,6 +459,14 @@ internal class PictureBox : GradientUserControl, IUndoRedo
 	#region Component Designer generated code
 	protected override void Dispose(bool disposing)
 	{
+		if (disposing)
+		{
+			ApplicationColours.Instance.ApplicationColoursChanged -= 
+				new ApplicationColoursChangedEventHandler(this.ApplicationColours_ApplicationColoursChanged);
+			ApplicationFonts.Instance.FontChanged -= 
+				new EventHandler(this.ApplicationFonts_FontChanged);
+			ApplicationController.Instance.CultureChanged -= new EventHandler(this.ApplicationController_CultureChanged);
+		}
 		if (disposing && (this.components != null))
 		{
 			this.components.Dispose();
