@@ -354,7 +354,8 @@ namespace Evdador.Podium.Controls
         /// </summary>
         public void ChooseImageFromDialog()
         {
-            OpenFileDialog open = new OpenFileDialog();
+            using (OpenFileDialog open = new OpenFileDialog())
+            {
             open.AddExtension = true;
             open.CheckFileExists = true;
             open.CheckPathExists = true;
@@ -393,6 +394,7 @@ namespace Evdador.Podium.Controls
                         MessageBoxIcon.Error
                     );
                 }
+            }
             }
         }
 
@@ -578,21 +580,25 @@ namespace Evdador.Podium.Controls
         public void Redo(bool useEvent)
         {
             this.pictureBox.Redo(useEvent);
+            this.RefreshUserInterface();
         }
 
         public void Redo()
         {
             this.pictureBox.Redo();
+            this.RefreshUserInterface();
         }
 
         public void Undo(bool useEvent)
         {
             this.pictureBox.Undo(useEvent);
+            this.RefreshUserInterface();
         }
 
         public void Undo()
         {
             this.pictureBox.Undo();
+            this.RefreshUserInterface();
         }
 
         #endregion
@@ -604,8 +610,15 @@ namespace Evdador.Podium.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            // Frees the designer's component container if one exists, then lets the base class
-            // release the rest.
+            // Detaches from the application-wide singletons, frees the designer's component
+            // container if one exists, then lets the base class release the rest.
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(this.ApplicationColours_ApplicationColoursChanged);
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(this.ApplicationFonts_FontChanged);
+                ApplicationController.Instance.CultureChanged -= new EventHandler(this.ApplicationController_CultureChanged);
+            }
+
             if (disposing && (components != null))
             {
                 components.Dispose();
