@@ -157,16 +157,19 @@ namespace Evdador.Podium.Controls
 					// Widened by the bar width plus one pixel so the bar sits beside the items
 					// rather than over them.
 					this.Width = this.Width + this.vScrollBar.Width + 1;
-					this.Height = this.ItemHeight * this.MaximumVisibleItems;
+					int contentHeight = this.Height;
+					int itemMarginTop = this.Items[0].Control.Margin.Top;
+					int itemMarginVertical = this.Items[0].Control.Margin.Vertical;
+					this.Height = (this.ItemHeight + itemMarginTop + itemMarginVertical) * this.MaximumVisibleItems;
 					this.vScrollBar.Visible = true;
 					this.vScrollBar.Left = this.Width - this.vScrollBar.Width - 1;
 					this.vScrollBar.Top = 1;
 					this.vScrollBar.Height = this.Height - 2;
 					this.vScrollBar.LargeChange = this.ItemHeight;
-					// Example: with 10 items, 4 visible and ItemHeight 20, Maximum = 6 × 20 + 20 =
-					// 140. Scrolling tops out at Maximum − LargeChange + 1 = 121, which is enough
-					// to reveal the 120 pixels of hidden items.
-					this.vScrollBar.Maximum = ((this.Items.Count - this.MaximumVisibleItems) * this.ItemHeight) + this.vScrollBar.LargeChange;
+					// Example: with 10 items, 4 visible, ItemHeight 20 and no margins or padding,
+					// Maximum = 120 + 20 = 140. Scrolling tops out at Maximum − LargeChange + 1 = 121,
+					// which is enough to reveal the 120 pixels of hidden items.
+					this.vScrollBar.Maximum = (contentHeight - this.Height) + this.vScrollBar.LargeChange;
 					this.vScrollBar.Value = 0;
 				}
 				else
