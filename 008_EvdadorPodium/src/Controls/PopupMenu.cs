@@ -291,6 +291,8 @@ namespace Evdador.Podium.Controls
                 this.Width += vScrollBar.Width + 1;
                 // Clips the window to exactly MaximumVisibleItems rows of ItemHeight; the
                 // remaining items sit below the visible area until scrolled.
+                Control lastControl = Items[Items.Count - 1].Control;
+                int contentHeight = lastControl.Bottom + lastControl.Margin.Bottom + this.Padding.Bottom;
                 this.Height = ItemHeight * MaximumVisibleItems;
 
                 // Position the scroll bar.
@@ -304,7 +306,7 @@ namespace Evdador.Podium.Controls
                 vScrollBar.LargeChange = ItemHeight;
 
                 // Calculate the missing height, set the maximum accordingly.
-                vScrollBar.Maximum = (Items.Count - MaximumVisibleItems) * ItemHeight + vScrollBar.LargeChange;
+                vScrollBar.Maximum = contentHeight - this.Height + vScrollBar.LargeChange;
 
                 // Set the current value to 0.
                 vScrollBar.Value = 0;
@@ -463,6 +465,8 @@ namespace Evdador.Podium.Controls
                 {
                     components.Dispose();
                 }
+
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
             }
 
             base.Dispose(disposing);
