@@ -52,6 +52,8 @@ namespace Evdador.Podium.Controls
             // Font changes are routed through OnApplicationFontChanged so that subclasses can
             // override the reaction.
             ApplicationFonts.Instance.FontChanged += ApplicationFonts_FontChanged;
+            // Both subscriptions are released when the button is disposed.
+            m_textButton.Disposed += TextButton_Disposed;
         }
 
         #endregion Constructors
@@ -122,6 +124,17 @@ namespace Evdador.Podium.Controls
         private void ApplicationFonts_FontChanged(object sender, EventArgs e)
         {
             OnApplicationFontChanged(e);
+        }
+
+        /// <summary>
+        /// Detaches from the application-wide events when the button is disposed.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void TextButton_Disposed(object sender, EventArgs e)
+        {
+            ApplicationColours.Instance.ApplicationColoursChanged -= OnApplicationColoursChanged;
+            ApplicationFonts.Instance.FontChanged -= ApplicationFonts_FontChanged;
         }
 
         /// <summary>
