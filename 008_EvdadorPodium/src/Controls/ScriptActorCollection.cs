@@ -168,8 +168,8 @@ namespace Evdador.Podium.Controls
 
 		void ICollection.CopyTo(Array array, int index)
 		{
-			// An array that is not a ScriptActor[] is passed on as null.
-			CopyTo(array as ScriptActor[], index);
+			// Any array type compatible with the stored entries is accepted.
+			m_actors.CopyTo(array, index);
 		}
 
 		int ICollection.Count 
