@@ -1339,6 +1339,10 @@ namespace Evdador.Podium.Controls
 				for (int i =  0; i <= startBox.GetLastLine(); i++)
 				{
 					firstindex = startBox.GetFirstCharIndexFromLine(i);
+					if (firstindex + 2 > startBox.Text.Length)
+					{
+						break;
+					}
 					char[] foo = new char[3];
 					startBox.Text.CopyTo(firstindex, foo, 0, 2);
 					string test = new string(foo);
@@ -1527,7 +1531,7 @@ namespace Evdador.Podium.Controls
 				}
 				foundCurrentTextBox = false;
 			}
-			while ((scriptLine.Text.Length == 0) || (scriptLine.Text[newCaretPos] == '\r'));
+			while ((scriptLine.Text.Length == 0) || (newCaretPos >= scriptLine.Text.Length) || (scriptLine.Text[newCaretPos] == '\r'));
 
 			// The caret goes to the start of the spoken line, and the arrows follow its pixel
 			// position.
@@ -1598,7 +1602,7 @@ namespace Evdador.Podium.Controls
 					}
 				}
 			}
-			while ((scriptLine.Text.Length == 0) || (scriptLine.Text[newCaretPos] == '\r'));
+			while ((scriptLine.Text.Length == 0) || (newCaretPos >= scriptLine.Text.Length) || (scriptLine.Text[newCaretPos] == '\r'));
 	
 			scriptLine.SelectionStart = newCaretPos;
 			textArrow1.Location = new Point(textArrow1.Left, p.Y + scriptLine.Top + height);
@@ -2786,7 +2790,7 @@ namespace Evdador.Podium.Controls
 						{
 							selLength = 1;
 						}
-						if (e.KeyCode == Keys.Back && textBox.SelectionStart > 0 && selLength == 1)
+						if (e.KeyCode == Keys.Back && textBox.SelectionStart > 0 && textBox.SelectionLength == 0)
 						{
 							selStart--;
 						}
@@ -3494,8 +3498,26 @@ namespace Evdador.Podium.Controls
 			this.ResumeLayout();
 		}
 
+		/// <summary>
+		/// Releases the images currently shown by the arrows before new ones are assigned.
+		/// </summary>
+		private void DisposeArrowImages()
+		{
+			ScriptLinePictureBox[] arrows = { actorArrow1, actorArrow2, textArrow1, textArrow2 };
+			foreach (ScriptLinePictureBox arrow in arrows)
+			{
+				Image old = arrow.Image;
+				arrow.Image = null;
+				if (old != null)
+				{
+					old.Dispose();
+				}
+			}
+		}
+
 		private void ScriptController_RehearsalStart(object sender, EventArgs e)
 		{
+			DisposeArrowImages();
 			actorArrow1.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RehearsalRight));
 			actorArrow2.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RehearsalLeft));
 			textArrow1.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RehearsalRight));
@@ -3512,6 +3534,7 @@ namespace Evdador.Podium.Controls
 		{
 			if (Lines.IsScript())
 			{
+				DisposeArrowImages();
 				actorArrow1.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RecordingRight));
 				actorArrow2.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RecordingLeft));
 				textArrow1.Image = Image.FromStream(new System.IO.MemoryStream(Properties.Resources.RecordingRight));
@@ -3569,11 +3592,13 @@ namespace Evdador.Podium.Controls
 			{
 				if (preview)
 				{
-					PrintPreviewDialog printPreviewDialog = new PrintPreviewDialog();
-					printPreviewDialog.Document = m_printDocument;
-					printPreviewDialog.WindowState = FormWindowState.Maximized;
-					m_skipPrintDialog = true;
-					printPreviewDialog.ShowDialog();
+					using (PrintPreviewDialog printPreviewDialog = new PrintPreviewDialog())
+					{
+						printPreviewDialog.Document = m_printDocument;
+						printPreviewDialog.WindowState = FormWindowState.Maximized;
+						m_skipPrintDialog = true;
+						printPreviewDialog.ShowDialog();
+					}
 				}
 				else
 				{
@@ -3684,10 +3709,12 @@ namespace Evdador.Podium.Controls
 					RectangleF txtRect = new RectangleF(marginBounds.Left, actYPos, actWidth, actHeight);
 					using (SolidBrush drawingBrush = new SolidBrush(textbox.ForeColor))
 					{
-						StringFormat format = new StringFormat();
-						format.Trimming = StringTrimming.Word;
-						e.Graphics.DrawString(actorbtn.Text, actorbtn.Font, drawingBrush, txtRect, format);
-						e.Graphics.DrawString(textbox.Text, textbox.Font, drawingBrush, actRect, format);
+						using (StringFormat format = new StringFormat())
+						{
+							format.Trimming = StringTrimming.Word;
+							e.Graphics.DrawString(actorbtn.Text, actorbtn.Font, drawingBrush, txtRect, format);
+							e.Graphics.DrawString(textbox.Text, textbox.Font, drawingBrush, actRect, format);
+						}
 					}
 
 					if (yOffset > marginBounds.Bottom)
