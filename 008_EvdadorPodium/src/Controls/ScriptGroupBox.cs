@@ -201,7 +201,7 @@ namespace Evdador.Podium.Controls
             this.printButton.AutoSize = false;
             this.printButton.Location = new System.Drawing.Point(110, 6);
             this.printButton.Margin = new System.Windows.Forms.Padding(3, 6, 3, 6);
-            this.printButton.Name = "stopButton";
+            this.printButton.Name = "printButton";
             this.printButton.Size = new System.Drawing.Size(20, 20);
             this.printButton.Click += new System.EventHandler(this.printButton_Click);
             resources.ApplyResources(this.printButton, "printButton");
@@ -1489,13 +1489,13 @@ namespace Evdador.Podium.Controls
         /// </summary>
         private void ScriptController_SynchroniseData(object sender, EventArgs e)
         {
+            // DeleteScript sets the stored size to 0, which is kept while no line has been focused.
+            float fontSize = ApplicationController.Instance.ScriptController.FontSize;
             ApplicationController.Instance.ScriptController.DeleteScript();
-
-            if (this.scriptBox.CurrentTextBox == null) return;
 
             // The current line's font size is stored as the size for the whole script.
             // SynchroniseUserInterface applies it to every line.
-            ApplicationController.Instance.ScriptController.FontSize = this.scriptBox.CurrentTextBox.Font.Size;
+            ApplicationController.Instance.ScriptController.FontSize = this.scriptBox.CurrentTextBox != null ? this.scriptBox.CurrentTextBox.Font.Size : fontSize;
 
             // Actors are added in scriptBox.Actors order, so the index stored with each line below
             // resolves to the same actor on the way back.
@@ -1657,6 +1657,7 @@ namespace Evdador.Podium.Controls
             resources.ApplyResources(this.titleToolStrip, "titleToolStrip");
             resources.ApplyResources(this.playButton, "playButton");
             resources.ApplyResources(this.stopButton, "stopButton");
+            resources.ApplyResources(this.printButton, "printButton");
             resources.ApplyResources(this.textSmallerButton, "textSmallerButton");
             resources.ApplyResources(this.textBiggerButton, "textBiggerButton");
 
