@@ -95,6 +95,7 @@ namespace Evdador.Podium.Controls
 				}
 
 				e.Graphics.DrawImage(img, windowRectangle, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imgAttributes);
+				imgAttributes.Dispose();
 			}
 		}
 	}
