@@ -92,13 +92,14 @@ namespace Evdador.Podium.Controls
             DateTime AlteredTime = DateTime.Now;
 
             // If there was a pause in the accumulation..
+            Int64 pauseTicks = m_pauseTicks;
             if (m_bPaused)
             {
                 // Take that pause time as the pause time
                 TimeSpan ptl = (AlteredTime - m_pauseStartTime);
-                // This assigns rather than adds, so pause time already accumulated from earlier
-                // Resume calls is replaced by the length of the current open pause.
-                m_pauseTicks = ptl.Ticks;
+                // The current open pause is added to a local total only, so pause time already
+                // accumulated from earlier Resume calls is kept and Resume adds this pause once.
+                pauseTicks += ptl.Ticks;
             }
 
             // Determine how much time has passed since we started listening
@@ -112,7 +113,7 @@ namespace Evdador.Podium.Controls
             }
             // Stamps are in ticks of unpaused time since the constructor; for example 5 s elapsed
             // with 1 s paused gives 40,000,000 ticks.
-            m_ActorColourList.Add(new ActorTimeStamp((ts.Ticks - m_pauseTicks), oColour));
+            m_ActorColourList.Add(new ActorTimeStamp((ts.Ticks - pauseTicks), oColour));
         }
         
         /// <summary>
