@@ -1030,9 +1030,12 @@ namespace Evdador.Podium.Controls
               ApplicationController.Instance.ChapterController.SyncData();
               ApplicationController.Instance.ChapterController.SyncUserInterface();
             }
-            catch (Exception)
+            catch (Exception ee)
             {
+              Trace.WriteLine(ee, TraceLevel.Error);
               this.volumeControl.Visible = ApplicationController.Instance.SoundController.HasSounds();
+              string title = ApplicationController.Instance.ProductApplicationName;
+              MessageBox.Show(this, Sr.GetString("UnknownError"), title, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
           }
           else
@@ -1084,6 +1087,7 @@ namespace Evdador.Podium.Controls
         RegistryKey rootKey = Registry.LocalMachine;
         RegistryKey drivers32Key = rootKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Drivers32", false);
         string Msacm = (drivers32Key.GetValue("msacm.l3acm", "") as string);
+        drivers32Key.Close();
         if (!String.IsNullOrEmpty(Msacm))
         {
           string file = Msacm;
@@ -1606,7 +1610,7 @@ namespace Evdador.Podium.Controls
           ApplicationController.Instance.SoundController.MarkSoundAsEdited();
           // Perform register undo record last.
           ApplicationController.Instance.EpisodeController.EpisodeStatus = EpisodeStatus.Draft;
-          this.SetVolumeControlPointsFromWaveformVolume();
+          this.Invoke(new MethodInvoker(this.SetVolumeControlPointsFromWaveformVolume));
           bSuccess = true;
           Trace.WriteLine(" -- Done -- ", System.Diagnostics.TraceLevel.Info);
         }
