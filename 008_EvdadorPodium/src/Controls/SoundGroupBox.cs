@@ -1357,7 +1357,7 @@ namespace Evdador.Podium.Controls
 
 		/// <summary>
 		/// Ends whatever is running. The play state is read first because it decides the branch.
-		/// Recording or rehearsing ends capture with the highlights returned by StopScript, marks
+		/// Recording, paused recording or rehearsing ends capture with the highlights returned by StopScript, marks
 		/// the episode Recorded and resyncs chapters. Any other state stops playback through the
 		/// sound controller. The UI is enabled and refreshed in every case.
 		/// </summary>
@@ -1374,6 +1374,7 @@ namespace Evdador.Podium.Controls
                     this.SoundContainer.ShowTracks();
 
                     if (currentPlayState == PlayState.Recording ||
+                        currentPlayState == PlayState.RecordingPaused ||
                         currentPlayState == PlayState.Rehearsing)
                     {
                         try
@@ -1388,8 +1389,11 @@ namespace Evdador.Podium.Controls
                             ApplicationController.Instance.ChapterController.SyncData();
                             ApplicationController.Instance.ChapterController.SyncUserInterface();
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Evdador.Diagnostics.Trace.WriteLine(ex, System.Diagnostics.TraceLevel.Error);
+                            string caption = ApplicationController.Instance.ProductApplicationName;
+                            MessageBox.Show(this, Sr.GetString("UnknownError"), caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     else
@@ -1655,14 +1659,22 @@ namespace Evdador.Podium.Controls
 
             // A missing value returns the empty default, which leaves validCodec false and skips
             // the compressor stage.
-            string data = key.GetValue("msacm.l3acm", "") as string;
+            string data = null;
+            if (key != null)
+            {
+                data = key.GetValue("msacm.l3acm", "") as string;
+                key.Close();
+            }
 
             if (!String.IsNullOrEmpty(data))
             {
-                // dataLowerCase keeps the full path as read for File.Exists, while data is cut
+                // dataLowerCase keeps the path as read for File.Exists, resolved against the
+                // system directory when only a file name is stored, while data is cut
                 // down to the lower-cased file name for the comparison. Example: a value ending in
                 // L3CODECA.ACM compares as l3codeca.acm.
                 string dataLowerCase = data;
+                if (!Path.IsPathRooted(dataLowerCase))
+                    dataLowerCase = Path.Combine(Environment.SystemDirectory, dataLowerCase);
                 data = Path.GetFileName(data).ToLower();
 
                 if (data == "l3codeca.acm" || data == "l3codecp.acm")
@@ -1784,7 +1796,7 @@ namespace Evdador.Podium.Controls
                                 MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 proceed = false;
                             }
-                            else if(saveFile.Extension.Equals(".mp3"))
+                            else if(saveFile.Extension.Equals(".mp3", StringComparison.OrdinalIgnoreCase))
                             {
                                 // Check that the codec is available on this system and that the msacm.l3acm key is set
                                 bool codecValid = false;
@@ -2174,7 +2186,7 @@ namespace Evdador.Podium.Controls
             }
 
             if (!this.EnableDisableUserInterface.EnableUserInterface &&
-                !this.EnableDisableUserInterface.Ignore.Contains("SoundGroupBox.deleteButton"))
+                !this.EnableDisableUserInterface.Ignore.Contains("SoundGroupBox.addTrackButton"))
             {
                 addTrackButton.DisabledText = this.EnableDisableUserInterface.Reason;
             }
@@ -2184,7 +2196,7 @@ namespace Evdador.Podium.Controls
             }
             
             if (!this.EnableDisableUserInterface.EnableUserInterface &&
-                !this.EnableDisableUserInterface.Ignore.Contains("SoundGroupBox.deleteButton"))
+                !this.EnableDisableUserInterface.Ignore.Contains("SoundGroupBox.deleteTrackButton"))
             {
                 deleteTrackButton.DisabledText = this.EnableDisableUserInterface.Reason;
             }
@@ -2503,7 +2515,7 @@ namespace Evdador.Podium.Controls
 
 		/// <summary>
 		/// Reapplies localized resources to the toolbar controls when the culture changes; the
-		/// clear selection button takes the resource named soundClearSelectionButtonDisabled.
+		/// clear selection button takes the resource named clearSelectionButton.
 		/// </summary>
 		private void ApplicationController_CultureChanged(object sender, EventArgs e)
 		{
@@ -2515,7 +2527,7 @@ namespace Evdador.Podium.Controls
 			resources.ApplyResources(this.recordButton, "recordButton");
 			resources.ApplyResources(this.playButton, "playButton");
 			resources.ApplyResources(this.stopButton, "stopButton");
-			resources.ApplyResources(this.clearSelectionButton, "soundClearSelectionButtonDisabled");
+			resources.ApplyResources(this.clearSelectionButton, "clearSelectionButton");
 			resources.ApplyResources(this.deleteButton, "deleteButton");
 			resources.ApplyResources(this.cropButton, "cropButton");
 		}
