@@ -69,7 +69,7 @@ namespace Evdador.Podium.Controls
                             string languageKey = itemText.Replace(" ", null);
 
                             // If the name starts with a number, add something at the beginning of it.
-                            if (char.IsNumber(languageKey, 0))
+                            if (languageKey.Length > 0 && char.IsNumber(languageKey, 0))
                             {
                                 // The key gains a leading "a" when it starts with a digit; for
                                 // example, the name "3 Beeps" becomes "3Beeps" and then "a3Beeps".
