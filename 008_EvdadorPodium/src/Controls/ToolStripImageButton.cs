@@ -124,6 +124,17 @@ internal abstract class ToolStripImageButton : ImageButton, IGroupBoxToolStripCo
 		Image image = Image.FromStream(imageStream);
 		this.NormalImage = image;
 	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing)
+		{
+			ApplicationColours.Instance.ApplicationColoursChanged -= 
+				new ApplicationColoursChangedEventHandler(this.ApplicationColours_ApplicationColoursChanged);
+		}
+
+		base.Dispose(disposing);
+	}
 	#endregion
 
 	//--------------------------------------------------------------------------------
