@@ -28,6 +28,15 @@ namespace Evdador.Podium.Controls
             OnApplicationColoursChanged(e);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// The flags are independent, so one change can run several hooks, always in the order
         /// application, border, tool strip.
