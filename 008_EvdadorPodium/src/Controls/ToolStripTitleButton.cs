@@ -40,6 +40,19 @@ namespace Evdador.Podium.Controls
         #region Protected Methods
 
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -=
+                    new ApplicationColoursChangedEventHandler(
+                    ApplicationColours_ApplicationColoursChanged);
+            }
+
+            base.Dispose(disposing);
+        }
+
+
         protected override void OnEnter(EventArgs e)
         {
             base.OnEnter(e);
