@@ -75,6 +75,8 @@ namespace Evdador.Podium.Controls
                 {
                     components.Dispose();
                 }
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+                ApplicationFonts.Instance.FontChanged -= new EventHandler(OnApplicationFontChanged);
             }
             // The base call runs in both cases so the control's own window handle and child
             // controls are released.
@@ -339,9 +341,9 @@ namespace Evdador.Podium.Controls
                     }
                     if (!needToAddSegments && (timelines.Count > this.TrackSegments.Count))
                     {
-                        // Remove this data from the timeline as the track segments on this
-                        // track cannot handle it
-                        timelines.RemoveRange(timelines.Count, timelines.Count - this.TrackSegments.Count);
+                        // Every timeline that holds data has a segment by now, so the surplus
+                        // entries are the null ones
+                        timelines.RemoveAll(t => t == null);
                     }
                 } 
             }
@@ -437,7 +439,7 @@ namespace Evdador.Podium.Controls
 
             // The track's volume is the source of truth: the slider is written only when it
             // differs, and the waveform is then repainted so its volume display follows.
-            int volume = this.AudioTrack.GetVolume();
+            int volume = this.AudioTrack != null ? this.AudioTrack.GetVolume() : this.VolumeTrackBar.Value;
             if (volume != this.VolumeTrackBar.Value)
             {
                 this.VolumeTrackBar.Value = volume;
