@@ -88,14 +88,13 @@ namespace Evdador.Podium.Forms
             }
             set
             {
-                // This only repaints. m_circles keeps its old size until the next size change, and
-                // until then the mouse and paint handlers throw, because its length no longer
-                // equals Rings × Colours.Count.
+                // Rebuilds m_circles for the new ring count and repaints.
                 if (m_rings == value)
                 {
                     return;
                 }
                 m_rings = value;
+                this.CalculateCirclePositions();
                 Invalidate();
             }
         }
@@ -167,6 +166,14 @@ namespace Evdador.Podium.Forms
             rectangle.Height = rectangle.Width;
             rectangle.Inflate(-5, -5);
 
+            if (m_circles != null)
+            {
+                foreach (ColourCircle oldCircle in m_circles)
+                {
+                    oldCircle.Path.Dispose();
+                }
+            }
+
             m_circles = new ApplicationColourPicker.ColourCircle[this.Rings, this.Colours.Count];
 
             double currentRingHeight = 0;
@@ -227,6 +234,7 @@ namespace Evdador.Podium.Forms
                     matrix.RotateAt((colour * (float)twelfthOfCircle), new PointF(rectangle.Left + rectangle.Width / 2, rectangle.Top + rectangle.Height / 2));
 
                     m_circles[ring, colour].Path.Transform(matrix);
+                    matrix.Dispose();
 
                     // All rings show the same colour list; the ring index alone decides which
                     // theme slot a press sets.
@@ -520,7 +528,8 @@ namespace Evdador.Podium.Forms
                     Rectangle boundsRectangle = Rectangle.Round(m_circles[ring, colour].Path.GetBounds());
                     // Graphics.Clip returns a copy, so the clip can be restored after each circle.
                     Region originalClipRegion = e.Graphics.Clip;
-                    e.Graphics.Clip = new Region(m_circles[ring, colour].Path);
+                    Region circleClipRegion = new Region(m_circles[ring, colour].Path);
+                    e.Graphics.Clip = circleClipRegion;
                     
                     using (LinearGradientBrush brush = new LinearGradientBrush(boundsRectangle, Color.Black, Color.Black, LinearGradientMode.Vertical))
                     {
@@ -536,6 +545,8 @@ namespace Evdador.Podium.Forms
                     }
                     
                     e.Graphics.Clip = originalClipRegion;
+                    circleClipRegion.Dispose();
+                    originalClipRegion.Dispose();
                     e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
                     if (m_circles[ring, colour].Selected == false)
@@ -618,6 +629,10 @@ namespace Evdador.Podium.Forms
         /// <param name="disposing">true to release both managed and unmanaged resources; false to release only unmanaged resources.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
