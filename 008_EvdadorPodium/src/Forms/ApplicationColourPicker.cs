@@ -112,6 +112,7 @@ namespace Evdador.Podium.Forms
                 }
                 m_rings = value;
 
+                CalculateCirclePositions();
                 Invalidate();
             }
         }
@@ -120,7 +121,12 @@ namespace Evdador.Podium.Forms
         public List<Hsl> Colours
         {
             get { return m_colours; }
-            set { m_colours = value; }
+            set
+            {
+                m_colours = value;
+                CalculateCirclePositions();
+                Invalidate();
+            }
         }
 
         #endregion
@@ -196,6 +202,17 @@ namespace Evdador.Podium.Forms
             outerCircleRect.Height = outerCircleRect.Width;
             outerCircleRect.Inflate(-5, -5);
 
+            if (m_circles != null)
+            {
+                foreach (ColourCircle oldCircle in m_circles)
+                {
+                    if (oldCircle != null)
+                    {
+                        oldCircle.Path.Dispose();
+                    }
+                }
+            }
+
             m_circles = new ColourCircle[Rings, Colours.Count];
 
             double offsetRadius = 0;
@@ -246,6 +263,7 @@ namespace Evdador.Podium.Forms
                     // run clockwise.
                     m.RotateAt(circle * (float) anglePerSegment, new PointF(outerCircleRect.Left + outerCircleRect.Width / 2, outerCircleRect.Top + outerCircleRect.Height / 2));
                     m_circles[ring, circle].Path.Transform(m);
+                    m.Dispose();
 
                     // Every ring gets the same palette at the same angles, so a dot's column index
                     // is its palette index in every ring.
@@ -523,6 +541,7 @@ namespace Evdador.Podium.Forms
 
         protected override void OnEnter(EventArgs e)
         {
+            base.OnEnter(e);
             FocusCircle();
         }
 
@@ -633,7 +652,10 @@ namespace Evdador.Podium.Forms
                     // confined to this dot.
                     Region oldClip = e.Graphics.Clip;
 
-                    e.Graphics.Clip = new Region(m_circles[row, col].Path);
+                    using (Region clip = new Region(m_circles[row, col].Path))
+                    {
+                        e.Graphics.Clip = clip;
+                    }
 
                     using (LinearGradientBrush lgb = new LinearGradientBrush(bounds, Color.Black, Color.Black, LinearGradientMode.Vertical))
                     {
@@ -646,6 +668,7 @@ namespace Evdador.Podium.Forms
                     }
 
                     e.Graphics.Clip = oldClip;
+                    oldClip.Dispose();
 
                     // draw border
                     e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
@@ -726,6 +749,10 @@ namespace Evdador.Podium.Forms
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= OnApplicationColoursChanged;
             }
             base.Dispose(disposing);
         }
