@@ -35,8 +35,8 @@ namespace Evdador.Podium.Forms.ApplicationForm
         private bool m_flash;
 
         /// <summary>
-        /// This subscribes to the shared colour singleton without unsubscribing, so the singleton
-        /// keeps a reference to every instance.
+        /// This subscribes to the shared colour singleton; the subscription is removed when the
+        /// button is disposed.
         /// </summary>
         public PublishButton()
         {
@@ -48,6 +48,15 @@ namespace Evdador.Podium.Forms.ApplicationForm
             DisabledBorderColor = ApplicationColours.Instance.DisabledButtonBorder;
             DisabledBackColor = ApplicationColours.Instance.DisabledButtonBackground;
             DisabledBackColor2 = ApplicationColours.Instance.DisabledButtonBackground;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+            }
+            base.Dispose(disposing);
         }
 
         #region Application colours methods
@@ -252,7 +261,13 @@ namespace Evdador.Podium.Forms.ApplicationForm
         /// </summary>
         public void StartFlashing()
         {
+            if (m_timer != null)
+            {
+                m_timer.Enabled = false;
+                m_timer.Dispose();
+            }
             m_timer = new System.Timers.Timer();
+            m_timer.SynchronizingObject = this;
             // The colours change every 250 ms, so one full flash cycle is 500 ms.
             m_timer.Interval = 250;
             m_timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
@@ -270,6 +285,11 @@ namespace Evdador.Podium.Forms.ApplicationForm
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (sender != m_timer)
+            {
+                return;
+            }
+
             Color newBackColor;
             Color newBackColor2;
 
