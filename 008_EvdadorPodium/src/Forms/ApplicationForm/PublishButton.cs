@@ -38,6 +38,15 @@ namespace Evdador.Podium.Forms.ApplicationForm
             DisabledBackColor2 = ApplicationColours.Instance.DisabledButtonBackground;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(ApplicationColours_ApplicationColoursChanged);
+            }
+            base.Dispose(disposing);
+        }
+
         private void ApplicationColours_ApplicationColoursChanged(object sender, ApplicationColoursChangedEventArgs e)
         {
             OnApplicationColoursChanged(e);
@@ -270,8 +279,14 @@ namespace Evdador.Podium.Forms.ApplicationForm
         /// </summary>
         public void StartFlashing()
         {
+            if (m_timer != null)
+            {
+                m_timer.Enabled = false;
+                m_timer.Dispose();
+            }
             m_timer = new System.Timers.Timer();
             m_timer.Interval = 250;
+            m_timer.SynchronizingObject = this;
             m_timer.Elapsed += new System.Timers.ElapsedEventHandler(Timer_Elapsed);
             
             m_originalBackColor = BackColor;
@@ -310,6 +325,12 @@ namespace Evdador.Podium.Forms.ApplicationForm
         /// </summary>
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            // A tick queued before StopFlashing must not recolour the button.
+            if (sender != m_timer)
+            {
+                return;
+            }
+
             Color newBackColor;
             Color newBackColor2;
 
