@@ -511,6 +511,8 @@ namespace Evdador.Podium.Forms
 
 				Font testFont = new Font(ApplicationFonts.Instance.Font.Name, 20.25f, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 				SizeF size = g.MeasureString(this.Text, testFont, new PointF(0,0), format);
+				testFont.Dispose();
+				format.Dispose();
 
 				titlePosition.X = (int)(ClientRectangle.Width/2.0f - size.Width/2.0f + HorizontalTitleOffset);
                 // VerticalTitleOffset is used directly as the top of the title, in client pixels.
@@ -702,6 +704,7 @@ namespace Evdador.Podium.Forms
                         e.Graphics.DrawString( this.Text, testFont, lightBrush, drawRect2.Location, format );
                     }
                 }
+                format.Dispose();
             }
 
             
@@ -854,6 +857,11 @@ namespace Evdador.Podium.Forms
         /// </summary>
         protected override void Dispose( bool disposing )
         {
+            if( disposing )
+            {
+                ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler( ApplicationColours_ApplicationColoursChanged );
+                ApplicationFonts.Instance.FontChanged -= new EventHandler( ApplicationFonts_FontChanged );
+            }
             if( disposing && components != null )
                 components.Dispose();
             base.Dispose( disposing );
@@ -988,6 +996,7 @@ namespace Evdador.Podium.Forms
 			{
 				// Read on each paint; OnPaint skips the title and its shadow when this is false.
 				m_titleVisible = value;
+				this.Invalidate();
 			}
 		}
 
