@@ -21,6 +21,12 @@ namespace Evdador.Podium.Forms
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				ApplicationController.Instance.EnableUserInterface -= this.ApplicationController_EnableUserInterface;
+				ApplicationController.Instance.DisableUserInterface -= this.ApplicationController_DisableUserInterface;
+				ApplicationFonts.Instance.FontChanged -= this.ApplicationFonts_FontChanged;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
@@ -126,8 +132,8 @@ namespace Evdador.Podium.Forms
 		{
 			InitializeComponent();
 
-			// These handlers are added to long-lived singletons and are never removed in the code
-			// shown, so the singletons keep this form reachable after it closes.
+			// These handlers are added to long-lived singletons and are removed when the form is
+			// disposed.
 			ApplicationController.Instance.EnableUserInterface += this.ApplicationController_EnableUserInterface;
 			ApplicationController.Instance.DisableUserInterface += this.ApplicationController_DisableUserInterface;
 
