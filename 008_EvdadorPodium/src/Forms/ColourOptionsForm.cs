@@ -89,6 +89,12 @@ internal class ColourOptionsForm : BaseForm
     #region IDispose
     protected override void Dispose(bool disposing)
     {
+        if (disposing)
+        {
+            ApplicationController.Instance.EnableUserInterface -= ApplicationController_EnableUserInterface;
+            ApplicationController.Instance.DisableUserInterface -= ApplicationController_DisableUserInterface;
+            ApplicationFonts.Instance.FontChanged -= ApplicationFonts_FontChanged;
+        }
         if (disposing && this.components != null)
         {
             this.components.Dispose();
