@@ -23,7 +23,7 @@ namespace Evdador.Podium.Forms
             rect.Inflate(-5, -5);
             rect.Width += 1;
             rect.Height += 1;
-            e.Graphics.Clip = new Region(rect);
+            e.Graphics.SetClip(rect);
             using (Pen pen = new Pen(base.GetCurrentBorderColor()))
             {
                 pen.Width = 2.75f;
