@@ -44,6 +44,7 @@ namespace Evdador.Podium.Forms
             // Set the area we are going to draw to. This prevents us from 
             // drawing over any other parts of the form as well.
             e.Graphics.Clip = r;
+            r.Dispose();
 
             using (SolidBrush brush = new SolidBrush(GetCurrentBorderColor()))
             {
