@@ -56,6 +56,7 @@ namespace Evdador.Podium.Forms
             region.Xor(rect2);
 
             e.Graphics.Clip = region;
+            region.Dispose();
 
             using (SolidBrush brush = new SolidBrush(GetCurrentBorderColor()))
             {
