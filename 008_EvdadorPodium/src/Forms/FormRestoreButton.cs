@@ -45,6 +45,8 @@ namespace Evdador.Podium.Forms
 					e.Graphics.FillRectangle(darkBrush, innerRect);
 				}
 			} 
+			r.Dispose();
+			oldClip.Dispose();
 		}
 
 		#endregion
