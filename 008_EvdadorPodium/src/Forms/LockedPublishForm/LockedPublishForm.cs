@@ -96,8 +96,13 @@ namespace Evdador.Podium.Forms.LockedPublishForm
 
         #region Methods
 
+        private bool m_loading;
+
         private void Publish()
         {
+            if (m_loading) {
+                return;
+            }
             // The typed text is checked by PodcastConfiguration; a mismatch ends in the error
             // message and the dialog stays open.
             if (PodcastConfiguration.GetInstance().CheckPassword(publishCodeTextBox.Text)) {
@@ -112,6 +117,7 @@ namespace Evdador.Podium.Forms.LockedPublishForm
                     // waiting for the load.
                     Thread loadingThread = new Thread(ApplicationController.Instance.SoundController.LoadAllEpisodeSounds);
                     loadingThread.IsBackground = true;
+                    m_loading = true;
                     loadingThread.Start(loadParameter);
                 } else {
                     LoadingFinished(new LoadParameter(this, LoadingFinishedAction.Publish));
