@@ -25,17 +25,19 @@ namespace Evdador.Podium.Forms.PromoteForm
 
 			Point[] p = { p1, p2, p3, p4, p5, p6, p7, p8, p9 };
 
-			GraphicsPath graphicsPath = new GraphicsPath();
-			graphicsPath.AddPolygon(p);
-			using (SolidBrush diamondBrush = new SolidBrush(Color.White))
+			using (GraphicsPath graphicsPath = new GraphicsPath())
 			{
-				e.Graphics.FillPath(diamondBrush, graphicsPath);
+				graphicsPath.AddPolygon(p);
+				using (SolidBrush diamondBrush = new SolidBrush(Color.White))
+				{
+					e.Graphics.FillPath(diamondBrush, graphicsPath);
+				}
+				using (Pen borderPen = new Pen(this.GetCurrentBorderColor()))
+				{
+					borderPen.Width = 1.5f;
+					e.Graphics.DrawPath(borderPen, graphicsPath);
+				}
 			}
-			using (Pen borderPen = new Pen(this.GetCurrentBorderColor()))
-			{
-				borderPen.Width = 1.5f;
-				e.Graphics.DrawPath(borderPen, graphicsPath);
-			}			
 		}
 		protected override void OnPaint(PaintEventArgs e)
 		{
