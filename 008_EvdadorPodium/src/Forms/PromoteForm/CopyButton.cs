@@ -32,7 +32,7 @@ public class CopyButton : RoundImageButton
         Point p9 = new Point(x + 0, y + 0);
         Point[] points = { p1, p2, p3, p4, p5, p6, p7, p8, p9 };
 
-        GraphicsPath gp = new GraphicsPath();
+        using GraphicsPath gp = new GraphicsPath();
         gp.AddPolygon(points);
 
         using (SolidBrush brush = new SolidBrush(Color.White))
