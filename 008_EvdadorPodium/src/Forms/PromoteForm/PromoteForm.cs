@@ -119,21 +119,22 @@ namespace Evdador.Podium.Forms.PromoteForm
             // 100. A 150-character title becomes 100.
             if (title.Length > 100)
             {
-                title = title.Remove(97);
+                // Keeps a surrogate pair whole: half a pair makes Uri.EscapeDataString throw.
+                title = title.Remove(char.IsHighSurrogate(title[96]) ? 96 : 97);
                 title = title + "...";
             }
             
             // The description gets the same treatment with an 800 cap: 797 characters plus "...".
             if (description.Length > 800)
             {
-                description = description.Remove(797);
+                description = description.Remove(char.IsHighSurrogate(description[796]) ? 796 : 797);
                 description = description + "...";
             }
 
-            //Email urls are greedy'd so we have to replace '&' with %26
-            title = title.Replace("&", "%26");
-            description = description.Replace("&", "%26");
-            url = url.Replace("&", "%26");
+            //Email urls are greedy'd so we have to percent-encode the values
+            title = Uri.EscapeDataString(title);
+            description = Uri.EscapeDataString(description);
+            url = Uri.EscapeDataString(url);
 
             // This is a resource key. The format places the description at {0} and the address at
             // {1}.
