@@ -130,8 +130,10 @@ namespace Evdador.Podium.Options
 
             // One event carries every option flagged while suspended. With notify false, no event
             // is raised here.
+            OptionNames changed = m_optionsChanged;
+            m_optionsChanged = OptionNames.None;
             if (notify)
-                OnOptionsChanged(new OptionsChangedEventArgs(m_optionsChanged));
+                OnOptionsChanged(new OptionsChangedEventArgs(changed));
         }
 
         public delegate void OptionsChangedEventHandler(object sender, OptionsChangedEventArgs e);
