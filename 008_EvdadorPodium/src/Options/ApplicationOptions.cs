@@ -320,10 +320,12 @@ namespace Evdador.Podium.Options
         public void ResumeNotification(bool notify)
         {
             m_suspended = false;
+            OptionNames changed = m_optionsChanged;
+            m_optionsChanged = OptionNames.None;
 
             if (notify)
             {
-                OnOptionsChanged(new OptionsChangedEventArgs(m_optionsChanged));
+                OnOptionsChanged(new OptionsChangedEventArgs(changed));
             }
         }
 
