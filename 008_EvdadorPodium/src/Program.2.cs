@@ -110,8 +110,15 @@ namespace Evdador.Podium
 
 				// The log is copied only after its listener has been closed. If two runs end with
 				// an unhandled exception in the same second, the copy fails because the target
-				// exists.
-				File.Copy(m_logPath, secondaryLogFile);
+				// exists, and the copy is skipped.
+				try
+				{
+					File.Copy(m_logPath, secondaryLogFile);
+				}
+				catch (IOException)
+				{
+					// The log file was not created or the target already exists; nothing more can be done on exit.
+				}
 			}
 		}
 		#region Unhandled Exceptions

@@ -238,7 +238,14 @@ static class Program
 
             string filename = Path.Combine(directory, "UE - " + time + ".txt");
 
-            File.Copy(m_logPath, filename);
+            try
+            {
+                File.Copy(m_logPath, filename);
+            }
+            catch (IOException)
+            {
+                // No log to copy, or a copy from the same second already exists.
+            }
         }
     }
 
