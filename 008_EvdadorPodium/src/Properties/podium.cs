@@ -98,6 +98,8 @@ namespace Evdador.Podium.Forms {
                     e.Graphics.FillRectangle(lightBrush, inner);
                 }
             }
+            region.Dispose();
+            clip.Dispose();
         }
     }
 }
