@@ -137,6 +137,7 @@ namespace Evdador.Xml
             {
                 // When no bytes were decoded, null is returned instead of calling Image.FromStream
                 // on an empty stream.
+                memStream.Position = 0;
                 image = Image.FromStream(memStream);
             }
 
