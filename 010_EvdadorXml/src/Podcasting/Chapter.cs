@@ -133,7 +133,7 @@ namespace Evdador.Xml.Podcasting
                             } // end if
                             break;    
                         case TitleElement:
-                            Name = xmlTextReader.ReadElementContentAsString();
+                            Name = xmlTextReader.ReadString();
                             break;
                         case ScriptElement:
                             if(Script == null) {
@@ -181,10 +181,9 @@ namespace Evdador.Xml.Podcasting
                 } // end if
             } // end while
 
-            // Reached only when the reader runs out before a closing chapter tag; here two tracks
-            // are created and the default sound goes into the first, leaving the second empty.
+            // Reached only when the reader runs out before a closing chapter tag; here one track
+            // is created and the default sound goes into it.
             if(Media.GetNumTracks() < 1) {
-                Media.CreateNewTrack();
                 Media.CreateNewTrack();
 
                 SoundTrack newMediaTrack = Media.GetTrack(0);
