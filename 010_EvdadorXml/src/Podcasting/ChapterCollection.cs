@@ -306,6 +306,12 @@ namespace Evdador.Xml.Podcasting
                 throw new NullReferenceException();
             }
 
+            // A self-closing chapters element holds no chapters and has no closing tag to wait for.
+            if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name == ChaptersElement && xmlTextReader.IsEmptyElement)
+            {
+                return;
+            }
+
             // Read runs before each check, so the node the reader is on at the call is skipped.
             // Being on the chapters start tag or just before it both work. Chapters are appended
             // to those already held.
@@ -323,7 +329,7 @@ namespace Evdador.Xml.Podcasting
                         case ChaptersElement:
                             // Is this the start element? Then carry on
                             // reading the chapters
-                            if (xmlTextReader.IsStartElement() == true)
+                            if (xmlTextReader.IsStartElement() == true && xmlTextReader.IsEmptyElement == false)
                                 continue;
 
                             // We found the closing element so drop out of

@@ -276,9 +276,9 @@ namespace Evdador.Xml.Podcasting
                     {
                         case EpisodesElement:
                         {
-                            // The start tag carries the same name, and only the end tag finishes
-                            // loading.
-                            if( !xmlTextReader.IsStartElement() )
+                            // The start tag carries the same name, and only the end tag, or a
+                            // self-closing element with no episodes, finishes loading.
+                            if( !xmlTextReader.IsStartElement() || xmlTextReader.IsEmptyElement )
                             {
                                 return;
                             }
