@@ -607,9 +607,12 @@ namespace Evdador.Xml.Podcasting
 
             } while ( xmlTextReader.MoveToNextAttribute() );
 
-            // Iterate till the end of the episode element.
-            while( xmlTextReader.Read() )
+            // Iterate till the end of the episode element. A read of an element's content already
+            // leaves the reader on the next node, which the loop then takes without reading on.
+            bool positioned = false;
+            while( positioned || xmlTextReader.Read() )
             {
+                positioned = false;
                 if( xmlTextReader.NodeType != XmlNodeType.Whitespace )
                 {
                     switch( xmlTextReader.Name )
@@ -628,24 +631,28 @@ namespace Evdador.Xml.Podcasting
                         case TitleElement:
                         {
                             this.Title			= xmlTextReader.ReadElementContentAsString();
+                            positioned = true;
                             break;
                         }
 
                         case AuthorElement:
                         {
                             this.Author			= xmlTextReader.ReadElementContentAsString();
+                            positioned = true;
                             break;
                         }
 
                         case DescriptionElement:
                         {
                             this.Description	= xmlTextReader.ReadElementContentAsString();
+                            positioned = true;
                             break;
                         }
 
                         case ImageElement:
                         {
                             Image = Base64.LoadBinaryImage(xmlTextReader);
+                            positioned = true;
                             break;
                         }
 
@@ -664,18 +671,21 @@ namespace Evdador.Xml.Podcasting
                         case EnclosureURLElement:
                         {
                             SoundEnclosureURL			= xmlTextReader.ReadElementContentAsString();
+                            positioned = true;
                             break;
                         }
 
                         case EnclosureLengthElement:
                         {
                             SoundEnclosureLength		= xmlTextReader.ReadElementContentAsInt();
+                            positioned = true;
                             break;
                         }
 
                         case PodcastFilenameElement:
                         {
                             PodcastFilename				= xmlTextReader.ReadElementContentAsString();
+                            positioned = true;
                             break;
                         }
 

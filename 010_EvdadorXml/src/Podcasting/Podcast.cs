@@ -161,7 +161,9 @@ namespace Evdador.Xml.Podcasting {
       if (xmlTextReader == null) throw new NullReferenceException();
       // Loops over nodes until the podcast end tag. The opening podcast tag is stepped over, and
       // elements with other names are passed over.
-      while (xmlTextReader.Read()) {
+      bool positioned = false;
+      while (positioned || xmlTextReader.Read()) {
+        positioned = false;
         if (xmlTextReader.NodeType == XmlNodeType.Whitespace) continue;
         switch (xmlTextReader.Name) {
           case PodcastElement:
@@ -171,15 +173,19 @@ namespace Evdador.Xml.Podcasting {
             return;
           case TitleElement:
             Title = xmlTextReader.ReadElementContentAsString();
+            positioned = true;
             continue;
           case AuthorElement:
             Author = xmlTextReader.ReadElementContentAsString();
+            positioned = true;
             continue;
           case DescriptionElement:
             Description = xmlTextReader.ReadElementContentAsString();
+            positioned = true;
             continue;
           case ImageElement:
             Image = Base64.LoadBinaryImage(xmlTextReader);
+            positioned = true;
             continue;
           case EpisodesElement:
             // The episode collection reads its own subtree from the shared reader.

@@ -629,8 +629,12 @@ namespace Evdador.Xml.Podcasting
                 while (xmlTextReader.MoveToNextAttribute());
             }
 
-            while (xmlTextReader.Read())
+            // A read of an element's content already leaves the reader on the next node, which
+            // the loop then takes without reading on.
+            bool positioned = false;
+            while (positioned || xmlTextReader.Read())
             {
+                positioned = false;
                 if (xmlTextReader.NodeType != XmlNodeType.Whitespace)
                 {
                     switch (xmlTextReader.Name)
@@ -669,6 +673,7 @@ namespace Evdador.Xml.Podcasting
                                 TempLoadData.Add(new SoundSegmentData(filename, offset, fileType));
 
                                 Base64.LoadBinaryData(xmlTextReader, filename);
+                                positioned = true;
                             }
                             break;
 
@@ -676,10 +681,12 @@ namespace Evdador.Xml.Podcasting
                             // Restores the saved flags; these may override state set earlier in
                             // the session.
                             this.EditedSinceLastExport = xmlTextReader.ReadElementContentAsBoolean();
+                            positioned = true;
                             break;
 
                         case EditedSinceLastPublishElement:
                             this.EditedSinceLastPublished = xmlTextReader.ReadElementContentAsBoolean();
+                            positioned = true;
                             break;
 
 
