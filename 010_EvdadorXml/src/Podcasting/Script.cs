@@ -553,6 +553,7 @@ namespace Evdador.Xml.Podcasting {
 		/// </summary>
 		public void Load(XmlTextReader xmlTextReader) {
 			if (xmlTextReader == null) { throw new NullReferenceException(); }
+			int actorOffset = Actors == null ? 0 : Actors.Count;
 			do {
 				if (xmlTextReader.NodeType != XmlNodeType.Whitespace) {
 					switch (xmlTextReader.Name) {
@@ -600,7 +601,7 @@ namespace Evdador.Xml.Podcasting {
 									actorIndex = int.Parse(xmlTextReader.Value);
 								}
 							}
-							ScriptActor paragraphActor = actorIndex >=0 ? Actors[actorIndex] : null;
+							ScriptActor paragraphActor = actorIndex >=0 ? Actors[actorOffset + actorIndex] : null;
 							ScriptLine scriptLine = new ScriptLine(xmlTextReader.ReadString(), paragraphActor);
 							Lines.Add(scriptLine);
 							break;
