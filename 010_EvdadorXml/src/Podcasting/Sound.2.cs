@@ -4,6 +4,7 @@ using System.Xml;
 using Evdador.DirectShow;
 using Evdador.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 
 namespace Evdador.Xml.Podcasting
 {
@@ -241,8 +242,8 @@ namespace Evdador.Xml.Podcasting
             if (!String.IsNullOrEmpty(m_tempSaveFilename) && System.IO.File.Exists(m_tempSaveFilename))
             {
                 xmlTextWriter.WriteStartElement(SoundElement);
-                // Numbers are written with the current culture's ToString, and Load parses them as
-                // XML numbers, so a culture using a decimal comma may not round-trip.
+                // The master volume is written with the current culture's ToString; envelope points
+                // use the invariant culture so Load can parse them back as XML numbers.
                 xmlTextWriter.WriteAttributeString(VolumeAttribute, m_TimelineData.MasterVolume.ToString());// get from MasterValume
                 
 
@@ -251,8 +252,8 @@ namespace Evdador.Xml.Podcasting
                     foreach (Evdador.DirectShow.VolumeData volumeData in m_TimelineData.VolumeList.GetVolumeData())
                     {
                         xmlTextWriter.WriteStartElement(VolumeData);// - VolumeData
-                        xmlTextWriter.WriteElementString(VolumeTime, volumeData.Time.ToString());// time
-                        xmlTextWriter.WriteElementString(VolumeValue, volumeData.Volume.ToString());// volume
+                        xmlTextWriter.WriteElementString(VolumeTime, volumeData.Time.ToString(CultureInfo.InvariantCulture));// time
+                        xmlTextWriter.WriteElementString(VolumeValue, volumeData.Volume.ToString(CultureInfo.InvariantCulture));// volume
                         xmlTextWriter.WriteEndElement();
                     }
                     xmlTextWriter.WriteEndElement();
@@ -438,6 +439,15 @@ namespace Evdador.Xml.Podcasting
             }
         }
 
+        private static Color ColourFromName(string name)
+        {
+            Color colour = Color.FromName(name);
+            int argb;
+            if (!colour.IsKnownColor && int.TryParse(name, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out argb))
+                colour = Color.FromArgb(argb);
+            return colour;
+        }
+
         private void LoadHighlightData(XmlTextReader xmlTextReader)
         {
             Evdador.DirectShow.Highlight highlight = new Evdador.DirectShow.Highlight();
@@ -462,7 +472,7 @@ namespace Evdador.Xml.Podcasting
                             highlight.EndTime = xmlTextReader.ReadElementContentAsLong();
                             break;
                         case HighlightColour:
-                            highlight.Colour = Color.FromName(xmlTextReader.ReadElementContentAsString());
+                            highlight.Colour = ColourFromName(xmlTextReader.ReadElementContentAsString());
                             break;
                     }
                 }
