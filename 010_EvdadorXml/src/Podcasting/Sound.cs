@@ -435,7 +435,7 @@ namespace Evdador.Xml.Podcasting
 
                 string filename2 = GetUniqueTempSoundFilename(folder, exportName, fileType);
 
-                Composition.Export(this.TimelineData, filename2, fileType, IntPtr.Zero, false);
+                Composition.Export(this.TimelineData, filename2, fileType, progressHandle, false);
 
                 SoundSegmentData segment = new SoundSegmentData(filename2, 0, fileType);
 
