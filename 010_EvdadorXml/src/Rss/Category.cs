@@ -2,7 +2,7 @@
  * Reads and writes an RSS category element whose text is Value. Save(XmlDocument) builds the
  * element, or returns null when Value is null or empty. The writer, text and stream overloads then
  * write nothing; otherwise they put the element in a fresh document and save it. The Load
- * overloads parse the input into a document and take the text of its first child.
+ * overloads parse the input into a document and take the text of its root element.
  */
 using System;
 using System.Xml;
@@ -136,9 +136,9 @@ namespace Evdador.Xml.Rss
 
         public void Load(XmlDocument xmlDoc)
         {
-            // We assume that the first child node is where the category data
+            // We assume that the root element is where the category data
             // resides
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
 
