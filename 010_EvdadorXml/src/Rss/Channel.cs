@@ -365,13 +365,13 @@ namespace Evdador.Xml.Rss
         }
 
         /// <summary>
-        /// Uses the document's first child as the channel node. The document is therefore expected
-        /// to begin with the channel element itself, which matches the shape the Save overloads
-        /// produce.
+        /// Uses the channel child of the root element when there is one, otherwise the root element
+        /// itself, which matches the shape the Save overloads produce.
         /// </summary>
         public void	Load( XmlDocument xmlDoc )
         {
-            Load( xmlDoc.FirstChild );
+            XmlNode channelNode = xmlDoc.DocumentElement["channel"];
+            Load( channelNode != null ? channelNode : xmlDoc.DocumentElement );
         }
 
         /// <summary>
@@ -825,14 +825,13 @@ namespace Evdador.Xml.Rss
         }
 
         /// <summary>
-        /// Format "r" produces the RFC 1123 pattern and appends GMT without converting the value,
-        /// so the stored date is written as if it were UTC. An unset PubDate is written as the
-        /// DateTime.MinValue date.
+        /// Format "r" produces the RFC 1123 pattern and appends GMT, so a local date is converted
+        /// to UTC first. An unset PubDate is written as the DateTime.MinValue date.
         /// </summary>
         private XmlElement	CreatePubDateElement( XmlDocument xmlDoc )
         {
             XmlElement pubDateElement = xmlDoc.CreateElement( "pubDate" );
-            pubDateElement.InnerText = PubDate.ToString( "r" );
+            pubDateElement.InnerText = ( PubDate.Kind == DateTimeKind.Local ? PubDate.ToUniversalTime() : PubDate ).ToString( "r" );
 
             return pubDateElement;
         }
@@ -840,7 +839,7 @@ namespace Evdador.Xml.Rss
         private XmlElement	CreateLastBuildDateElement( XmlDocument xmlDoc )
         {
             XmlElement lastBuildDateElement = xmlDoc.CreateElement( "lastBuildDate" );
-            lastBuildDateElement.InnerText = LastBuildDate.ToString( "r" );
+            lastBuildDateElement.InnerText = ( LastBuildDate.Kind == DateTimeKind.Local ? LastBuildDate.ToUniversalTime() : LastBuildDate ).ToString( "r" );
 
             return lastBuildDateElement;
         }
