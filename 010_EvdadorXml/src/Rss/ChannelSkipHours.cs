@@ -2,7 +2,7 @@
  * Holds the RSS skipHours setting as 24 flags, one per hour from 0 to 23, and converts it to and
  * from a skipHours element with one hour child per set flag. Save(XmlDocument) builds the element,
  * and the writer, text and stream overloads wrap it in a fresh document. Load reads the child
- * nodes of the document's first node. Enumeration yields all 24 flags in hour order.
+ * nodes of the document's root element. Enumeration yields all 24 flags in hour order.
  */
 using System;
 using System.IO;
@@ -193,7 +193,7 @@ namespace Evdador.Xml.Rss
 
         public void Load(XmlDocument xmlDoc)
         {
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
 
