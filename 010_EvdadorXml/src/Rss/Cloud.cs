@@ -1,8 +1,8 @@
 /*
  * Holds the five settings of an RSS cloud element and converts them to and from a cloud XML
  * element. Every Save overload builds that element in a new XmlDocument through Save(XmlDocument)
- * and writes the document out. Every Load overload parses into an XmlDocument, takes its first
- * child as the cloud element and copies its attributes into the properties. Both directions use
+ * and writes the document out. Every Load overload parses into an XmlDocument, takes its root
+ * element as the cloud element and copies its attributes into the properties. Both directions use
  * the same attribute names, so a saved cloud loads back with the same values.
  */
 using System;
@@ -181,7 +181,7 @@ namespace Evdador.Xml.Rss {
 		}
 
 		public void Load(XmlDocument xmlDoc) {
-			Load(xmlDoc.FirstChild);
+			Load(xmlDoc.DocumentElement);
 		}
 
 		/// <summary>
