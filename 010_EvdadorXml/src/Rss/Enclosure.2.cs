@@ -168,6 +168,7 @@ namespace Evdador.Xml.Rss
         public void Load(TextReader textReader)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( textReader );
 
             Load(xmlDoc);
@@ -176,6 +177,7 @@ namespace Evdador.Xml.Rss
         public void Load(Stream inStream)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( inStream );
     
             Load(xmlDoc);
@@ -183,7 +185,7 @@ namespace Evdador.Xml.Rss
 
         public void Load(XmlDocument xmlDoc)
         {
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
         public void Load(XmlNode itemNode)
