@@ -2,7 +2,7 @@
  * Holds an RSS enclosure's url, type and length and converts it to and from an "enclosure" element
  * whose data is all in attributes. Every Save overload builds the element in a fresh XmlDocument
  * and writes it only if all three values are present. Every Load overload loads a document and
- * reads the attributes of its first child.
+ * reads the attributes of its root element.
  */
 using System;
 using System.Xml;
@@ -218,8 +218,8 @@ namespace Evdador.Xml.Rss
         public void Load(XmlDocument xmlDoc)
         {
 
-            // Expects the enclosure element to be the document's first child node.
-            Load(xmlDoc.FirstChild);
+            // Expects the enclosure element to be the document's root element.
+            Load(xmlDoc.DocumentElement);
         }
         #endregion
         #region Load from each node.
@@ -253,12 +253,12 @@ namespace Evdador.Xml.Rss
                 case "type":
                     this.Type = node.InnerText;
                     break;
-                // Parsed as int: "12345" gives 12345, while text that is not a whole number within
-                // int range is swallowed and Length keeps its previous value.
+                // Parsed as long: "12345" gives 12345, while text that is not a whole number within
+                // long range is swallowed and Length keeps its previous value.
                 case "length":
                     try
                     {
-                        this.Length = int.Parse(node.InnerText);
+                        this.Length = long.Parse(node.InnerText);
                     }
                     catch
                     {
