@@ -233,7 +233,7 @@ namespace Evdador.Xml.Rss {
 
     /// <summary>
     /// Matching is on the qualified name and is case-sensitive, so prefixed or differently cased
-    /// elements match no case and are ignored.
+    /// elements other than dc:creator match no case and are ignored.
     /// </summary>
     private void LoadNode(XmlNode node) {
       switch (node.Name) {
@@ -247,6 +247,7 @@ namespace Evdador.Xml.Rss {
           Description = node.InnerText;
           break;
         case "author":
+        case "dc:creator":
           Author = node.InnerText;
           break;
         case "category":
@@ -275,7 +276,7 @@ namespace Evdador.Xml.Rss {
             // Reset survives. The catch names System.FormatException in full because the bare name
             // here resolves to this namespace's own exception type, which DateTime.Parse never
             // throws.
-            this.PubDate = DateTime.Parse(node.InnerText);
+            this.PubDate = DateTime.Parse(node.InnerText, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
           }
           catch (System.FormatException) {
           }
