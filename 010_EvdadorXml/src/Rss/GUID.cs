@@ -2,8 +2,8 @@
  * Reads and writes an RSS guid element whose text is Value and whose isPermaLink attribute is
  * IsPermaLink, true by default. Save(XmlDocument) builds the element and returns null when Value
  * is null. The writer, text and stream overloads wrap that element in a fresh document, and write
- * nothing when it is null. The Load overloads parse the input into a document and read its first
- * child.
+ * nothing when it is null. The Load overloads parse the input into a document and read its root
+ * element.
  */
 using System;
 using System.Xml;
@@ -159,9 +159,9 @@ namespace Evdador.Xml.Rss
 
 		public void Load(XmlDocument xmlDoc)
 		{
-			// We assume that the first child node is where the guid data
+			// We assume that the root element is where the guid data
 			// resides
-			Load(xmlDoc.FirstChild);
+			Load(xmlDoc.DocumentElement);
 		}
 
 

@@ -373,8 +373,8 @@ namespace Evdador.Xml.Rss
         /// <param name="xmlDoc">the XmlDocument instance.</param>
         public void Load(XmlDocument xmlDoc)
         {
-            // The document's first child is taken as the image node, and its children are read.
-            Load(xmlDoc.FirstChild);
+            // The document's root element is taken as the image node, and its children are read.
+            Load(xmlDoc.DocumentElement);
         }
 
         /// <summary>

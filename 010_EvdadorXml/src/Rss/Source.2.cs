@@ -147,7 +147,7 @@ namespace Evdador.Xml.Rss
 
         public void Load(XmlDocument xmlDoc)
         {
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
        

@@ -1,8 +1,8 @@
 /*
  * Holds an RSS source's text and url and converts it to and from a "source" element whose text is
  * the value and whose url is an attribute. Every Save overload builds the element in a fresh
- * XmlDocument and writes nothing unless both parts are set. Every Load overload reads the first
- * child of a loaded document.
+ * XmlDocument and writes nothing unless both parts are set. Every Load overload reads the root
+ * element of a loaded document.
  */
 using System.Xml;
 using System.IO;
@@ -177,8 +177,8 @@ namespace Evdador.Xml.Rss
         public void Load(XmlDocument xmlDoc)
         {
 
-            // Expects the source element to be the document's first child node.
-            Load(xmlDoc.FirstChild);
+            // Expects the source element to be the document's root element.
+            Load(xmlDoc.DocumentElement);
         }
         #endregion
         #region Load from each node.
