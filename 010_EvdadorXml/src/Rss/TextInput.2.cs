@@ -215,12 +215,12 @@ namespace Evdador.Xml.Rss
         }
 
         /// <summary>
-        /// Reads from the document's first child, so a leading declaration or comment node would be
-        /// parsed instead of the textInput element.
+        /// Reads from the document's root element, so a leading declaration or comment node is
+        /// passed over in favour of the textInput element.
         /// </summary>
         public void Load(XmlDocument xmlDoc)
         {
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
         public void Load(XmlNode itemNode)
