@@ -216,12 +216,12 @@ namespace Evdador.Xml.Rss
         }
 
         /// <summary>
-        /// Reads only the document's first child node, taken as the textInput element; its
+        /// Reads only the document's root element, taken as the textInput element; its
         /// attributes are not read.
         /// </summary>
         public void Load(XmlDocument xmlDoc)
         {
-            Load(xmlDoc.FirstChild);
+            Load(xmlDoc.DocumentElement);
         }
 
         public void Load(XmlNode itemNode)
