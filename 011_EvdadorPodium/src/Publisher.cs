@@ -607,14 +607,22 @@ namespace Evdador.Podium
 		{
 			m_bytesToUpload = 0;
 			// Reading every local file length up front fixes the denominator that progress is
-			// measured against; a file deleted since it was queued throws here.
-			foreach (PublishData.FileUploadDirectoryMap fudm in m_data.UploadList)
+			// measured against; a file deleted since it was queued ends the publish as failed.
+			try
 			{
-				foreach (string filename in fudm.SourceFiles)
+				foreach (PublishData.FileUploadDirectoryMap fudm in m_data.UploadList)
 				{
-					FileInfo fileInfo = new FileInfo(filename);
-					m_bytesToUpload += fileInfo.Length;
+					foreach (string filename in fudm.SourceFiles)
+					{
+						FileInfo fileInfo = new FileInfo(filename);
+						m_bytesToUpload += fileInfo.Length;
+					}
 				}
+			}
+			catch (Exception ex)
+			{
+				OnPublishComplete(false, ex.Message);
+				return;
 			}
 
 			UploadNextBlock();
@@ -694,7 +702,7 @@ namespace Evdador.Podium
 				StringBuilder sb = new StringBuilder();
 				// Each write is decoded with the system ANSI code page and traced instead of being
 				// stored; the buffer is never kept.
-				sb.Append(Encoding.Default.GetChars(buffer, offset, count), 0, count);
+				sb.Append(Encoding.Default.GetString(buffer, offset, count));
 				Trace.Write("FTP: " + sb.ToString());
 			}
 		}
