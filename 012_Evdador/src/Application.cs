@@ -59,8 +59,18 @@ namespace Evdador
 			List<Process> list = new List<Process>();
 			foreach (Process process in processes)
 			{
+				bool samePath = false;
+				try
+				{
+					samePath = (process.Id != current.Id) &&
+						(process.MainModule.FileName == current.MainModule.FileName);
+				}
+				catch (System.ComponentModel.Win32Exception)
+				{
+					samePath = false;
+				}
 				if ((process.Id != current.Id) &&
-					(process.MainModule.FileName == current.MainModule.FileName) &&
+					samePath &&
 					(process.MainWindowHandle != System.IntPtr.Zero))
 				{
 					list.Add(process);
