@@ -54,18 +54,22 @@ namespace Evdador
 					{
 						if (argument.StartsWith("-"))
 						{
-							m_arguments.Add(argument.Substring(1), "true");
+							m_arguments[argument.Substring(1)] = "true";
 						}
 						else
 						{
-							m_arguments.Add(argument, "true");
+							m_arguments[argument] = "true";
 						}
 					}
 					else
 					{
 						string key = argument.Substring(0, i);
+						if (key.StartsWith("-"))
+						{
+							key = key.Substring(1);
+						}
 						string value = argument.Substring(i + 1);
-						m_arguments.Add(key, value);
+						m_arguments[key] = value;
 					}
 				}
 

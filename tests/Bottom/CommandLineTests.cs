@@ -33,10 +33,13 @@ namespace Podium.Tests.Bottom
         }
 
         [Fact]
-        public void RefusesADuplicateKey()
+        public void ARepeatedKeyKeepsItsLastValue()
         {
-            // "-a" and "a" name the same switch.
-            Assert.Throws<ArgumentException>(() => CommandLine.Initialise(new[] { "-a", "a" }));
+            // "-a" and "a" name the same switch, as "-mode=" and "mode=" name the same value.
+            CommandLine.Initialise(new[] { "-a", "a", "-mode=slow", "mode=fast" });
+
+            Assert.True(CommandLine.CheckKeyExists("a"));
+            Assert.Equal("fast", CommandLine.GetValue("mode"));
         }
     }
 }
