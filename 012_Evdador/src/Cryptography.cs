@@ -87,7 +87,7 @@ namespace Evdador
 
 			input.Position = oldInputPosition;
 			
-			cs.Close();
+			cs.FlushFinalBlock();
 		}
 
 		/// <example>
@@ -127,17 +127,22 @@ namespace Evdador
 			long oldInputPosition = input.Position;
 			input.Position = inputPosition;
 			
-			do
+			try
 			{
-				bytesRead = cs.Read(bytes, 0, BufferLength);
-				output.Write(bytes, 0, bytesRead);
-			}
-			while (bytesRead != 0);
+				do
+				{
+					bytesRead = cs.Read(bytes, 0, BufferLength);
+					output.Write(bytes, 0, bytesRead);
+				}
+				while (bytesRead != 0);
 
-			input.Position = oldInputPosition;
-			output.Position = 0;
-			
-			cs.Close();
+				if (output.CanSeek) output.Position = 0;
+			}
+			finally
+			{
+				input.Position = oldInputPosition;
+				cs.Close();
+			}
 		}
 
 		private static byte[] GenerateKeySaltFromPassword(string password)
