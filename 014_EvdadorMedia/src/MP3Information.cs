@@ -100,8 +100,10 @@ namespace Evdador.Media
                     {
                         // A file that cannot be read as an image sets the picture to null instead
                         // of failing. A null path leaves the current picture as it is.
-                        Image image = Image.FromFile(value);
-                        m_Image = image;
+                        using (Image image = Image.FromFile(value))
+                        {
+                            m_Image = new Bitmap(image);
+                        }
                     }
                     catch
                     {
