@@ -194,6 +194,75 @@ namespace Podium.Tests.Xml
         }
 
         [Fact]
+        public void EpisodeWithoutChaptersLoadsBackWithoutTakingTheNextEpisodesChapters()
+        {
+            // An episode with no chapters is saved as a self-closing chapters element.
+            Podcast podcast = new Podcast();
+            Episode empty = new Episode();
+            empty.Title = "Empty";
+            Episode full = new Episode();
+            full.Title = "Full";
+            full.AddChapter(NewChapter("Only"));
+            podcast.Episodes.Add(empty);
+            podcast.Episodes.Add(full);
+
+            Podcast loaded = Load(Save(podcast));
+
+            Assert.Equal(2, loaded.Episodes.Count);
+            Assert.Equal("Empty", loaded.Episodes[0].Title);
+            Assert.Equal(0, loaded.Episodes[0].ChapterCount);
+            Assert.Equal("Full", loaded.Episodes[1].Title);
+            Assert.Equal(1, loaded.Episodes[1].ChapterCount);
+            Assert.Equal("Only", loaded.Episodes[1].GetChapter(0).Name);
+        }
+
+        [Fact]
+        public void PodcastWrittenWithoutIndentationLoadsBackEqual()
+        {
+            Podcast podcast = new Podcast();
+            podcast.Title = "Weekly Show";
+            podcast.Author = "Sam";
+            podcast.Description = "Talk about things";
+            podcast.Image = PngImage(16, 8);
+            Episode episode = new Episode();
+            episode.Title = "One";
+            episode.Author = "Alex";
+            episode.Description = "First episode";
+            episode.SoundEnclosureURL = "http://127.0.0.1/show/one.mp3";
+            episode.SoundEnclosureLength = 4321;
+            episode.PodcastFilename = "one.mp3";
+            Chapter intro = NewChapter("Intro", "Hello and welcome.", "Thanks for having me.");
+            intro.Media.CompositionData.ZoomLevel = 250;
+            intro.Media.GetTrack(0).TrackData.TrackVolume = 50;
+            episode.AddChapter(intro);
+            podcast.Episodes.Add(episode);
+
+            StringWriter text = new StringWriter();
+            XmlTextWriter writer = new XmlTextWriter(text);
+            writer.Formatting = Formatting.None;
+            podcast.Save(writer);
+            writer.Flush();
+            Podcast loaded = Load(text.ToString());
+
+            Assert.Equal("Weekly Show", loaded.Title);
+            Assert.Equal("Sam", loaded.Author);
+            Assert.Equal("Talk about things", loaded.Description);
+            Assert.Equal(new Size(16, 8), loaded.Image.Size);
+            Episode one = Assert.Single(loaded.Episodes);
+            Assert.Equal("One", one.Title);
+            Assert.Equal("Alex", one.Author);
+            Assert.Equal("First episode", one.Description);
+            Assert.Equal("http://127.0.0.1/show/one.mp3", one.SoundEnclosureURL);
+            Assert.Equal(4321, one.SoundEnclosureLength);
+            Assert.Equal("one.mp3", one.PodcastFilename);
+            Chapter chapter = one.GetChapter(0);
+            Assert.Equal("Intro", chapter.Name);
+            Assert.Equal(250, chapter.Media.CompositionData.ZoomLevel);
+            Assert.Equal(50, chapter.Media.GetTrack(0).TrackData.TrackVolume);
+            Assert.Equal("Thanks for having me.", chapter.Script.Lines[1].Text);
+        }
+
+        [Fact]
         public void TakesSavedWithTheDefaultTypeComeBackAtTheirOffsets()
         {
             // The program saves as mpg audio with OptimiseSave on: one segment per run of
