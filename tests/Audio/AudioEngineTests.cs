@@ -114,6 +114,28 @@ namespace Podium.Tests.Audio
         }
 
         [Fact]
+        public void DeletingOrPastingOverARangeFromAClipStartAcrossTwoClipsLeavesNoGap()
+        {
+            // a quiet clip at 0-2 s, then a loud clip added after it at 2-4 s
+            Composition composition = Compose(Sine(440, 44100, 2, 2.0, 0.2));
+            composition.AddTrack(Sine(440, 44100, 2, 2.0, 0.6), 0, 2 * OneSecond, 2 * OneSecond);
+            int rate;
+
+            composition.DeleteSelection(0, 0, 3 * OneSecond);
+            Assert.Equal(OneSecond, composition.Data.duration);
+            float[] mix = ExportWav(composition, out rate);
+            Assert.InRange(Peak(mix, rate, 0.1, 0.9), 0.59, 0.61);   // the loud clip's last second
+            composition.Undo();
+
+            // a 1 s clip replacing 0-3 s lands at the start, before the loud clip's last second
+            composition.AddTrack(Sine(440, 44100, 2, 1.0, 0.4), 0, 0, 3 * OneSecond);
+            Assert.Equal(2 * OneSecond, composition.Data.duration);
+            mix = ExportWav(composition, out rate);
+            Assert.InRange(Peak(mix, rate, 0.1, 0.9), 0.39, 0.41);
+            Assert.InRange(Peak(mix, rate, 1.1, 1.9), 0.59, 0.61);
+        }
+
+        [Fact]
         public void SelectionVolumeAndEnvelopePointsShowInTheMix()
         {
             Composition composition = Compose(Sine(440, 44100, 2, 4.0, 0.5));

@@ -60,6 +60,35 @@ namespace Podium.Tests.Forms
         }
 
         [Fact]
+        public void UndoAfterBackspaceOnASelectionOrAtMaxLengthBringsTheTextBack()
+        {
+            UndoRedoManager manager = new UndoRedoManager();
+            using (Form form = new Form())
+            {
+                UndoRedoTextBox textBox = new UndoRedoTextBox();
+                form.Controls.Add(textBox);
+                Attach(textBox, manager);
+                textBox.Text = "abcd";
+
+                // a Backspace key press is a WM_KEYDOWN followed by the WM_CHAR that deletes
+                textBox.Select(2, 1);
+                Win32.SendMessage(textBox.Handle, (Win32.Message)0x0100, (IntPtr)Keys.Back, IntPtr.Zero);
+                Type(textBox, "\b");
+                Assert.Equal("abd", textBox.Text);
+                manager.Undo();
+                Assert.Equal("abcd", textBox.Text);
+
+                textBox.MaxLength = 4;
+                textBox.Select(4, 0);
+                Win32.SendMessage(textBox.Handle, (Win32.Message)0x0100, (IntPtr)Keys.Back, IntPtr.Zero);
+                Type(textBox, "\b");
+                Assert.Equal("abc", textBox.Text);
+                manager.Undo();
+                Assert.Equal("abcd", textBox.Text);
+            }
+        }
+
+        [Fact]
         public void TypingPastMaxLengthIsRefusedAndNotRecorded()
         {
             using (Form form = new Form())
