@@ -57,5 +57,42 @@ namespace Podium.Tests.Network
             Assert.Equal(10240, files[1].Size);
             Assert.Equal(new DateTime(2021, 1, 15, 21, 30, 0), files[1].Date);
         }
+
+        [Fact]
+        public void ParsesUnixLinksSpecialPermissionBitsAndEmptyListings()
+        {
+            List<FtpListParser.FtpFileInfo> files = Parse(
+                "total 12",
+                "lrwxrwxrwx   1 podium   podium          8 Jan 15 09:30 latest.mp3 -> show.mp3",
+                "-rwsr-xr-x   1 podium   podium      10240 Jan 15 09:30 publish",
+                "drwxrwxrwt   2 podium   podium       4096 Mar  2  2021 uploads");
+
+            Assert.Equal(3, files.Count);
+            Assert.False(files[0].IsDirectory);
+            Assert.StartsWith("latest.mp3", files[0].Name);
+            Assert.False(files[1].IsDirectory);
+            Assert.Equal("publish", files[1].Name);
+            Assert.Equal(10240, files[1].Size);
+            Assert.True(files[2].IsDirectory);
+            Assert.Equal("uploads", files[2].Name);
+
+            // An empty folder lists only its total.
+            Assert.Empty(Parse("total 0"));
+        }
+
+        [Fact]
+        public void ParsesEplfLinesWithWholeNames()
+        {
+            List<FtpListParser.FtpFileInfo> files = Parse(
+                "+i8388621.48594,m825718503,r,s280,\tmy-show_episode 1.mp3",
+                "+i8388621.50690,m824255907,/,\told-shows");
+
+            Assert.Equal(2, files.Count);
+            Assert.Equal("my-show_episode 1.mp3", files[0].Name);
+            Assert.Equal(280, files[0].Size);
+            Assert.False(files[0].IsDirectory);
+            Assert.Equal("old-shows", files[1].Name);
+            Assert.True(files[1].IsDirectory);
+        }
     }
 }

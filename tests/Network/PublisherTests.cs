@@ -87,6 +87,22 @@ namespace Podium.Tests.Network
         }
 
         [Fact]
+        public void BeginPublishFailsWhenAQueuedFileWasDeleted()
+        {
+            PublishData data = Data("/pods/gone");
+            string show = LocalFile("show.mp3", 5000);
+            data.AddUpload(show);
+            File.Delete(show);
+            List<string> published = new List<string>();
+
+            bool started;
+            PublishCompleteEventArgs result = Publish(data, published, new List<float>(), out started);
+
+            Assert.False(result.Success);
+            Assert.Empty(published);
+        }
+
+        [Fact]
         public void CheckPodcastFileReportsAnUploadedFile()
         {
             PublishData data = Data("/checked");
