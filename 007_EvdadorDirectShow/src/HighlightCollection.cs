@@ -97,12 +97,12 @@ namespace Evdador.DirectShow
                     // start after it ends, a default-coloured filler closes the gap. Example: the
                     // previous segment ends at 400 and the new first starts at 500, so a 400–500
                     // filler is inserted and the index moves past it.
-                    Highlight highlight = (selectionStartIndex > 0) ? this.m_pHighlights[selectionStartIndex - 1] : null;
-                    Highlight highlight2 = pInfo.Highlights[0];
-                    if ((highlight != null) && (highlight2.StartTime > highlight.EndTime))
+                    Highlight previousHighlight = (selectionStartIndex > 0) ? this.m_pHighlights[selectionStartIndex - 1] : null;
+                    Highlight firstNewHighlight = pInfo.Highlights[0];
+                    if ((previousHighlight != null) && (firstNewHighlight.StartTime > previousHighlight.EndTime))
                     {
                         int colorIndex = m_defaultColourIndex;
-                        this.m_pHighlights.Insert(selectionStartIndex, new Highlight(highlight.EndTime, highlight2.StartTime, colorIndex));
+                        this.m_pHighlights.Insert(selectionStartIndex, new Highlight(previousHighlight.EndTime, firstNewHighlight.StartTime, colorIndex));
                         selectionStartIndex++;
                     }
                     if (enumerator.MoveNext())
@@ -126,14 +126,14 @@ namespace Evdador.DirectShow
                     // With no existing segments the incoming list is adopted by reference, so
                     // pInfo.Highlights and this collection share one list from here on.
                     this.m_pHighlights = pInfo.Highlights;
-                    Highlight highlight3 = pInfo.Highlights[0];
+                    Highlight firstHighlight = pInfo.Highlights[0];
                     // A default-coloured filler from 0 is prepended when the first new segment
                     // starts later, so the list covers the timeline from its start. Example: a
                     // first segment at 300 gets a 0–300 filler in front of it.
-                    if (highlight3.StartTime > 0L)
+                    if (firstHighlight.StartTime > 0L)
                     {
                         int num2 = m_defaultColourIndex;
-                        this.m_pHighlights.Insert(0, new Highlight(0L, highlight3.StartTime, num2));
+                        this.m_pHighlights.Insert(0, new Highlight(0L, firstHighlight.StartTime, num2));
                     }
                 }
             }
@@ -149,37 +149,37 @@ namespace Evdador.DirectShow
         {
             if ((this.m_pHighlights != null) && this.BuildSelectionList(pSelectionTimes.Start, pSelectionTimes.End))
             {
-                Highlight highlight = this.m_pSelectedHighlights[0];
-                Highlight highlight2 = this.m_pSelectedHighlights[this.m_pSelectedHighlights.Count - 1];
+                Highlight firstSelected = this.m_pSelectedHighlights[0];
+                Highlight lastSelected = this.m_pSelectedHighlights[this.m_pSelectedHighlights.Count - 1];
                 // A segment that only touches the selection start holds none of it.
-                if (this.m_pSelectedHighlights.Count > 1 && highlight.EndTime == pSelectionTimes.Start)
+                if (this.m_pSelectedHighlights.Count > 1 && firstSelected.EndTime == pSelectionTimes.Start)
                 {
                     this.m_pSelectedHighlights.RemoveAt(0);
-                    highlight = this.m_pSelectedHighlights[0];
+                    firstSelected = this.m_pSelectedHighlights[0];
                 }
                 // Drops every segment before the first selected one and after the last selected
                 // one. The second index is looked up only after the first removal, because
                 // positions have shifted.
-                this.m_pHighlights.RemoveRange(0, this.m_pHighlights.IndexOf(highlight));
-                int num = this.m_pHighlights.IndexOf(highlight2) + 1;
-                this.m_pHighlights.RemoveRange(num, this.m_pHighlights.Count - num);
-                highlight.StartTime = 0L;
+                this.m_pHighlights.RemoveRange(0, this.m_pHighlights.IndexOf(firstSelected));
+                int afterLastIndex = this.m_pHighlights.IndexOf(lastSelected) + 1;
+                this.m_pHighlights.RemoveRange(afterLastIndex, this.m_pHighlights.Count - afterLastIndex);
+                firstSelected.StartTime = 0L;
                 if (this.m_pSelectedHighlights.Count == 1)
                 {
                     // A single selected segment simply becomes the whole selection length.
-                    highlight.EndTime = pSelectionTimes.End - pSelectionTimes.Start;
+                    firstSelected.EndTime = pSelectionTimes.End - pSelectionTimes.Start;
                 }
                 else
                 {
                     // The first segment keeps only its part after the selection start. Its EndTime
                     // still holds the absolute time, because only StartTime was changed above.
-                    highlight.EndTime -= pSelectionTimes.Start;
+                    firstSelected.EndTime -= pSelectionTimes.Start;
                     // The last segment's length inside the selection must be taken before
                     // TidyHighlightList moves its StartTime. It is reapplied from the new start
                     // afterwards, cutting off the part past the selection end.
-                    long num2 = pSelectionTimes.End - highlight2.StartTime;
+                    long lastLengthInSelection = pSelectionTimes.End - lastSelected.StartTime;
                     this.TidyHighlightList();
-                    highlight2.EndTime = highlight2.StartTime + num2;
+                    lastSelected.EndTime = lastSelected.StartTime + lastLengthInSelection;
                 }
             }
         }
@@ -205,9 +205,9 @@ namespace Evdador.DirectShow
                 }
                 if (this.BuildSelectionList(timelineSelectionTimes.Start, timelineSelectionTimes.End))
                 {
-                    Highlight highlight2;
-                    Highlight highlight;
-                    long num;
+                    Highlight lastSelected;
+                    Highlight firstSelected;
+                    long lastLengthPastEnd;
                     // When the span falls inside one segment, that segment is split. The first
                     // piece ends at the selection start, and a new piece of the same colour holds
                     // what lay past the selection end. Example: segment 100–300 with selection
@@ -215,14 +215,14 @@ namespace Evdador.DirectShow
                     // segment back by 100.
                     if (this.m_pSelectedHighlights.Count == 1)
                     {
-                        highlight2 = this.m_pSelectedHighlights[0];
-                        startIndex = this.m_pHighlights.IndexOf(highlight2);
-                        long endTime = highlight2.EndTime;
-                        highlight2.EndTime = timelineSelectionTimes.Start;
-                        long num4 = endTime - timelineSelectionTimes.End;
-                        if (num4 > 0L)
+                        lastSelected = this.m_pSelectedHighlights[0];
+                        startIndex = this.m_pHighlights.IndexOf(lastSelected);
+                        long endTime = lastSelected.EndTime;
+                        lastSelected.EndTime = timelineSelectionTimes.Start;
+                        long lengthPastEnd = endTime - timelineSelectionTimes.End;
+                        if (lengthPastEnd > 0L)
                         {
-                            this.m_pHighlights.Insert(startIndex + 1, new Highlight(timelineSelectionTimes.Start, timelineSelectionTimes.Start + num4, highlight2.ColorIndex));
+                            this.m_pHighlights.Insert(startIndex + 1, new Highlight(timelineSelectionTimes.Start, timelineSelectionTimes.Start + lengthPastEnd, lastSelected.ColorIndex));
                         }
                         this.TidyHighlightList();
                     }
@@ -233,27 +233,28 @@ namespace Evdador.DirectShow
                         // only its part after the selection end and is moved to follow the first.
                         // Example: 0–100, 100–300 and 300–400 with selection 50–350 leave 0–50 and
                         // 50–100.
-                        int num5 = this.m_pSelectedHighlights.Count - 1;
-                        highlight = this.m_pSelectedHighlights[0];
-                        highlight2 = this.m_pSelectedHighlights[num5];
-                        startIndex = this.m_pHighlights.IndexOf(highlight);
-                        // num must be taken before the last segment's times are rewritten, because
-                        // it measures how far that segment reached past the selection end.
-                        num = highlight2.EndTime - timelineSelectionTimes.End;
-                        highlight.EndTime = timelineSelectionTimes.Start;
-                        if (num > 0L)
+                        int lastSelectedIndex = this.m_pSelectedHighlights.Count - 1;
+                        firstSelected = this.m_pSelectedHighlights[0];
+                        lastSelected = this.m_pSelectedHighlights[lastSelectedIndex];
+                        startIndex = this.m_pHighlights.IndexOf(firstSelected);
+                        // lastLengthPastEnd must be taken before the last segment's times are
+                        // rewritten, because it measures how far that segment reached past the
+                        // selection end.
+                        lastLengthPastEnd = lastSelected.EndTime - timelineSelectionTimes.End;
+                        firstSelected.EndTime = timelineSelectionTimes.Start;
+                        if (lastLengthPastEnd > 0L)
                         {
-                            highlight2.StartTime = highlight.EndTime;
-                            highlight2.EndTime = highlight2.StartTime + num;
+                            lastSelected.StartTime = firstSelected.EndTime;
+                            lastSelected.EndTime = lastSelected.StartTime + lastLengthPastEnd;
                         }
                         else
                         {
                             // Nothing of the last segment lies past the selection end.
-                            this.m_pHighlights.Remove(highlight2);
+                            this.m_pHighlights.Remove(lastSelected);
                         }
-                        // GetRange(1, num5 - 1) covers only the middle segments; with exactly two
-                        // selected it is empty and nothing is removed.
-                        List<Highlight>.Enumerator enumerator = this.m_pSelectedHighlights.GetRange(1, num5 - 1).GetEnumerator();
+                        // GetRange(1, lastSelectedIndex - 1) covers only the middle segments; with
+                        // exactly two selected it is empty and nothing is removed.
+                        List<Highlight>.Enumerator enumerator = this.m_pSelectedHighlights.GetRange(1, lastSelectedIndex - 1).GetEnumerator();
                         if (enumerator.MoveNext())
                         {
                             do
@@ -267,12 +268,12 @@ namespace Evdador.DirectShow
                 }
                 else if (this.m_pHighlights.Count > 1)
                 {
-                    int num7 = this.m_pHighlights.Count - 1;
+                    int lastIndex = this.m_pHighlights.Count - 1;
                     // No segment was selected. When the selection ends past the last segment, the
                     // last index is returned so Add appends after it.
-                    if (this.m_pHighlights[num7].EndTime < timelineSelectionTimes.End)
+                    if (this.m_pHighlights[lastIndex].EndTime < timelineSelectionTimes.End)
                     {
-                        startIndex = num7;
+                        startIndex = lastIndex;
                     }
                 }
             }
@@ -289,7 +290,7 @@ namespace Evdador.DirectShow
         [return: MarshalAs(UnmanagedType.U1)]
         public bool BuildSelectionList(long startTime, long endTime)
         {
-            bool flag = false;
+            bool found = false;
             List<Highlight> m_pHighlights = this.m_pHighlights;
             if ((m_pHighlights != null) && (m_pHighlights.Count > 0))
             {
@@ -308,7 +309,7 @@ namespace Evdador.DirectShow
                 }
                 if (endTime > startTime)
                 {
-                    bool flag2 = false;
+                    bool inSelection = false;
                     if (enumerator.MoveNext())
                     {
                         do
@@ -316,7 +317,7 @@ namespace Evdador.DirectShow
                             Highlight current = enumerator.Current;
                             if (current != null)
                             {
-                                // Once a touching segment is found, flag2 stays true and each
+                                // Once a touching segment is found, inSelection stays true and each
                                 // following segment is kept until one starts at or after endTime.
                                 // Null entries and segments before the first match are skipped.
                                 // Example: with 0–100, 100–300 and 300–400 and range 150–250, the
@@ -324,23 +325,23 @@ namespace Evdador.DirectShow
                                 // because 300 >= 250.
                                 if ((startTime <= current.EndTime) && (endTime >= current.StartTime))
                                 {
-                                    flag2 = true;
+                                    inSelection = true;
                                 }
-                                else if (!flag2)
+                                else if (!inSelection)
                                 {
                                     continue;
                                 }
                                 if (current.StartTime >= endTime)
                                 {
-                                    return flag;
+                                    return found;
                                 }
                                 this.m_pSelectedHighlights.Add(current);
-                                flag = true;
+                                found = true;
                             }
                         }
                         while (enumerator.MoveNext());
                     }
-                    return flag;
+                    return found;
                 }
                 if (enumerator.MoveNext())
                 {
@@ -356,7 +357,7 @@ namespace Evdador.DirectShow
                     while (enumerator.MoveNext());
                 }
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
@@ -373,7 +374,7 @@ namespace Evdador.DirectShow
                 long timelineSelectionStart = pInfo.TimelineSelectionStart;
                 // Computed from the original start, before the loop advances
                 // timelineSelectionStart.
-                long num2 = pInfo.HighlightTracksDuration + timelineSelectionStart;
+                long tracksEnd = pInfo.HighlightTracksDuration + timelineSelectionStart;
                 highlight = null;
                 List<Highlight>.Enumerator enumerator = pInfo.Highlights.GetEnumerator();
                 if (enumerator.MoveNext())
@@ -381,14 +382,14 @@ namespace Evdador.DirectShow
                     do
                     {
                         highlight = enumerator.Current;
-                        long num3 = highlight.EndTime - highlight.StartTime;
+                        long duration = highlight.EndTime - highlight.StartTime;
                         highlight.StartTime = timelineSelectionStart;
-                        highlight.EndTime = highlight.StartTime + num3;
+                        highlight.EndTime = highlight.StartTime + duration;
                         timelineSelectionStart = highlight.EndTime;
                     }
                     while (enumerator.MoveNext());
                 }
-                highlight.EndTime = num2;
+                highlight.EndTime = tracksEnd;
             }
         }
 
@@ -485,8 +486,8 @@ namespace Evdador.DirectShow
             {
                 Highlight highlight;
                 List<Highlight>.Enumerator enumerator = this.m_pHighlights.GetEnumerator();
-                bool flag = false;
-                List<Highlight> collection = new List<Highlight>();
+                bool firstCutDone = false;
+                List<Highlight> beyondEnd = new List<Highlight>();
                 if (enumerator.MoveNext())
                 {
                     do
@@ -494,22 +495,22 @@ namespace Evdador.DirectShow
                         highlight = enumerator.Current;
                         if ((highlight != null) && (highlight.EndTime > timelineDuration))
                         {
-                            if (flag)
+                            if (firstCutDone)
                             {
-                                collection.Add(highlight);
+                                beyondEnd.Add(highlight);
                             }
                             else
                             {
                                 highlight.EndTime = timelineDuration;
-                                flag = true;
+                                firstCutDone = true;
                             }
                         }
                     }
                     while (enumerator.MoveNext());
                 }
-                if (collection.Count > 0)
+                if (beyondEnd.Count > 0)
                 {
-                    List<Highlight>.Enumerator enumerator2 = collection.GetEnumerator();
+                    List<Highlight>.Enumerator enumerator2 = beyondEnd.GetEnumerator();
                     if (enumerator2.MoveNext())
                     {
                         do
