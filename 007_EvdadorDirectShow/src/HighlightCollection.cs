@@ -63,15 +63,13 @@ namespace Evdador.DirectShow
         /// </summary>
         public void Clear()
         {
-            List<Highlight> m_pHighlights = this.m_pHighlights;
-            if (m_pHighlights != null)
+            if (this.m_pHighlights != null)
             {
-                m_pHighlights.Clear();
+                this.m_pHighlights.Clear();
             }
-            List<Highlight> m_pSelectedHighlights = this.m_pSelectedHighlights;
-            if (m_pSelectedHighlights != null)
+            if (this.m_pSelectedHighlights != null)
             {
-                m_pSelectedHighlights.Clear();
+                this.m_pSelectedHighlights.Clear();
             }
         }
 
@@ -101,8 +99,7 @@ namespace Evdador.DirectShow
                     Highlight firstNewHighlight = pInfo.Highlights[0];
                     if ((previousHighlight != null) && (firstNewHighlight.StartTime > previousHighlight.EndTime))
                     {
-                        int colorIndex = m_defaultColourIndex;
-                        this.m_pHighlights.Insert(selectionStartIndex, new Highlight(previousHighlight.EndTime, firstNewHighlight.StartTime, colorIndex));
+                        this.m_pHighlights.Insert(selectionStartIndex, new Highlight(previousHighlight.EndTime, firstNewHighlight.StartTime, m_defaultColourIndex));
                         selectionStartIndex++;
                     }
                     if (enumerator.MoveNext())
@@ -132,8 +129,7 @@ namespace Evdador.DirectShow
                     // first segment at 300 gets a 0–300 filler in front of it.
                     if (firstHighlight.StartTime > 0L)
                     {
-                        int num2 = m_defaultColourIndex;
-                        this.m_pHighlights.Insert(0, new Highlight(0L, firstHighlight.StartTime, num2));
+                        this.m_pHighlights.Insert(0, new Highlight(0L, firstHighlight.StartTime, m_defaultColourIndex));
                     }
                 }
             }
@@ -291,18 +287,16 @@ namespace Evdador.DirectShow
         public bool BuildSelectionList(long startTime, long endTime)
         {
             bool found = false;
-            List<Highlight> m_pHighlights = this.m_pHighlights;
-            if ((m_pHighlights != null) && (m_pHighlights.Count > 0))
+            if ((this.m_pHighlights != null) && (this.m_pHighlights.Count > 0))
             {
                 List<Highlight>.Enumerator enumerator = this.m_pHighlights.GetEnumerator();
-                List<Highlight> m_pSelectedHighlights = this.m_pSelectedHighlights;
-                if (m_pSelectedHighlights == null)
+                if (this.m_pSelectedHighlights == null)
                 {
                     this.m_pSelectedHighlights = new List<Highlight>(this.m_pHighlights.Count);
                 }
                 else
                 {
-                    m_pSelectedHighlights.Clear();
+                    this.m_pSelectedHighlights.Clear();
                     // Capacity is set to the segment count, an upper bound on how many can be
                     // selected, so adding never has to grow the list.
                     this.m_pSelectedHighlights.Capacity = this.m_pHighlights.Count;
@@ -408,8 +402,7 @@ namespace Evdador.DirectShow
         /// </summary>
         private void TidyHighlightList([MarshalAs(UnmanagedType.U1)] bool bCompact)
         {
-            List<Highlight> m_pHighlights = this.m_pHighlights;
-            if ((m_pHighlights != null) && (m_pHighlights.Count > 1))
+            if ((this.m_pHighlights != null) && (this.m_pHighlights.Count > 1))
             {
                 List<Highlight>.Enumerator enumerator = this.m_pHighlights.GetEnumerator();
                 if (enumerator.MoveNext())
@@ -444,8 +437,7 @@ namespace Evdador.DirectShow
                             }
                             if (!this.m_customColour)
                             {
-                                int num3 = m_defaultColourIndex;
-                                if (item.ColorIndex != num3)
+                                if (item.ColorIndex != m_defaultColourIndex)
                                 {
                                     this.m_customColour = true;
                                 }
