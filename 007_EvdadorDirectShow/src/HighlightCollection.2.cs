@@ -45,16 +45,16 @@ public class HighlightCollection
                 Color color3;
                 Color color4;
                 Color color5;
-                ArrayList arrayList;
+                ArrayList merged;
                 // The first highlight keeps its own start time; every later one is moved to start
                 // at the previous end, with its duration kept.
                 previous = highlight;
                 // Set here from the first highlight's colour and updated below from the rest.
                 m_bNoneDefaultColour = highlight.Colour != DefaultColour;
-                arrayList = null;
+                merged = null;
                 if (bCompact)
                 {
-                    arrayList = new ArrayList(m_pHighlights.Count);
+                    merged = new ArrayList(m_pHighlights.Count);
                 }
 
                 Color colour = highlight.Colour;
@@ -64,12 +64,12 @@ public class HighlightCollection
                     do
                     {
                         highlight = (Highlight)enumerator.Current;
-                        long num = highlight.Duration;
+                        long duration = highlight.Duration;
                         // Duration is read before StartTime moves, because moving StartTime would
                         // change it. For example, 100..150 after a previous end of 80 becomes
                         // 80..130.
                         highlight.StartTime = previous.EndTime;
-                        highlight.EndTime = highlight.StartTime + num;
+                        highlight.EndTime = highlight.StartTime + duration;
                         if (bCompact)
                         {
                             color2 = color;
@@ -80,7 +80,7 @@ public class HighlightCollection
                             // equal colours folds into one.
                             if (color3 == color2)
                             {
-                                arrayList.Add(highlight);
+                                merged.Add(highlight);
                                 previous.EndTime = highlight.EndTime;
                                 highlight = previous;
                             }
@@ -107,9 +107,9 @@ public class HighlightCollection
 
                 // Removal is deferred until after the loop, because changing the list while its
                 // enumerator is live would throw.
-                if (bCompact && arrayList.Count > 0)
+                if (bCompact && merged.Count > 0)
                 {
-                    IEnumerator enumerator2 = arrayList.GetEnumerator();
+                    IEnumerator enumerator2 = merged.GetEnumerator();
                     if (enumerator2.MoveNext())
                     {
                         do
@@ -186,14 +186,14 @@ public class HighlightCollection
                 IEnumerator enumerator;
                 // Delete returns the index before the cut, so insertion goes just after it. When
                 // Delete returns -1 (whole list cleared), insertion starts at 0.
-                int num = Delete(pInfo) + 1;
+                int insertIndex = Delete(pInfo) + 1;
                 enumerator = pInfo.Highlights.GetEnumerator();
                 if (enumerator.MoveNext())
                 {
                     do
                     {
-                        m_pHighlights.Insert(num, enumerator.Current);
-                        num++;
+                        m_pHighlights.Insert(insertIndex, enumerator.Current);
+                        insertIndex++;
                     }
                     while (enumerator.MoveNext());
                 }
@@ -239,18 +239,18 @@ public class HighlightCollection
             if (BuildSelectionList(timelineSelectionTimes.Start, timelineSelectionTimes.End))
             {
                 int index;
-                long num;
-                Highlight highlight;
+                long lastLengthPastEnd;
+                Highlight lastSelected;
                 // The selection lies inside one highlight. That highlight is cut at Start, and a
                 // same-coloured piece is inserted at Start holding what was left after End. For
                 // example, 0..100 with a cut of 30..50 gives 0..30 and 30..80.
                 if (m_pSelectedHighlights.Count == 1)
                 {
-                    Highlight highlight2 = (Highlight)m_pSelectedHighlights[0];
-                    index = m_pHighlights.IndexOf(highlight2);
-                    long endTime = highlight2.EndTime;
-                    highlight2.EndTime = timelineSelectionTimes.Start;
-                    Color colour = highlight2.Colour;
+                    Highlight selected = (Highlight)m_pSelectedHighlights[0];
+                    index = m_pHighlights.IndexOf(selected);
+                    long endTime = selected.EndTime;
+                    selected.EndTime = timelineSelectionTimes.Start;
+                    Color colour = selected.Colour;
                     Color color = colour;
                     m_pHighlights.Insert(index + 1, new Highlight(timelineSelectionTimes.Start, endTime - timelineSelectionTimes.End + timelineSelectionTimes.Start, color));
                     TidyHighlightList();
@@ -259,15 +259,15 @@ public class HighlightCollection
                 else
                 {
                     index = m_pSelectedHighlights.Count - 1;
-                    Highlight highlight2 = (Highlight)m_pSelectedHighlights[0];
-                    highlight = (Highlight)m_pSelectedHighlights[index];
-                    result = m_pHighlights.IndexOf(highlight2);
+                    Highlight firstSelected = (Highlight)m_pSelectedHighlights[0];
+                    lastSelected = (Highlight)m_pSelectedHighlights[index];
+                    result = m_pHighlights.IndexOf(firstSelected);
                     // Only the last selected highlight keeps its part after End. That is Duration
                     // - (End - StartTime); for 60..120 cut at End 90, it is 30.
-                    num = highlight.Duration - timelineSelectionTimes.End + highlight.StartTime;
-                    highlight2.EndTime = timelineSelectionTimes.Start;
-                    highlight.StartTime = highlight2.EndTime;
-                    highlight.EndTime = highlight.StartTime + num;
+                    lastLengthPastEnd = lastSelected.Duration - timelineSelectionTimes.End + lastSelected.StartTime;
+                    firstSelected.EndTime = timelineSelectionTimes.Start;
+                    lastSelected.StartTime = firstSelected.EndTime;
+                    lastSelected.EndTime = lastSelected.StartTime + lastLengthPastEnd;
                     // Removes only the inner selected highlights, skipping the first and the last.
                     // With exactly two selected, the range is empty.
                     IEnumerator enumerator = m_pSelectedHighlights.GetEnumerator(1, index - 1);
@@ -299,30 +299,30 @@ public class HighlightCollection
         // pSelectionTimes must not be null.
         if (m_pHighlights is object && BuildSelectionList(pSelectionTimes.Start, pSelectionTimes.End))
         {
-            Highlight highlight = (Highlight)m_pSelectedHighlights[0];
-            Highlight highlight2 = (Highlight)m_pSelectedHighlights[m_pSelectedHighlights.Count - 1];
-            if (m_pSelectedHighlights.Count > 1 && highlight.EndTime == pSelectionTimes.Start)
+            Highlight firstSelected = (Highlight)m_pSelectedHighlights[0];
+            Highlight lastSelected = (Highlight)m_pSelectedHighlights[m_pSelectedHighlights.Count - 1];
+            if (m_pSelectedHighlights.Count > 1 && firstSelected.EndTime == pSelectionTimes.Start)
             {
                 m_pSelectedHighlights.RemoveAt(0);
-                highlight = (Highlight)m_pSelectedHighlights[0];
+                firstSelected = (Highlight)m_pSelectedHighlights[0];
             }
-            m_pHighlights.RemoveRange(0, m_pHighlights.IndexOf(highlight));
-            int num = m_pHighlights.IndexOf(highlight2) + 1;
-            m_pHighlights.RemoveRange(num, m_pHighlights.Count - num);
-            highlight.StartTime = 0L;
+            m_pHighlights.RemoveRange(0, m_pHighlights.IndexOf(firstSelected));
+            int afterLastIndex = m_pHighlights.IndexOf(lastSelected) + 1;
+            m_pHighlights.RemoveRange(afterLastIndex, m_pHighlights.Count - afterLastIndex);
+            firstSelected.StartTime = 0L;
             // A single highlight becomes exactly the selection length.
             if (m_pSelectedHighlights.Count == 1)
             {
-                highlight.EndTime = pSelectionTimes.End - pSelectionTimes.Start;
+                firstSelected.EndTime = pSelectionTimes.End - pSelectionTimes.Start;
             }
             else
             {
                 // The last highlight's length must be worked out before TidyHighlightList moves
                 // its StartTime, then reapplied afterwards so it ends at the selection end.
-                highlight.EndTime -= pSelectionTimes.Start;
-                long num2 = pSelectionTimes.End - highlight2.StartTime;
+                firstSelected.EndTime -= pSelectionTimes.Start;
+                long lastLengthInSelection = pSelectionTimes.End - lastSelected.StartTime;
                 TidyHighlightList();
-                highlight2.EndTime = highlight2.StartTime + num2;
+                lastSelected.EndTime = lastSelected.StartTime + lastLengthInSelection;
             }
         }
     }
@@ -338,25 +338,25 @@ public class HighlightCollection
         if (pInfo is object && pInfo.Highlights is object && pInfo.Highlights.Count > 0)
         {
             Highlight highlight = null;
-            long num = pInfo.TimelineSelectionStart;
-            long num2 = pInfo.HighlightTracksDuration + num;
+            long nextStart = pInfo.TimelineSelectionStart;
+            long tracksEnd = pInfo.HighlightTracksDuration + nextStart;
             IEnumerator enumerator = pInfo.Highlights.GetEnumerator();
             if (enumerator.MoveNext())
             {
                 do
                 {
                     highlight = (Highlight)enumerator.Current;
-                    long num3 = highlight.EndTime - highlight.StartTime;
-                    highlight.StartTime = num;
-                    highlight.EndTime = highlight.StartTime + num3;
-                    num = highlight.EndTime;
+                    long duration = highlight.EndTime - highlight.StartTime;
+                    highlight.StartTime = nextStart;
+                    highlight.EndTime = highlight.StartTime + duration;
+                    nextStart = highlight.EndTime;
                 }
                 while (enumerator.MoveNext());
             }
 
             // The last highlight is then forced to end at start + HighlightTracksDuration, which
             // absorbs any difference in total length.
-            highlight.EndTime = num2;
+            highlight.EndTime = tracksEnd;
         }
     }
 
@@ -370,9 +370,9 @@ public class HighlightCollection
         bool result = true;
         IEnumerator enumerator = default(IEnumerator);
         Highlight highlight = default(Highlight);
-        Highlight highlight2 = default(Highlight);
-        bool flag;
-        bool value = false;
+        Highlight candidate = default(Highlight);
+        bool inSelection;
+        bool found = false;
         if (m_pHighlights is object && m_pHighlights.Count > 0)
         {
             enumerator = m_pHighlights.GetEnumerator();
@@ -390,7 +390,7 @@ public class HighlightCollection
             // first overlap until one starts at or after endTime.
             if (endTime > startTime)
             {
-                flag = false;
+                inSelection = false;
                 if (enumerator.MoveNext())
                 {
                     do
@@ -400,9 +400,9 @@ public class HighlightCollection
                         {
                             if (startTime <= highlight.EndTime && endTime >= highlight.StartTime)
                             {
-                                flag = true;
+                                inSelection = true;
                             }
-                            else if (flag != result)
+                            else if (inSelection != result)
                             {
                                 continue;
                             }
@@ -413,7 +413,7 @@ public class HighlightCollection
                             }
 
                             m_pSelectedHighlights.Add(highlight);
-                            value = true;
+                            found = true;
                         }
                     }
                     while (enumerator.MoveNext());
@@ -423,10 +423,10 @@ public class HighlightCollection
             {
                 do
                 {
-                    highlight2 = (Highlight)enumerator.Current;
-                    if (highlight2.StartTime <= startTime && highlight2.EndTime >= startTime)
+                    candidate = (Highlight)enumerator.Current;
+                    if (candidate.StartTime <= startTime && candidate.EndTime >= startTime)
                     {
-                        m_pSelectedHighlights.Add(highlight2);
+                        m_pSelectedHighlights.Add(candidate);
                         return true;
                     }
                 }
@@ -434,7 +434,7 @@ public class HighlightCollection
             }
         }
 
-        return value;
+        return found;
     }
 
     public IEnumerator GetEnumerator()
@@ -544,9 +544,9 @@ public class HighlightCollection
         {
             IEnumerator enumerator = GetEnumerator();
             Highlight highlight;
-            ArrayList arrayList;
-            bool flag = false;
-            arrayList = new ArrayList();
+            ArrayList beyondEnd;
+            bool firstCutDone = false;
+            beyondEnd = new ArrayList();
             if (enumerator.MoveNext())
             {
                 do
@@ -554,23 +554,23 @@ public class HighlightCollection
                     highlight = (Highlight)enumerator.Current;
                     if (highlight is object && highlight.EndTime > timelineDuration)
                     {
-                        if (flag)
+                        if (firstCutDone)
                         {
-                            arrayList.Add(enumerator.Current);
+                            beyondEnd.Add(enumerator.Current);
                         }
                         else
                         {
                             highlight.EndTime = timelineDuration;
-                            flag = true;
+                            firstCutDone = true;
                         }
                     }
                 }
                 while (enumerator.MoveNext());
             }
 
-            if (arrayList.Count > 0)
+            if (beyondEnd.Count > 0)
             {
-                enumerator = arrayList.GetEnumerator();
+                enumerator = beyondEnd.GetEnumerator();
                 if (enumerator.MoveNext())
                 {
                     do
@@ -584,10 +584,10 @@ public class HighlightCollection
             // Merges neighbours of equal colour, then pins the last highlight's end to the
             // timeline length. This also extends it if it was short.
             TidyHighlightList(true);
-            Highlight highlight2 = (Highlight)m_pHighlights[m_pHighlights.Count - 1];
-            if (highlight2 is object)
+            Highlight last = (Highlight)m_pHighlights[m_pHighlights.Count - 1];
+            if (last is object)
             {
-                highlight2.EndTime = timelineDuration;
+                last.EndTime = timelineDuration;
             }
         }
     }
