@@ -40,11 +40,7 @@ public class HighlightCollection
             {
                 highlight = (Highlight)enumerator.Current;
                 Highlight previous;
-                Color color;
-                Color color2;
-                Color color3;
-                Color color4;
-                Color color5;
+                Color previousColour;
                 ArrayList merged;
                 // The first highlight keeps its own start time; every later one is moved to start
                 // at the previous end, with its duration kept.
@@ -57,8 +53,7 @@ public class HighlightCollection
                     merged = new ArrayList(m_pHighlights.Count);
                 }
 
-                Color colour = highlight.Colour;
-                color = colour;
+                previousColour = highlight.Colour;
                 if (enumerator.MoveNext())
                 {
                     do
@@ -72,13 +67,10 @@ public class HighlightCollection
                         highlight.EndTime = highlight.StartTime + duration;
                         if (bCompact)
                         {
-                            color2 = color;
-                            Color colour2 = highlight.Colour;
-                            color3 = colour2;
                             // A highlight whose colour matches its predecessor is absorbed: the
                             // predecessor is stretched over it and stays "previous", so a run of
                             // equal colours folds into one.
-                            if (color3 == color2)
+                            if (highlight.Colour == previousColour)
                             {
                                 merged.Add(highlight);
                                 previous.EndTime = highlight.EndTime;
@@ -88,18 +80,13 @@ public class HighlightCollection
 
                         if (!m_bNoneDefaultColour)
                         {
-                            color4 = DefaultColour;
-                            color5 = color4;
-                            color3 = highlight.Colour;
-                            color2 = color3;
-                            if (color2 != color5)
+                            if (highlight.Colour != DefaultColour)
                             {
                                 m_bNoneDefaultColour = true;
                             }
                         }
 
-                        colour = highlight.Colour;
-                        color = colour;
+                        previousColour = highlight.Colour;
                         previous = highlight;
                     }
                     while (enumerator.MoveNext());
@@ -250,9 +237,7 @@ public class HighlightCollection
                     index = m_pHighlights.IndexOf(selected);
                     long endTime = selected.EndTime;
                     selected.EndTime = timelineSelectionTimes.Start;
-                    Color colour = selected.Colour;
-                    Color color = colour;
-                    m_pHighlights.Insert(index + 1, new Highlight(timelineSelectionTimes.Start, endTime - timelineSelectionTimes.End + timelineSelectionTimes.Start, color));
+                    m_pHighlights.Insert(index + 1, new Highlight(timelineSelectionTimes.Start, endTime - timelineSelectionTimes.End + timelineSelectionTimes.Start, selected.Colour));
                     TidyHighlightList();
                     result = index;
                 }
@@ -367,7 +352,6 @@ public class HighlightCollection
     [return: MarshalAs(UnmanagedType.U1)]
     public bool BuildSelectionList(long startTime, long endTime)
     {
-        bool result = true;
         IEnumerator enumerator = default(IEnumerator);
         Highlight highlight = default(Highlight);
         Highlight candidate = default(Highlight);
@@ -402,7 +386,7 @@ public class HighlightCollection
                             {
                                 inSelection = true;
                             }
-                            else if (inSelection != result)
+                            else if (!inSelection)
                             {
                                 continue;
                             }
@@ -479,8 +463,7 @@ public class HighlightCollection
     {
         get
         {
-            Color result = m_DefaultColour;
-            return result;
+            return m_DefaultColour;
         }
         set
         {
@@ -512,8 +495,7 @@ public class HighlightCollection
         }
 
         highlightCollection.m_pHighlights = arrayList;
-        Color defaultColour = DefaultColour;
-        highlightCollection.DefaultColour = defaultColour;
+        highlightCollection.DefaultColour = DefaultColour;
         highlightCollection.m_bNoneDefaultColour = HasNoneDefaultColour;
         return highlightCollection;
     }
@@ -594,7 +576,6 @@ public class HighlightCollection
 
     static HighlightCollection()
     {
-        Color defaultcolour = Color.Black;
-        m_DefaultColour = defaultcolour;
+        m_DefaultColour = Color.Black;
     }
 }
