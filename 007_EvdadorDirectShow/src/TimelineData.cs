@@ -172,8 +172,8 @@ namespace Evdador.DirectShow
         {
             get
             {
-                long num = 0L;
-                long num2 = 0L;
+                long earliestStart = 0L;
+                long latestStop = 0L;
                 TrackCollection trackCollection = this.m_pTrackCollection;
                 List<Track> tracks = trackCollection?.Tracks;
                 if (tracks == null)
@@ -188,13 +188,13 @@ namespace Evdador.DirectShow
                         Track current = enumerator.Current;
                         if (current != null)
                         {
-                            num = Math.Min(num, current.TimelineStartTime);
-                            num2 = Math.Max(num2, current.TimelineStopTime);
+                            earliestStart = Math.Min(earliestStart, current.TimelineStartTime);
+                            latestStop = Math.Max(latestStop, current.TimelineStopTime);
                         }
                     }
                     while (enumerator.MoveNext());
                 }
-                return (num2 - num);
+                return (latestStop - earliestStart);
             }
         }
 
