@@ -150,10 +150,9 @@ namespace Evdador.DirectShow
             {
                 this.m_pVolumeEnvelope = new VolumeEnvelope();
             }
-            VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-            if (m_pVolumeEnvelope != null)
+            if (this.m_pVolumeEnvelope != null)
             {
-                m_pVolumeEnvelope.MasterVolume = 100;
+                this.m_pVolumeEnvelope.MasterVolume = 100;
             }
             // Writes the shared static count for every timeline, not just this one.
             m_NumberDefaultVolumePoints = 8;
@@ -174,8 +173,7 @@ namespace Evdador.DirectShow
             {
                 long earliestStart = 0L;
                 long latestStop = 0L;
-                TrackCollection trackCollection = this.m_pTrackCollection;
-                List<Track> tracks = trackCollection?.Tracks;
+                List<Track> tracks = this.m_pTrackCollection?.Tracks;
                 if (tracks == null)
                 {
                     return 0L;
@@ -440,10 +438,9 @@ namespace Evdador.DirectShow
                 {
                     this.m_pVolumeEnvelope = new VolumeEnvelope();
                 }
-                VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-                if (m_pVolumeEnvelope != null)
+                if (this.m_pVolumeEnvelope != null)
                 {
-                    return m_pVolumeEnvelope.VolumeEdited;
+                    return this.m_pVolumeEnvelope.VolumeEdited;
                 }
                 return false;
             }
@@ -454,10 +451,9 @@ namespace Evdador.DirectShow
                 {
                     this.m_pVolumeEnvelope = new VolumeEnvelope();
                 }
-                VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-                if (m_pVolumeEnvelope != null)
+                if (this.m_pVolumeEnvelope != null)
                 {
-                    m_pVolumeEnvelope.VolumeEdited = value;
+                    this.m_pVolumeEnvelope.VolumeEdited = value;
                 }
             }
         }
@@ -474,10 +470,9 @@ namespace Evdador.DirectShow
                 {
                     this.m_pVolumeEnvelope = new VolumeEnvelope();
                 }
-                VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-                if (m_pVolumeEnvelope != null)
+                if (this.m_pVolumeEnvelope != null)
                 {
-                    return m_pVolumeEnvelope.VolumeEditedForExport;
+                    return this.m_pVolumeEnvelope.VolumeEditedForExport;
                 }
                 return false;
             }
@@ -491,10 +486,9 @@ namespace Evdador.DirectShow
                 {
                     this.m_pVolumeEnvelope = new VolumeEnvelope();
                 }
-                VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-                if (m_pVolumeEnvelope != null)
+                if (this.m_pVolumeEnvelope != null)
                 {
-                    return m_pVolumeEnvelope.MasterVolume;
+                    return this.m_pVolumeEnvelope.MasterVolume;
                 }
                 return 100;
             }
@@ -504,10 +498,9 @@ namespace Evdador.DirectShow
                 {
                     this.m_pVolumeEnvelope = new VolumeEnvelope();
                 }
-                VolumeEnvelope m_pVolumeEnvelope = this.m_pVolumeEnvelope;
-                if (m_pVolumeEnvelope != null)
+                if (this.m_pVolumeEnvelope != null)
                 {
-                    m_pVolumeEnvelope.MasterVolume = value;
+                    this.m_pVolumeEnvelope.MasterVolume = value;
                 }
             }
         }
