@@ -33,8 +33,7 @@ namespace Evdador.DirectShow
 
         public virtual HighlightPath Clone()
         {
-            System.Drawing.Color m_color = this.m_color;
-            return new HighlightPath((GraphicsPath) this.m_path.Clone(), m_color);
+            return new HighlightPath((GraphicsPath) this.m_path.Clone(), this.m_color);
         }
 
         public System.Drawing.Color Color
