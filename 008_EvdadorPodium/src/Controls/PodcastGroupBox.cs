@@ -484,22 +484,22 @@ namespace Evdador.Podium.Controls
 			PopupMenu popupMenu = (PopupMenu)sender;
 			// The item text is the file path. It is read before the menu closes, so later steps do
 			// not depend on the menu.
-			string text = e.MenuItem.Text;
+			string path = e.MenuItem.Text;
 			popupMenu.Close();
 			// A path that no longer exists is reported and removed from the recent-files list, and
 			// nothing is opened.
-			if (!File.Exists(text))
+			if (!File.Exists(path))
 			{
-				string text2 = Sr.GetString("PodcastGroupBox_popupMenu_FileNotExist_Text");
-				string text3 = Sr.GetString("PodcastGroupBox_popupMenu_FileNotExist_Title");
-				MessageBox.Show(this, text2, text3, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				ApplicationController.Instance.DeletePathFromMruList(text);
+				string message = Sr.GetString("PodcastGroupBox_popupMenu_FileNotExist_Text");
+				string caption = Sr.GetString("PodcastGroupBox_popupMenu_FileNotExist_Title");
+				MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				ApplicationController.Instance.DeletePathFromMruList(path);
 				return;
 			}
 			// The file is opened only when SaveChanges returns true.
 			if (ApplicationController.Instance.SaveChanges(this))
 			{
-				ApplicationController.Instance.Open(text);
+				ApplicationController.Instance.Open(path);
 			}
 		}
 		private void RefreshUserInterface()
