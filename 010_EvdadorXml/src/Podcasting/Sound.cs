@@ -647,19 +647,19 @@ namespace Evdador.Xml.Podcasting
 
                         case SoundDataElement:
                             {
-                                string fileTypeSring = xmlTextReader.GetAttribute(SoundDataFormatAttribute);
-                                string offsetSoring = xmlTextReader.GetAttribute(SoundDataOffsetAttribute);
+                                string fileTypeString = xmlTextReader.GetAttribute(SoundDataFormatAttribute);
+                                string offsetString = xmlTextReader.GetAttribute(SoundDataOffsetAttribute);
 
                                 // A segment without attributes is taken as wave at offset 0; a
                                 // format name that is not a FileType member, or an offset that is
                                 // not a number, throws.
                                 FileType fileType = FileType.WavAudioWithWaveform;
                                 long offset = 0;
-                                if (fileTypeSring != null)
-                                    fileType = (FileType)Enum.Parse(typeof(FileType), fileTypeSring);
+                                if (fileTypeString != null)
+                                    fileType = (FileType)Enum.Parse(typeof(FileType), fileTypeString);
 
-                                if (offsetSoring != null)
-                                    offset = Int64.Parse(offsetSoring);
+                                if (offsetString != null)
+                                    offset = Int64.Parse(offsetString);
 
 
                                 // Each segment is decoded into a new, unused file in the system
