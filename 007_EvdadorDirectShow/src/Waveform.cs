@@ -1424,14 +1424,14 @@ namespace Evdador.DirectShow
 
                 // Find the start and end times in milliseconds
                 // multiply by the total duration given by the player.
-                long tempStart2 = (long)Math.Round(((double)durationDouble*mouseStartPercent));
+                long newSelectionStart = (long)Math.Round(((double)durationDouble*mouseStartPercent));
                 // Example: width 800, duration 60000 and a drag from 200 to 400 give 15000 to
                 // 30000.
-                long tempEnd2 = (long)Math.Round(((double)durationDouble*mouseEndPercent));
+                long newSelectionEnd = (long)Math.Round(((double)durationDouble*mouseEndPercent));
 
                 // Set the selection for the WaveForm component.
                 // in millisecond start and end times.
-                SetSelection(tempStart2, tempEnd2);
+                SetSelection(newSelectionStart, newSelectionEnd);
 
               	// Get the rectangle to repaint in the correct way
                 // For Invalidating we must dynamically find the start
@@ -1967,10 +1967,10 @@ namespace Evdador.DirectShow
 
                 this.m_pPlaybackTimeInfo = pTimeInfo;
 
-                Rectangle rect, rect2;
+                Rectangle lastIndicatorRect, currentIndicatorRect;
                 
-                rect = new Rectangle();
-                rect2 = new Rectangle();
+                lastIndicatorRect = new Rectangle();
+                currentIndicatorRect = new Rectangle();
 		
                 long	totalDurationm_WaveWidthData = this.TotalDuration;
 
@@ -1980,14 +1980,14 @@ namespace Evdador.DirectShow
 
                     double lastX = (double)pE.LastPosition / totalDuration;
                     double xWidth = (double)this.Width * lastX;
-                    rect = new Rectangle((int)xWidth - m_PlaybackIndicatorWidth, 0, m_PlaybackIndicatorWidth * 2, this.Height);
+                    lastIndicatorRect = new Rectangle((int)xWidth - m_PlaybackIndicatorWidth, 0, m_PlaybackIndicatorWidth * 2, this.Height);
 
                     double currentX = (double)pTimeInfo.CurrentTime / totalDuration;
                     double currXWidth = (double)this.Width * currentX;
-                    rect2 = new Rectangle((int)currXWidth - m_PlaybackIndicatorWidth, 0, m_PlaybackIndicatorWidth * 2, this.Height);
+                    currentIndicatorRect = new Rectangle((int)currXWidth - m_PlaybackIndicatorWidth, 0, m_PlaybackIndicatorWidth * 2, this.Height);
                     
-                    this.Invalidate(rect, false);
-                    this.Invalidate(rect2, false);
+                    this.Invalidate(lastIndicatorRect, false);
+                    this.Invalidate(currentIndicatorRect, false);
                 }
                 else
                 {
