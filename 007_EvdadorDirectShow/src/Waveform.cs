@@ -1899,9 +1899,7 @@ namespace Evdador.DirectShow
 			float newEndMarkerPercent = 0.0f;
 			long newStartMarkerPos = 0;
 			long newEndMarkerPos = 0;
-			long totalDurationm_WaveWidthData = TotalDuration;
-	
-			float totalDuration = totalDurationm_WaveWidthData;
+			float totalDuration = TotalDuration;
 			
 			// StartOnly is matched by equality, and it also forces the end to 0 below.
 			bool moveStartMarker = (cuePoint & CuePoint.Start) == CuePoint.Start || cuePoint == CuePoint.StartOnly;
@@ -1972,11 +1970,9 @@ namespace Evdador.DirectShow
                 lastIndicatorRect = new Rectangle();
                 currentIndicatorRect = new Rectangle();
 		
-                long	totalDurationm_WaveWidthData = this.TotalDuration;
-
                 if (pTimeInfo != null)
                 {
-                    double totalDuration = (double)totalDurationm_WaveWidthData;
+                    double totalDuration = this.TotalDuration;
 
                     double lastX = (double)pE.LastPosition / totalDuration;
                     double xWidth = (double)this.Width * lastX;
