@@ -386,7 +386,7 @@ namespace Evdador.DirectShow
             {
                 List<TrackCollection> pTrackCollList = new List<TrackCollection>(pTimelineDataList.Count);
                 List<VolumeInformation> pVolumeInfoList = new List<VolumeInformation>(pTimelineDataList.Count);
-                List<HighlightCollection> pHighlighCollList = new List<HighlightCollection>(pTimelineDataList.Count);
+                List<HighlightCollection> pHighlightCollList = new List<HighlightCollection>(pTimelineDataList.Count);
             
                 IEnumerator timelineEnum = pTimelineDataList.GetEnumerator();
 
@@ -424,7 +424,7 @@ namespace Evdador.DirectShow
                         }
 
                         if (pData.HighlightList != null)
-                            pHighlighCollList.Add(pData.HighlightList);
+                            pHighlightCollList.Add(pData.HighlightList);
                     }
                 }
 
@@ -1145,17 +1145,17 @@ namespace Evdador.DirectShow
         {
             get 
             {
-                TimelineData pHightlightDefaultColourData = m_pTimelineData;
-                if (pHightlightDefaultColourData != null)
-                    return pHightlightDefaultColourData.HighlightDefaultColourIndex;        
+                TimelineData pHighlightDefaultColourData = m_pTimelineData;
+                if (pHighlightDefaultColourData != null)
+                    return pHighlightDefaultColourData.HighlightDefaultColourIndex;        
            
                 return -1;
             }
             set 
             {
-                TimelineData pHightlightDefaultColourDataTwo = m_pTimelineData;
-                if (pHightlightDefaultColourDataTwo != null)
-                    pHightlightDefaultColourDataTwo.HighlightDefaultColourIndex = value;                 
+                TimelineData pHighlightDefaultColourDataTwo = m_pTimelineData;
+                if (pHighlightDefaultColourDataTwo != null)
+                    pHighlightDefaultColourDataTwo.HighlightDefaultColourIndex = value;                 
             }
         }
 
@@ -1251,9 +1251,9 @@ namespace Evdador.DirectShow
 			
 			get 
             {
-                TimelineData pHightlightData = m_pTimelineData;
-                if (pHightlightData != null)
-                    return pHightlightData.HighlightList;
+                TimelineData pHighlightData = m_pTimelineData;
+                if (pHighlightData != null)
+                    return pHighlightData.HighlightList;
 
                 return null;
             }
@@ -1350,9 +1350,9 @@ namespace Evdador.DirectShow
         /// </summary>
         public void SetVolumeEnvelope(VolumeEnvelope value)
         {
-            TimelineData pSetVolumeEvelopeData = m_pTimelineData;
-            if (pSetVolumeEvelopeData != null)
-                pSetVolumeEvelopeData.SetVolumeEnvelope(value);
+            TimelineData pSetVolumeEnvelopeData = m_pTimelineData;
+            if (pSetVolumeEnvelopeData != null)
+                pSetVolumeEnvelopeData.SetVolumeEnvelope(value);
         }
 
         public void SetWaveformBuffer( List<WaveformData> pBuffer)
