@@ -248,9 +248,9 @@ namespace Evdador.Xml.Podcasting
             string friendlyName, FileType type)
         {
             // Makes sure exactly one separator sits between the folder and the file name.
-            string directorySeperator = new string(Path.DirectorySeparatorChar, 1);
+            string directorySeparator = new string(Path.DirectorySeparatorChar, 1);
 
-            if (!folderPath.EndsWith(directorySeperator))
+            if (!folderPath.EndsWith(directorySeparator))
                 folderPath = folderPath + Path.DirectorySeparatorChar;
 
 
