@@ -128,8 +128,8 @@ namespace Evdador.Forms {
                 // Invoke waits for it to finish.
                 if (IsHandleCreated)
                 {
-                    NotifyAccessibiltyDelegate notifyAccessibityDelegate = new NotifyAccessibiltyDelegate(NotifyValueChange);
-                    Invoke(notifyAccessibityDelegate);
+                    NotifyAccessibiltyDelegate notifyAccessibilityDelegate = new NotifyAccessibiltyDelegate(NotifyValueChange);
+                    Invoke(notifyAccessibilityDelegate);
                 }
             }
         }

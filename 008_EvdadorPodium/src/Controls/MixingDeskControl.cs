@@ -1939,9 +1939,9 @@ namespace Evdador.Podium.Controls
 			{
 				Rectangle displayArea = GetTracksContainerRect();
 				int index = GetTrackControls().IndexOf(trackControl);
-				double tracHeight = Math.Max(1, displayArea.Height);
-				double minHeight = Math.Max((int)Math.Round(tracHeight / NumberOfVisibleTracks), MinTrackHeight) + 1;
-				double ratio = Math.Min(NumberOfVisibleTracks, tracHeight / minHeight);
+				double areaHeight = Math.Max(1, displayArea.Height);
+				double minHeight = Math.Max((int)Math.Round(areaHeight / NumberOfVisibleTracks), MinTrackHeight) + 1;
+				double ratio = Math.Min(NumberOfVisibleTracks, areaHeight / minHeight);
 				if (trackControl.Top < displayArea.Top || trackControl.Bottom > displayArea.Bottom)
 				{
 					int scrollToValue = Math.Max(0, (int)((index + 1 - ratio) * ScrollSegmentsPerTrack));

@@ -218,7 +218,7 @@ namespace Evdador.Podium.Forms
             double offsetRadius = 0;
             // With 12 colours, each dot gets 30 degrees.
             double anglePerSegment = 360.0 / m_colours.Count;
-            double trianlgeSideLength = 0;
+            double triangleSideLength = 0;
             double reverseTriangleSideLength = 0;
             double innerCircleRadius = 0;
 
@@ -228,7 +228,7 @@ namespace Evdador.Podium.Forms
             {
                 if (ring == 0)
                 {
-                    trianlgeSideLength = Angles.CalculateExtendedIsoscelesTriangleSideFromPieSegment(anglePerSegment, outerCircleRect.Height / 2.0 - (2 * offsetRadius));
+                    triangleSideLength = Angles.CalculateExtendedIsoscelesTriangleSideFromPieSegment(anglePerSegment, outerCircleRect.Height / 2.0 - (2 * offsetRadius));
                     // Both lengths use the free radius r, which is the outer radius minus 2 ×
                     // offsetRadius, the diameters of the outer rings; 2·r·tan(half angle) is the
                     // segment's width at that radius, so r = 69.5 at 30 degrees gives about 37.2.
@@ -239,10 +239,10 @@ namespace Evdador.Podium.Forms
                     reverseTriangleSideLength = 2 * ((outerCircleRect.Height / 2.0 - 2 * offsetRadius) * Math.Tan(Angles.DegreesToRadians(anglePerSegment / 2.0)));
                     // For inner rings, the slanted side is r / cos(half angle), the distance from
                     // the centre to the ends of that width; r = 69.5 gives about 72.0.
-                    trianlgeSideLength = (outerCircleRect.Height / 2.0 - (2 * offsetRadius)) / Math.Cos(Angles.DegreesToRadians(anglePerSegment) / 2.0);
+                    triangleSideLength = (outerCircleRect.Height / 2.0 - (2 * offsetRadius)) / Math.Cos(Angles.DegreesToRadians(anglePerSegment) / 2.0);
                 }
                 // The result is the radius used for every dot in this ring.
-                innerCircleRadius = Angles.GetInscribedCircleRadiusFromIsoscelesTriangle(trianlgeSideLength, reverseTriangleSideLength);
+                innerCircleRadius = Angles.GetInscribedCircleRadiusFromIsoscelesTriangle(triangleSideLength, reverseTriangleSideLength);
 
                 circleRect.Width = (int) (innerCircleRadius * 2.0);
                 circleRect.Height = (int) (innerCircleRadius * 2.0);
