@@ -26,7 +26,7 @@ namespace Evdador.Podium.Controller
     private const string PodcastControllerElement = "podcastController";
     private const string PodcastFolderNameElement = "podcastFoldername";
 
-    private string m_podacstFolderName;
+    private string m_podcastFolderName;
 
     #endregion
 
@@ -34,8 +34,8 @@ namespace Evdador.Podium.Controller
 
     public string PodcastFolderName
     {
-      get { return m_podacstFolderName; }
-      set { m_podacstFolderName = value; }
+      get { return m_podcastFolderName; }
+      set { m_podcastFolderName = value; }
     }
 
     #endregion
