@@ -489,20 +489,20 @@ namespace Evdador.Podium
         {
             PreUndoRedoRecordCreatedEventArgs pre = new PreUndoRedoRecordCreatedEventArgs(true);
             OnPreUndoRecordCreated(pre);
-            ChangeColoursUndoRecord undo2;
+            ChangeColoursUndoRecord undo;
             // cancel build if requested
             if (!pre.Cancel)
             {
                 // if a good thing happened, build undo record and add it to the list
-                undo2 = new ChangeColoursUndoRecord();
+                undo = new ChangeColoursUndoRecord();
 
                 // The stored values are the current colours, so performing this record later
                 // brings back the state from before this call.
-                undo2.Application = m_application;
-                undo2.ToolStrip = m_toolStrip;
-                undo2.Border = m_border;
+                undo.Application = m_application;
+                undo.ToolStrip = m_toolStrip;
+                undo.Border = m_border;
 
-                m_undoStack.Add(undo2);
+                m_undoStack.Add(undo);
 
                 OnUndoRecordCreated(new UndoRedoRecordCreatedEventArgs(true));
                 // done with Undo

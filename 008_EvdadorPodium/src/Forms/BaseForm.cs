@@ -680,28 +680,28 @@ namespace Evdador.Podium.Forms
                 format.FormatFlags = StringFormatFlags.NoWrap;
 
                 Rectangle titlePosition = GetTitlePosition();
-                Rectangle drawRect2 = titlePosition;
+                Rectangle textRect = titlePosition;
 
                 // The copy offset one pixel right and down is drawn first in the tool strip
                 // colour, and the white text goes over it, so the darker copy shows only along the
                 // lower-right edges.
-                Rectangle drawRect3 = titlePosition;
+                Rectangle shadowRect = titlePosition;
                 int xyOffset = Math.Abs( 1 );
-                drawRect3.X += xyOffset;
-                drawRect3.Y += xyOffset;
+                shadowRect.X += xyOffset;
+                shadowRect.Y += xyOffset;
 
                 using( Font testFont = new Font(ApplicationFonts.Instance.Font.Name, 20.25f, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0))) )
                 {
                     using( SolidBrush darkBrush = new SolidBrush( ApplicationColours.Instance.ToolStripDefaultColour.ToColor() ) )
                     {
                         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
-                        e.Graphics.DrawString( this.Text, testFont, darkBrush, drawRect3.Location, format );
+                        e.Graphics.DrawString( this.Text, testFont, darkBrush, shadowRect.Location, format );
                     }
 
                     using( SolidBrush lightBrush = new SolidBrush( Color.White ) )
                     {
                         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
-                        e.Graphics.DrawString( this.Text, testFont, lightBrush, drawRect2.Location, format );
+                        e.Graphics.DrawString( this.Text, testFont, lightBrush, textRect.Location, format );
                     }
                 }
                 format.Dispose();
