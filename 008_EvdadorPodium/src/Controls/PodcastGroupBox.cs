@@ -551,10 +551,10 @@ namespace Evdador.Podium.Controls
 			// Tooltips are set only when they are not turned off in the options.
 			if (Podium.Options.ApplicationOptions.Instance.ToolTips != Podium.Options.ApplicationOptions.ToolTipsStatus.Off)
 			{
-				string @string = Sr.GetString("PodcastGroupBox_minimiseButton_ToolTip");
-				string string2 = Sr.GetString("PodcastGroupBox_titleToolStrip_ToolTip");
-				this.titleToolStrip.SetToolTip(ApplicationController.Instance.EnabledToolTip, string2);
-				ApplicationController.Instance.EnabledToolTip.SetToolTipIfEnabled(this.minimiseButton, @string);
+				string minimiseToolTip = Sr.GetString("PodcastGroupBox_minimiseButton_ToolTip");
+				string titleToolTip = Sr.GetString("PodcastGroupBox_titleToolStrip_ToolTip");
+				this.titleToolStrip.SetToolTip(ApplicationController.Instance.EnabledToolTip, titleToolTip);
+				ApplicationController.Instance.EnabledToolTip.SetToolTipIfEnabled(this.minimiseButton, minimiseToolTip);
 			}
 		}
 		private void PodcastController_RefreshUserInterface(object sender, EventArgs e)

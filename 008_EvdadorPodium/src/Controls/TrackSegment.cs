@@ -349,11 +349,11 @@ namespace Evdador.Podium.Controls
 
       // Negating the scroll offset moves both children left, so the visible part starts at start.
       // The volume curve gets the padding back, so it covers the same span as the padded waveform.
-      int start2 = -start;
-      this.WaveformControl.Location = new Point(start2 + this.WaveformControl.Padding.Left, volumeControlHeight + 10);
+      int childLeft = -start;
+      this.WaveformControl.Location = new Point(childLeft + this.WaveformControl.Padding.Left, volumeControlHeight + 10);
       this.WaveformControl.Size = new Size(width, waveFormControlHeight);
 
-      this.VolumeControl.Location = new Point(start2, 0);
+      this.VolumeControl.Location = new Point(childLeft, 0);
       this.VolumeControl.Size = new Size(width + this.WaveformControl.Padding.Horizontal, volumeControlHeight);
 
       this.Visible = true;

@@ -419,12 +419,12 @@ namespace Evdador.Xml.Podcasting
 
                     // Each chunk gets its own file name, since the same base name would otherwise
                     // collide.
-                    String filename2 = GetUniqueTempSoundFilename(folder, exportName, exportType);
+                    String tempFilename = GetUniqueTempSoundFilename(folder, exportName, exportType);
 
-                    Composition.Export(en.Current, filename2, exportType);
+                    Composition.Export(en.Current, tempFilename, exportType);
 
                     SoundSegmentData segment = new
-                        SoundSegmentData(filename2, offset, exportType);
+                        SoundSegmentData(tempFilename, offset, exportType);
 
                     segments.Add(segment);
                 }
@@ -433,11 +433,11 @@ namespace Evdador.Xml.Podcasting
             else
             {
 
-                string filename2 = GetUniqueTempSoundFilename(folder, exportName, fileType);
+                string tempFilename = GetUniqueTempSoundFilename(folder, exportName, fileType);
 
-                Composition.Export(this.TimelineData, filename2, fileType, progressHandle, false);
+                Composition.Export(this.TimelineData, tempFilename, fileType, progressHandle, false);
 
-                SoundSegmentData segment = new SoundSegmentData(filename2, 0, fileType);
+                SoundSegmentData segment = new SoundSegmentData(tempFilename, 0, fileType);
 
                 segments.Add(segment);
             }
