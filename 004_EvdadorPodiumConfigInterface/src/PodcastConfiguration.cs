@@ -1425,8 +1425,8 @@ namespace Evdador.Podium.Config.Interface
 			if (!m_ftpConnection.Client.Connected || !m_ftpConnection.Client.LoggedIn)
 			{
 				Trace.WriteLine("GetPodcastList() : Creating a connection", TraceLevel.Info);
-				TestConnectionResultDelegate callBack2 = new TestConnectionResultDelegate(ListConnectionEstablished);
-				FtpConnect(callBack2);
+				TestConnectionResultDelegate connectedCallBack = new TestConnectionResultDelegate(ListConnectionEstablished);
+				FtpConnect(connectedCallBack);
 			}
 			else
 			{

@@ -471,14 +471,14 @@ namespace Evdador.Network.FTPFolderBrowser
             // disabled in both cases.
             if (!e.Planned)
             {
-                EventHandler cancelDelegate2 = delegate
+                EventHandler abortDelegate = delegate
                 {
                     DialogResult = DialogResult.Abort;
                     Close();
                 };
 
 
-                this.Invoke(cancelDelegate2, new object[] { this, EventArgs.Empty });
+                this.Invoke(abortDelegate, new object[] { this, EventArgs.Empty });
             }
         }
 
