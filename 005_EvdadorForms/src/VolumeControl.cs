@@ -542,7 +542,7 @@ namespace Evdador.Forms
       {
         // The cast throws InvalidCastException if the record is applied to any IUndoRedo other
         // than a VolumeControl.
-        VolumeControl control2 = (VolumeControl)control;
+        VolumeControl volumeControl = (VolumeControl)control;
         // A null or empty snapshot changes nothing and returns null.
         if (m_ControlPointsData != null && m_ControlPointsData.Count > 0)
         {
@@ -550,10 +550,10 @@ namespace Evdador.Forms
           // record reverses this one. Undo pushes it onto the redo stack, and Redo pushes it onto
           // the undo stack.
           VolumeControlPointsUndoRedo undoRecord = new VolumeControlPointsUndoRedo();
-          undoRecord.VolumeControlPoints = control2.ControlPointsData;
+          undoRecord.VolumeControlPoints = volumeControl.ControlPointsData;
           // The setter reloads through VolumeControlPointList.Load against the current drawing
           // rectangle, repaints and clears the drag and last-selected state.
-          control2.ControlPointsData = VolumeControlPoints;
+          volumeControl.ControlPointsData = VolumeControlPoints;
           return undoRecord;
         }
         return null;

@@ -386,10 +386,10 @@ namespace Evdador.DirectShow
                         }
                         startTime = current.TimelineStartTime;
                         timelineStartTime = current.TimelineStopTime;
-                        Track track2 = new Track(current);
-                        track2.TimelineStartTime = 0L;
-                        track2.TimelineStopTime = track2.TimelineStopTime - startTime;
-                        sourceList.Add(track2);
+                        Track rebasedTrack = new Track(current);
+                        rebasedTrack.TimelineStartTime = 0L;
+                        rebasedTrack.TimelineStopTime = rebasedTrack.TimelineStopTime - startTime;
+                        sourceList.Add(rebasedTrack);
                     }
                 }
                 while (enumerator.MoveNext());

@@ -700,12 +700,12 @@ namespace Evdador.DirectShow
                     int whileMax = timeCount - 1;
                     // Indexes whileIndex to whileMax - 1 are visited; the last point is handled
                     // after the loop unless a point past timelineDuration stops it first.
-                    int localEnd2 = whileIndex;
+                    int endIndex = whileIndex;
                     if (whileIndex < whileMax)
                     {
                         do
                         {
-                            pEnd = m_pVolumeTimeList[localEnd2];
+                            pEnd = m_pVolumeTimeList[endIndex];
 
                             // check for special filter handling
                             {
@@ -733,9 +733,9 @@ namespace Evdador.DirectShow
                             // when 2+ volumes are at the same time, just add one (the last one
                             // at that time)
                             VolumeTime pNextEndTime = null;
-                            if (localEnd2 + 1 <= whileMax)
+                            if (endIndex + 1 <= whileMax)
                             {
-                                pNextEndTime = m_pVolumeTimeList[localEnd2 + 1];
+                                pNextEndTime = m_pVolumeTimeList[endIndex + 1];
                                 // if we have a filter AND the times are equal, we need to place
                                 // a keyframe at this time!
                                 if (bFilter && pEnd.Time == pNextEndTime.Time)
@@ -748,18 +748,18 @@ namespace Evdador.DirectShow
 
                                 if (pEnd.Time == pNextEndTime.Time)
                                 {
-                                    // The walk moves pEnd along the run, advancing localEnd2 so
+                                    // The walk moves pEnd along the run, advancing endIndex so
                                     // run points are not visited again, and stops before the last
                                     // index: 100 (a), 100 (b), 100 (c), 500 (d) output only c,
                                     // then d as the final keyframe.
-                                    int x = localEnd2 + 1;
+                                    int x = endIndex + 1;
                                     while (x < whileMax)
                                     {
                                         // increment the outer loop because we
                                         // want to include this adujsted "pEnd"
                                         // ptr in the next startup and not evaluate
                                         // it against anything
-                                        localEnd2++;
+                                        endIndex++;
                                         x++;
                                         {
                                             pEnd = pNextEndTime;
@@ -786,9 +786,9 @@ namespace Evdador.DirectShow
                             lastTime = pushTime;
                             projStart = pEnd;
 
-                            localEnd2++;
+                            endIndex++;
                         }
-                        while (localEnd2 < whileMax);
+                        while (endIndex < whileMax);
                     }
                     // Without a cut the final keyframe is the last point; with one it is the point
                     // that stopped the loop.

@@ -40,8 +40,8 @@ namespace Evdador.Podium.Forms
         #region Painting
         /// <summary>
         /// Clipping to the XOR of two rectangles leaves only a frame to fill. For a 20x20 client,
-        /// rect is (5,5,10,10) and rect2 is (6,8,8,6). That leaves 1-pixel sides and bottom and a
-        /// 3-pixel top bar, so it looks like a window with a title bar.
+        /// rect is (5,5,10,10) and innerRect is (6,8,8,6). That leaves 1-pixel sides and bottom and
+        /// a 3-pixel top bar, so it looks like a window with a title bar.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -50,10 +50,10 @@ namespace Evdador.Podium.Forms
             Rectangle rect = ClientRectangle;
             rect.Inflate(-5, -5);
 
-            Rectangle rect2 = new Rectangle(rect.Left + 1, rect.Top + 3,
+            Rectangle innerRect = new Rectangle(rect.Left + 1, rect.Top + 3,
                                       rect.Width - 2, rect.Height - 4);
             Region region = new Region(rect);
-            region.Xor(rect2);
+            region.Xor(innerRect);
 
             e.Graphics.Clip = region;
             region.Dispose();
