@@ -45,11 +45,7 @@ namespace Evdador.DirectShow
         /// </summary>
         public Highlight Clone()
         {
-            long startTime = m_startTime;
-            long stopTime = m_endTime;
-            int colorIndex = m_colorIndex;
-
-            return new Highlight(startTime, stopTime, colorIndex);
+            return new Highlight(m_startTime, m_endTime, m_colorIndex);
         }
 
 
@@ -85,11 +81,7 @@ namespace Evdador.DirectShow
 
         object ICloneable.Clone()
         {
-            long startTime = m_startTime;
-            long stopTime = m_endTime;
-            int colorIndex = m_colorIndex;
-
-            return new Highlight(startTime, stopTime, colorIndex);
+            return new Highlight(m_startTime, m_endTime, m_colorIndex);
         }
 
         #endregion

@@ -38,10 +38,7 @@ namespace Evdador.DirectShow
 
         public virtual VolumeData Clone()
         {
-            float originalVolume = m_volume;
-            float originalTime = m_time;
-
-            VolumeData clonedVolume = new VolumeData(originalTime, originalVolume);
+            VolumeData clonedVolume = new VolumeData(m_time, m_volume);
             return clonedVolume;
         }
 

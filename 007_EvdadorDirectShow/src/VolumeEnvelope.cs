@@ -143,8 +143,7 @@ namespace Evdador.DirectShow
         /// </summary>
         public double VolumeAtTime(long time)
         {
-            List<VolumeTime> pVolumeList = m_pVolumeTimeList;
-            return GetVolumeAtTime(time, pVolumeList);
+            return GetVolumeAtTime(time, m_pVolumeTimeList);
         }
         /// <summary>
         /// Replaces the envelope with numberPoints points at defaultVolume spread evenly from 0 to
