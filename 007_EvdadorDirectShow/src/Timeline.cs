@@ -366,9 +366,7 @@ namespace Evdador.DirectShow
                     VolumeList.Add(pVolumeTimeList);
                 }
             
-                long selectionTime = selectionStart;
-
-                return selectionTime;
+                return selectionStart;
             }
 
             return 0;
@@ -544,9 +542,7 @@ namespace Evdador.DirectShow
                 pVolumeEnvelopeTwo.Delete(selectionTimes, duration);
             }
 
-            long time = selectionStart;
-
-            return time;
+            return selectionStart;
         }
         
         /// <summary>
@@ -711,9 +707,7 @@ namespace Evdador.DirectShow
                 AddTracks(pTimelineData, durationAfter,
                     selectionStart, selectionEnd);
 
-                long selectionTime = selectionStart;
-
-                return selectionTime;
+                return selectionStart;
             }
 
             return 0;
