@@ -342,8 +342,7 @@ namespace Evdador.DirectShow
         /// </summary>
         public List<AudioTrackData> SplitToChunks()
         {
-            TrackCollection trackCollection = this.m_pTrackCollection;
-            List<Track> tracks = trackCollection?.Tracks;
+            List<Track> tracks = this.m_pTrackCollection?.Tracks;
             List<AudioTrackData> list = new List<AudioTrackData>();
             List<Track> sourceList = new List<Track>();
             long timelineStartTime = 0L;
