@@ -504,8 +504,7 @@ namespace Evdador.DirectShow
                         // The composition's master volume is already in each track's envelope
                         // (AudioTrack.ApplyVolume), as playback hears it; only the caller's
                         // percentage is added here. DoExport passes 100.
-                        int volume = masterVolume;
-                        List<AudioTrackData> pAudioTrackDataSubList = pTrackData.CreatePlayList(pStop, volume, bApplyVolumeEnvelope);
+                        List<AudioTrackData> pAudioTrackDataSubList = pTrackData.CreatePlayList(pStop, masterVolume, bApplyVolumeEnvelope);
 
                         if (pAudioTrackDataSubList != null)
                         {
@@ -1755,9 +1754,7 @@ namespace Evdador.DirectShow
                     if (m_pTrackList.Count > value.TrackDataList.Count)
                     {
                         List<AudioTrack> pTrackList = m_pTrackList;
-                        List<AudioTrack> pValidationList = pTrackList;
-
-                        pTrackList.RemoveRange(value.TrackDataList.Count, pValidationList.Count - value.TrackDataList.Count);
+                        pTrackList.RemoveRange(value.TrackDataList.Count, pTrackList.Count - value.TrackDataList.Count);
                     }
                 }
 
