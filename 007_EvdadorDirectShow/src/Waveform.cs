@@ -1378,7 +1378,7 @@ namespace Evdador.DirectShow
 			        tempEnd = tempStart;
 
                 // Gets the total duration in seconds
-                durationDouble  = (double)this.TotalDuration;
+                durationDouble  = this.TotalDuration;
 
                 // tempEndPix receives the old start's pixel and tempStart the old end's pixel; the
                 // two names are used the other way round.
@@ -1424,10 +1424,10 @@ namespace Evdador.DirectShow
 
                 // Find the start and end times in milliseconds
                 // multiply by the total duration given by the player.
-                long newSelectionStart = (long)Math.Round(((double)durationDouble*mouseStartPercent));
+                long newSelectionStart = (long)Math.Round((durationDouble*mouseStartPercent));
                 // Example: width 800, duration 60000 and a drag from 200 to 400 give 15000 to
                 // 30000.
-                long newSelectionEnd = (long)Math.Round(((double)durationDouble*mouseEndPercent));
+                long newSelectionEnd = (long)Math.Round((durationDouble*mouseEndPercent));
 
                 // Set the selection for the WaveForm component.
                 // in millisecond start and end times.
