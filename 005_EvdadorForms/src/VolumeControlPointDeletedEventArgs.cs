@@ -1,6 +1,12 @@
-/*
- * Declares the handler type for the volume control point deleted event.
- */
-namespace Evdador.Forms{
-	public delegate void VolumeControlPointDeletedEventHandler(object sender, VolumeControlPointDeletedEventArgs e);
+#region Using Directives
+using System;
+#endregion
+namespace Evdador.Forms
+{
+    /// <summary>
+    /// VolumeControlPointDeletedEventArgs
+    /// </summary>
+    public class VolumeControlPointDeletedEventArgs : EventArgs
+    {
+    } // End of VolumeControlPointDeletedEventArgs
 }

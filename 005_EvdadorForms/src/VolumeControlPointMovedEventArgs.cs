@@ -1,6 +1,12 @@
-/*
- * Declares the handler type for the volume control point moved event.
- */
-namespace Evdador.Forms{
-	public delegate void VolumeControlPointMovedEventHandler(object sender, VolumeControlPointMovedEventArgs e);
+#region Using Directives
+using System;
+#endregion
+namespace Evdador.Forms
+{
+ 	/// <summary>
+ 	/// VolumeControlPointMovedEventArgs
+ 	/// </summary>
+    public class VolumeControlPointMovedEventArgs : EventArgs
+    {
+    } // End of VolumeControlPointMovedEventArgs
 }
