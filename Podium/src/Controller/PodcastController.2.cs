@@ -199,9 +199,14 @@ namespace Evdador.Podium.Controller
 
                         case PodcastFolderNameElement:
                         case "podcastfoldername":
-                            // This read moves the reader past the element, so the next loop Read
-                            // skips one node.
+                            // This read moves the reader past the element; the controller end tag it
+                            // may land on ends the load here, as the next loop Read would skip it.
                             PodcastFolderName = xmlTextReader.ReadElementContentAsString();
+                            if ((xmlTextReader.NodeType == System.Xml.XmlNodeType.EndElement) &&
+                                ((xmlTextReader.Name == PodcastControllerElement) || (xmlTextReader.Name == "podcastcontroller")))
+                            {
+                                return;
+                            }
                             break;
                     }
                 }
