@@ -349,6 +349,7 @@ namespace Evdador.Podium.Controller
             if (chapterSelectedIndex >= numberOfChapters)
             {
                 chapterSelectedIndex = numberOfChapters - 1;
+                this.Position = chapterSelectedIndex;
             }
 
             // Suspends arranging only if it was not already suspended, so an outer caller's
