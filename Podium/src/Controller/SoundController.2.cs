@@ -351,7 +351,7 @@ namespace Evdador.Podium.Controller
             status = Waveform.GetPlayState();
             // Only an active state is stopped and the UI re-enabled. The UI is refreshed whatever
             // the state was.
-            if( status == PlayState.Playing || status == PlayState.Paused || status == PlayState.Recording )
+            if( status == PlayState.Playing || status == PlayState.Paused || status == PlayState.Recording || status == PlayState.RecordingPaused )
             {
                 Waveform.Stop() ;
                 ApplicationController.Instance.EnableUI();
@@ -987,6 +987,11 @@ namespace Evdador.Podium.Controller
                     Trace.WriteLine(ex, TraceLevel.Error);
                 }
                 catch (IOException ex)
+                {
+                    error = true;
+                    Trace.WriteLine(ex, TraceLevel.Error);
+                }
+                catch (UnauthorizedAccessException ex)
                 {
                     error = true;
                     Trace.WriteLine(ex, TraceLevel.Error);
