@@ -1060,10 +1060,10 @@ namespace Evdador.Podium.Controls
 
     /// <summary>
     /// Recording needs three checks to pass in order. The Drivers32 "msacm.l3acm" value must name
-    /// l3codeca.acm or l3codecp.acm, compared case-sensitively, and that path must exist. A
-    /// compressor named exactly Mp3CompressorName must be listed and support output formats. At
-    /// least one audio input device must be found. Each later check runs only if the earlier ones
-    /// passed.
+    /// l3codeca.acm or l3codecp.acm, compared case-insensitively, and that path must exist (a bare
+    /// file name is looked for in the system directory). A compressor named exactly
+    /// Mp3CompressorName must be listed and support output formats. At least one audio input
+    /// device must be found. Each later check runs only if the earlier ones passed.
     /// </summary>
     private void Record()
     {
@@ -1091,7 +1091,11 @@ namespace Evdador.Podium.Controls
         if (!String.IsNullOrEmpty(Msacm))
         {
           string file = Msacm;
-          Msacm = Path.GetFileName(Msacm);
+          if (!Path.IsPathRooted(file))
+          {
+            file = Path.Combine(Environment.SystemDirectory, file);
+          }
+          Msacm = Path.GetFileName(Msacm).ToLower();
           if (Msacm == "l3codeca.acm" || Msacm == "l3codecp.acm")
           {
             if (File.Exists(file))
