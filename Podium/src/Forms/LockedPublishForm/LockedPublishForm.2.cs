@@ -71,6 +71,8 @@ namespace Evdador.Podium.Forms.LockedPublishForm {
         private RoundUserControl publishButtonPanel;
         private ImageButton publishButton;
 
+        private bool m_loading;
+
         #endregion
 
         #region Methods
@@ -304,6 +306,9 @@ namespace Evdador.Podium.Forms.LockedPublishForm {
         }
 
         private void Publish() {
+            if ( m_loading ) {
+                return;
+            }
             if ( PodcastConfiguration.GetInstance().CheckPassword( publishCodeTextBox.Text ) ) {
                 if ( ApplicationController.Instance.PodcastController.AnyUnpublishedEpisodeSoundsToLoad() ) {
                     LoadParameter loadParameter = new LoadParameter( this, LoadingFinishedAction.Publish );
@@ -313,6 +318,7 @@ namespace Evdador.Podium.Forms.LockedPublishForm {
                     // background thread it will not keep the process alive on exit.
                     Thread loadAllEpisodesThread = new Thread( ApplicationController.Instance.SoundController.LoadAllEpisodeSounds );
                     loadAllEpisodesThread.IsBackground = true;
+                    m_loading = true;
                     loadAllEpisodesThread.Start( loadParameter );
                 }
                 else {
