@@ -112,9 +112,10 @@ namespace Evdador.Podium.Forms
             }
             set
             {
-                // Replacing the list does not rebuild m_circles; the same length rule as for Rings
-                // applies until the next size change.
+                // Rebuilds m_circles for the new palette and repaints.
                 m_colours = value;
+                this.CalculateCirclePositions();
+                Invalidate();
             }
         }
         /// <summary>
