@@ -21,7 +21,7 @@ namespace Evdador.Podium.Controls
 		public GroupBox()
 		{
 			// The handlers are attached to application-wide singletons, so every group created
-			// hears every colour and font change.
+			// hears every colour and font change until it is disposed.
 			ApplicationColours.Instance.ApplicationColoursChanged += new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
 			ApplicationFonts.Instance.FontChanged += new EventHandler(ApplicationFonts_FontChanged);
 		}
@@ -277,6 +277,17 @@ namespace Evdador.Podium.Controls
 			// raised on the direct child that contains it, so SelectedControl holds that direct
 			// child rather than the innermost control.
 			e.Control.Enter += new EventHandler(Control_Enter);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+				ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
+			}
+
+			base.Dispose(disposing);
 		}
 
 		private void Control_Enter(object sender, EventArgs e)

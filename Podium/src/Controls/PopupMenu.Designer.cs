@@ -17,6 +17,10 @@ namespace Evdador.Podium.Controls
 			{
 				components.Dispose();
 			}
+			if(disposing)
+			{
+				ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(this.OnApplicationColoursChanged);
+			}
 			base.Dispose(disposing);
 		}
 		

@@ -19,10 +19,11 @@ namespace Evdador.Podium.Controls
 		public PopupMenuItem()
 		{
 			InitialiseComponent();
-			// The handlers are attached to application-wide singletons and never detached here, so
-			// those singletons keep the item alive.
+			// The handlers are attached to application-wide singletons and detached when the
+			// button is disposed.
 			ApplicationColours.Instance.ApplicationColoursChanged += new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
 			ApplicationFonts.Instance.FontChanged += new EventHandler(ApplicationFonts_FontChanged);
+			m_textButton.Disposed += TextButton_Disposed;
 		}
 
 		#endregion
@@ -81,6 +82,12 @@ namespace Evdador.Podium.Controls
 		private void ApplicationFonts_FontChanged(object sender, EventArgs e)
 		{
 			OnApplicationFontChanged(e);
+		}
+
+		private void TextButton_Disposed(object sender, EventArgs e)
+		{
+			ApplicationColours.Instance.ApplicationColoursChanged -= new ApplicationColoursChangedEventHandler(OnApplicationColoursChanged);
+			ApplicationFonts.Instance.FontChanged -= new EventHandler(ApplicationFonts_FontChanged);
 		}
 
 		#endregion
