@@ -70,7 +70,6 @@ namespace Evdador.Podium.Controls
             stopLabel.Text = Sr.GetString("PauseStopButtons_stopLabel_Recording");
 
 			progressBar.Paused = false;
-			m_paused = false;
 			InitialiseToolStripButtons();
 
 		}
@@ -265,6 +264,7 @@ namespace Evdador.Podium.Controls
 
         private void Stop()
         {
+            m_paused = false;
             OnStopClicked(EventArgs.Empty);
         }
 
@@ -289,8 +289,8 @@ namespace Evdador.Podium.Controls
             if (Visible)
             {
                 // Each time the window is shown, the labels, progress state and button images go
-                // back to the recording state. m_paused is cleared too, so the next click
-                // pauses.
+                // back to the recording state. m_paused is cleared by Stop rather than here, so
+                // the next click after a stop pauses and one during a paused take resumes.
                 Reset();
             }
         }
