@@ -119,6 +119,7 @@ namespace Evdador.Xml.Rss
         public void Load(TextReader textReader)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
 
             xmlDoc.Load(textReader);
             Load(xmlDoc);
@@ -128,6 +129,7 @@ namespace Evdador.Xml.Rss
         public void Load(Stream inStream)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
 
             xmlDoc.Load(inStream);
             Load(xmlDoc);

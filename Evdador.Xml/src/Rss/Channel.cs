@@ -351,6 +351,7 @@ namespace Evdador.Xml.Rss
         public void	Load( TextReader textReader )
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( textReader );
 
             Load( xmlDoc );
@@ -359,6 +360,7 @@ namespace Evdador.Xml.Rss
         public void	Load( Stream inStream )
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( inStream );
 
             Load( xmlDoc );

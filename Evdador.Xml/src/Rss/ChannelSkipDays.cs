@@ -212,12 +212,14 @@ namespace Evdador.Xml.Rss {
 
     public void Load(System.IO.TextReader textReader) {
       XmlDocument xmlDoc = new XmlDocument();
+      xmlDoc.XmlResolver = null;
       xmlDoc.Load(textReader);
       Load(xmlDoc);
     }
 
     public void Load(System.IO.Stream inStream) {
       XmlDocument xmlDoc = new XmlDocument();
+      xmlDoc.XmlResolver = null;
       xmlDoc.Load(inStream);
       Load(xmlDoc);
     }

@@ -176,6 +176,7 @@ namespace Evdador.Xml.Rss
         public void Load(TextReader textReader)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
 
             xmlDoc.Load(textReader);
             Load(xmlDoc);
@@ -185,6 +186,7 @@ namespace Evdador.Xml.Rss
         public void Load(Stream inStream)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
 
             xmlDoc.Load(inStream);
             Load(xmlDoc);

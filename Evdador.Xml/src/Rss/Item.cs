@@ -203,12 +203,14 @@ namespace Evdador.Xml.Rss {
 
     public void Load(TextReader textReader) {
       XmlDocument xmlDoc = new XmlDocument();
+      xmlDoc.XmlResolver = null;
       xmlDoc.Load(textReader);
       Load(xmlDoc);
     }
 
     public void Load(Stream inStream) {
       XmlDocument xmlDoc = new XmlDocument();
+      xmlDoc.XmlResolver = null;
       xmlDoc.Load(inStream);
       Load(xmlDoc);
     }

@@ -132,6 +132,7 @@ namespace Evdador.Xml.Rss
         public void Load(TextReader textReader)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( textReader );
 
             Load(xmlDoc);
@@ -140,6 +141,7 @@ namespace Evdador.Xml.Rss
         public void Load(Stream inStream)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load( inStream );
     
             Load(xmlDoc);

@@ -201,6 +201,7 @@ namespace Evdador.Xml.Rss
         public void Load(TextReader textReader)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load(textReader);
 
             Load(xmlDoc);
@@ -209,6 +210,7 @@ namespace Evdador.Xml.Rss
         public void Load(Stream inStream)
         {
             XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
             xmlDoc.Load(inStream);
 
             Load(xmlDoc);
