@@ -95,8 +95,9 @@ namespace Evdador.Forms
                     temp.Add(slot);
             }
 
-            SetMruList(temp.ToArray());
-            m_cachedMruList = temp.Count > 0 ? temp.ToArray() : null;
+            string[] remaining = temp.ToArray();
+            SetMruList(remaining);
+            m_cachedMruList = remaining.Length > 0 ? remaining : null;
         }
 
         /**

@@ -59,6 +59,8 @@ namespace Evdador
 			List<Process> list = new List<Process>();
 			foreach (Process process in processes)
 			{
+				// Another user's or another bitness's process refuses MainModule, so it counts as
+				// another path.
 				bool samePath = false;
 				try
 				{
@@ -67,10 +69,8 @@ namespace Evdador
 				}
 				catch (System.ComponentModel.Win32Exception)
 				{
-					samePath = false;
 				}
-				if ((process.Id != current.Id) &&
-					samePath &&
+				if (samePath &&
 					(process.MainWindowHandle != System.IntPtr.Zero))
 				{
 					list.Add(process);

@@ -618,7 +618,6 @@ namespace Evdador.Podium
                     ApplicationNormal = colours.ApplicationNormal;
                     ToolStripNormal = colours.ToolStripNormal;
                     BorderNormal = colours.BorderNormal;
-                    reader.Close();
                 }
             }
             catch (Exception)
@@ -636,7 +635,6 @@ namespace Evdador.Podium
                 using (StreamWriter writer = new StreamWriter(filename, false))
                 {
                     serializer.Serialize(writer, this);
-                    writer.Close();
                 }
             }
             catch (Exception)

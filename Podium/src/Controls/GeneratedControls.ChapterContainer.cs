@@ -1915,7 +1915,7 @@ namespace Evdador.Podium.Controls
             // is shifted by the overshoot and the row re-laid, bringing the tile back into view.
             if (chapter.Left < 0)
             {
-                m_scrollBar.Value -= 0 - chapter.Left;
+                m_scrollBar.Value += chapter.Left;
                 ArrangeChapters();
             }
             else if (chapter.Right > this.Width)
