@@ -1042,10 +1042,22 @@ namespace Evdador.Podium.Config.Interface
 
 		private void AddRecentFilesEntry(string directory)
 		{
-			RegistryKey key = Registry.LocalMachine.OpenSubKey(ConfigurationFilesMru, true);
-			if (key == null)
+			RegistryKey key = null;
+			try
 			{
-				key = Registry.LocalMachine.CreateSubKey(ConfigurationFilesMru);
+				key = Registry.LocalMachine.OpenSubKey(ConfigurationFilesMru, true);
+				if (key == null)
+				{
+					key = Registry.LocalMachine.CreateSubKey(ConfigurationFilesMru);
+				}
+			}
+			catch (SecurityException se)
+			{
+				Trace.WriteLine(se, TraceLevel.Error);
+			}
+			catch (UnauthorizedAccessException uae)
+			{
+				Trace.WriteLine(uae, TraceLevel.Error);
 			}
 			if (key != null)
 			{
