@@ -870,7 +870,8 @@ namespace Evdador.Podium.Config.Interface
 			if (!m_ftpConnection.Client.Connected || !m_ftpConnection.Client.LoggedIn)
 			{
 				Trace.WriteLine("GetPodcastList() : Creating a connection", TraceLevel.Info);
-				FtpConnect(new TestConnectionResultDelegate(DeleteConnectionEstablished));
+				FtpConnect(new TestConnectionResultDelegate(DeleteConnectionEstablished), podcastDeleteList);
+				return;
 			}
 			foreach (String item in podcastDeleteList)
 			{
@@ -1143,7 +1144,7 @@ namespace Evdador.Podium.Config.Interface
 		}
 		#endregion
 		#region Connect to a web host
-		public void FtpConnect(TestConnectionResultDelegate callBack)
+		public void FtpConnect(TestConnectionResultDelegate callBack, object arguments = null)
 		{
 			Trace.WriteLine("FtpConnect", TraceLevel.Info);
 			m_ftpConnection.Client.Password = (AnonymousUser) ? "user@domain.com" : FtpPassword;
@@ -1156,7 +1157,7 @@ namespace Evdador.Podium.Config.Interface
 			m_ftpConnection.HandleFileActionStatusEvent(true);
 			if (callBack != null)
 			{
-				m_callBackList.Add(new CallBackFunction(callBack, m_ftpConnection.Client, CallBackFunctionType.LogIn, false));
+				m_callBackList.Add(new CallBackFunction(callBack, m_ftpConnection.Client, CallBackFunctionType.LogIn, false, arguments));
 			}
 
 			try
