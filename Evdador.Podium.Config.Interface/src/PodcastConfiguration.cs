@@ -1364,6 +1364,7 @@ namespace Evdador.Podium.Config.Interface
 						{
 							ftpClient.Disconnect();
 						}
+						m_callBackList.Remove(callBackFunction);
 					}
 					break;
 				}
