@@ -876,12 +876,12 @@ namespace Evdador.Podium.Config.Interface
 			foreach (String item in podcastDeleteList)
 			{
 				String podcastFolder = PodcastFolder + item + "/";
-				string folderString = "ftp://" + m_ftpConnection.Client.Username
-						+ ":" + m_ftpConnection.Client.Password + "@"
+				string folderString = "ftp://" + Uri.EscapeDataString(m_ftpConnection.Client.Username)
+						+ ":" + Uri.EscapeDataString(m_ftpConnection.Client.Password) + "@"
 						+ m_ftpConnection.Client.RemoteServer + ":"
-						+ m_ftpConnection.Client.RemotePort + podcastFolder + "{0}";
+						+ m_ftpConnection.Client.RemotePort + podcastFolder;
 				string fileString = RssFeedFileName;
-				string filename = String.Format(folderString, fileString);
+				string filename = folderString + fileString;
 				FolderToDelete folderToDelete = new FolderToDelete();
 				folderToDelete.FolderName = PodcastFolder + item;
 				Feed feed = new Feed();
@@ -895,7 +895,7 @@ namespace Evdador.Podium.Config.Interface
 					{
 						Trace.WriteLine(e, TraceLevel.Error);
 						fileString = "PodcastRssFeed.xml";
-						filename = String.Format(folderString, fileString);
+						filename = folderString + fileString;
 						feed.Load(filename);
 					}
 				}

@@ -228,6 +228,16 @@ namespace Podium.Tests.Network
             ServerFile("deleting/gone/ep1.mp3", "mp3");
             ServerFile("deleting/gone/cover.png", "png");
             ServerFile("deleting/kept/rss.xml", Feed("Kept"));
+            ServerFile("deleting/old {1}/rss.xml", Feed("Old"));
+            ServerFile("deleting/old {1}/cover.png", "png");
+
+            // a first try against a mistyped host fails, and its login callback must not answer
+            // the next connection
+            UseServer("/deleting/");
+            m_config.FtpAddress = "no-such-host.invalid";
+            ListPodcastsEventArgs listed = null;
+            m_config.GetPodcastList((s, e) => listed = e);
+            Assert.False(listed.Succeeded);
             UseServer("/deleting/");
 
             ManualResetEventSlim done = new ManualResetEventSlim();
@@ -240,7 +250,7 @@ namespace Podium.Tests.Network
             m_config.PodcastDeletionStatus += handler;
             try
             {
-                m_config.DeletePodcast(new List<string> { "gone" });
+                m_config.DeletePodcast(new List<string> { "gone", "old {1}" });
                 Assert.True(done.Wait(FtpClientTests.Timeout), "no deletion result");
             }
             finally
@@ -253,6 +263,7 @@ namespace Podium.Tests.Network
             Assert.True(last.CycleComplete);
             Assert.Contains(events, e => e.Succeeded && e.PodcastPath.EndsWith("gone/rss.xml"));
             Assert.False(Directory.Exists(m_server.Local("deleting/gone")));
+            Assert.False(Directory.Exists(m_server.Local("deleting/old {1}")));
             Assert.True(File.Exists(m_server.Local("deleting/kept/rss.xml")));
         }
     }
