@@ -563,8 +563,8 @@ namespace Evdador.DirectShow
 						pVolumeList.Clear();
 						// No point lies inside the selection, so the envelope becomes a straight
 						// line between the two edge volumes.
-						pVolumeList.Add(new VolumeTime(fVolumeStart,pTimes.Start));
-						pVolumeList.Add(new VolumeTime(fVolumeEnd,pTimes.End));
+						pVolumeList.Add(new VolumeTime(fVolumeStart,0));
+						pVolumeList.Add(new VolumeTime(fVolumeEnd,pTimes.End-pTimes.Start));
 					}
 					// Fill the next list
 					SetVolumeData(ConvertVolumeListToVolumeDataList(pVolumeList));

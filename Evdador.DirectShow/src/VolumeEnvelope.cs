@@ -293,8 +293,8 @@ namespace Evdador.DirectShow
         /// <summary>
         /// Cuts the envelope to the span pTimes. An edited envelope with points inside keeps them
         /// shifted left by pTimes.Start, framed by points holding the interpolated volumes at the
-        /// old start and end; with none inside it keeps just those two volumes at pTimes.Start and
-        /// pTimes.End. An unedited envelope becomes a flat 100 curve as long as the span.
+        /// old start and end; with none inside it keeps just those two volumes at 0 and the span's
+        /// length. An unedited envelope becomes a flat 100 curve as long as the span.
         /// </summary>
         public void Trim(TimelineTimes pTimes, long timelineDuration)
         {
@@ -347,8 +347,8 @@ namespace Evdador.DirectShow
                     {
                         // no volumes inside the trim, so keep only the volumes at the trim times
                         pList.Clear();
-                        pList.Add(new VolumeTime(startVol, pTimes.Start));
-                        pList.Add(new VolumeTime(endVol, pTimes.End));
+                        pList.Add(new VolumeTime(startVol, 0));
+                        pList.Add(new VolumeTime(endVol, pTimes.End - pTimes.Start));
                     }
                     // Raises any time below its predecessor, and negatives to 0, so the result
                     // never runs backwards.

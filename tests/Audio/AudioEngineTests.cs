@@ -161,6 +161,20 @@ namespace Podium.Tests.Audio
         }
 
         [Fact]
+        public void TrimmingARampBetweenItsPointsKeepsTheRampInTheClip()
+        {
+            // a ramp from full at 0 s to nothing at 4 s, trimmed to 1-3 s: 75 falling to 25 percent
+            Composition composition = Compose(Sine(440, 44100, 2, 4.0, 0.5));
+            composition.SetWaveformVolume(0, 0, new List<VolumeTime> { new VolumeTime(100, 0), new VolumeTime(0, 4 * OneSecond) });
+            composition.TrimSelection(0, OneSecond, 3 * OneSecond);
+            int rate;
+            float[] mix = ExportWav(composition, out rate);
+            Assert.Equal(2.0, Seconds(mix, rate), 2);
+            Assert.InRange(Peak(mix, rate, 0.0, 0.05), 0.36, 0.39);
+            Assert.InRange(Peak(mix, rate, 0.95, 1.05), 0.24, 0.27);
+        }
+
+        [Fact]
         public void TwoTracksMixAndExportToWavAndMp3WithTheirLengthAndLevels()
         {
             Composition composition = Compose(Sine(440, 44100, 2, 2.0, 0.3), Sine(440, 44100, 1, 3.0, 0.2));
