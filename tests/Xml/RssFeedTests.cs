@@ -72,6 +72,23 @@ namespace Podium.Tests.Xml
         }
 
         [Fact]
+        public void ChannelImageKeepsItsSizeAndDescription()
+        {
+            Feed feed = new Feed();
+            feed.RssChannel.Title = "Weekly Show";
+            feed.RssChannel.Link = "http://127.0.0.1/show/";
+            feed.RssChannel.Description = "Talk about things";
+            feed.RssChannel.Image = new RssImage("http://127.0.0.1/show/cover.jpg", "Weekly Show", "http://127.0.0.1/show/", 100, 50, "The cover");
+
+            RssImage image = RoundTrip(feed).RssChannel.Image;
+
+            Assert.Equal("http://127.0.0.1/show/cover.jpg", image.Url);
+            Assert.Equal(100, image.Width);
+            Assert.Equal(50, image.Height);
+            Assert.Equal("The cover", image.Description);
+        }
+
+        [Fact]
         public void MalformedDatesAndTtlAreSkippedWithoutAThrow()
         {
             string xml =

@@ -399,10 +399,10 @@ namespace Evdador.Xml.Rss
 
         private void LoadNode(XmlNode node)
         {
-            // Matching is by exact, case-sensitive name, and only url, title and link are read.
-            // Width, height, description and any other children leave their properties unchanged,
-            // so an instance that is loaded twice keeps its earlier values for those. If a name
-            // repeats, the last occurrence wins.
+            // Matching is by exact, case-sensitive name. Any other child, or a width or height
+            // that is not a whole number, leaves its property unchanged, so an instance that is
+            // loaded twice keeps its earlier value there. If a name repeats, the last occurrence
+            // wins.
             switch (node.Name)
             {
                 case "url":
@@ -413,6 +413,17 @@ namespace Evdador.Xml.Rss
                     break;
                 case "link":
                     this.Link = node.InnerText;
+                    break;
+                case "width":
+                    if (int.TryParse(node.InnerText, out int width))
+                        this.Width = width;
+                    break;
+                case "height":
+                    if (int.TryParse(node.InnerText, out int height))
+                        this.Height = height;
+                    break;
+                case "description":
+                    this.Description = node.InnerText;
                     break;
             }
         }
