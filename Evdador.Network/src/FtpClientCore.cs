@@ -357,7 +357,7 @@ namespace Evdador.Network
                 this.m_remoteServer = ipHostEntry.HostName;
                 this.m_remotePort = portNumber;
 
-                this.Connect(ipHostEntry.AddressList[0], portNumber, false);
+                this.Connect(Array.Find(ipHostEntry.AddressList, a => a.AddressFamily == AddressFamily.InterNetwork), portNumber, false);
             }
             catch (SocketException ex)
             {
