@@ -25,15 +25,15 @@ namespace Evdador.Forms
 		public event EventHandler TextChanged;
 		public event EventHandler SelectionChanged;
 		/// <summary>
-		/// Each handler is added to both the container and the inner box, so it hears keys
-		/// whichever of them has focus. Remove detaches it from both.
+		/// Each handler is added to the container alone, which also raises KeyDown for keys typed
+		/// in the inner box, so it hears keys whichever of them has focus. Remove detaches it from
+		/// both.
 		/// </summary>
 		public event KeyEventHandler KeyDown
 		{
 			add
 			{
 				base.KeyDown += value;
-				TextBoxControl.KeyDown += value;
 			}
 			remove
 			{

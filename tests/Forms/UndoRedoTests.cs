@@ -105,5 +105,25 @@ namespace Podium.Tests.Forms
                 Assert.Equal(2, records);
             }
         }
+
+        [Fact]
+        public void KeysPressedAndReleasedInTheBorderedBoxReachEachHandlerOnce()
+        {
+            using (Form form = new Form())
+            {
+                Evdador.Forms.TextBox box = new Evdador.Forms.TextBox();
+                form.Controls.Add(box);
+                int downs = 0, ups = 0;
+                box.KeyDown += (s, e) => downs++;
+                box.KeyUp += (s, e) => ups++;
+
+                Control inner = box.Controls[0];
+                Win32.SendMessage(inner.Handle, Win32.Message.KeyDown, (IntPtr)Keys.A, IntPtr.Zero);
+                Win32.SendMessage(inner.Handle, Win32.Message.KeyUp, (IntPtr)Keys.A, IntPtr.Zero);
+
+                Assert.Equal(1, downs);
+                Assert.Equal(1, ups);
+            }
+        }
     }
 }
