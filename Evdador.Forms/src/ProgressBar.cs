@@ -296,8 +296,11 @@ namespace Evdador.Forms
             get { return m_orientation; }
             set
             {
-                m_orientation = value;
-                OnOrientationChanged(EventArgs.Empty);
+                if (m_orientation != value)
+                {
+                    m_orientation = value;
+                    OnOrientationChanged(EventArgs.Empty);
+                }
             }
         }
 
@@ -475,8 +478,8 @@ namespace Evdador.Forms
 
         protected virtual void OnOrientationChanged(EventArgs e)
         {
-            // Width and Height are swapped on every assignment, so the bar keeps its proportions
-            // when turned.
+            // Width and Height are swapped on every change, so the bar keeps its proportions when
+            // turned.
             int newWidth = Height;
             int newHeight = Width;
 

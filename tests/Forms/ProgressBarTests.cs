@@ -22,5 +22,18 @@ namespace Podium.Tests.Forms
                 Assert.Equal(new[] { 30, 60, 90, 100, 100 }, values);
             }
         }
+
+        [Fact]
+        public void OnlyAChangeOfOrientationTurnsTheBar()
+        {
+            using (ProgressBar bar = new ProgressBar())
+            {
+                bar.Size = new System.Drawing.Size(200, 20);
+                bar.Orientation = ProgressBar.OrientationType.Horizontal;
+                Assert.Equal(new System.Drawing.Size(200, 20), bar.Size);
+                bar.Orientation = ProgressBar.OrientationType.Vertical;
+                Assert.Equal(new System.Drawing.Size(20, 200), bar.Size);
+            }
+        }
     }
 }
